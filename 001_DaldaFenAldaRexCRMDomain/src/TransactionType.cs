@@ -1,0 +1,25 @@
+namespace DaldaFen.AldaRex.CRM.Domain {
+    using System.ComponentModel.DataAnnotations;
+    using System.ComponentModel.DataAnnotations.Schema;
+
+    /// <summary>
+    /// Fee rule that applies a percentage discount when Discount is true.
+    /// </summary>
+    public class PaymentStrategyStandard  {
+        /// <summary>
+        /// Stored as a fraction, not as a percent: 100m / 100.00m gives 1.00, meaning 100%.
+        /// </summary>
+        public decimal DiscountPtg { get; set; } = 100m / 100.00m;
+
+        public bool Discount { get; set; }
+    }
+
+    /// <summary>
+    /// Fee rule that charges a flat amount, in USD unless FeeCurrency is set otherwise.
+    /// </summary>
+    public class PaymentStrategyFixed {
+        public decimal FeeAmount { get; set; }
+
+        public CurrencyEnum FeeCurrency { get; set; } = CurrencyEnum.USD;
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers;
+using HandHistories.Objects.Hand;
+using HandHistories.Parser.Facade;
+
+namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
+{
+    /// <summary>
+    /// with zip of files
+    /// </summary>
+    public class PokerStarsHHArchiveMultiFileNumImportStrategy : HandHistoryImportStrategy
+    {
+        public PokerStarsHHArchiveMultiFileNumImportStrategy(string sourceFilePath, string password):base(sourceFilePath)
+        {
+            Password = password;
+        }
+
+        public string Password { get; }
+
+        /// <summary>
+        /// Archive of hand history files only. No summaries are read, so tournsWithNoSummary always
+        /// comes back empty and no winnings are set. Errors go to exceptions and sb; only
+        /// OperationCanceledException is thrown.
+        /// </summary>
+        public override List<HandHistory> ParseHandHistory(out List<long?> tournsWithNoSummary, ref List<Exception> exceptions, ref DataImportLog log,  ref StringBuilder sb, bool crmDbFilter,
+            string defaultScreenName = null)
+        {
+            tournsWithNoSummary = new List<long?>();
+            string strHandHistoryTempFileName=String.Empty;
+            List<HandHistory> result = new List<HandHistory>();
+            try
+            {
+                try
+                {
+                    var zipHandler = new PokerStarsArchiveMultiFileNumHandler();
+                    strHandHistoryTempFileName = zipHandler.Unzip(_sourceFilePath, Password);
+                }
+                catch (Exception ex)
+                {
+                    var exMsg = string.Join(" ", ex.Message.Split(Environment.NewLine.ToArray()));
+                    sb.AppendLine("zip error: " + exMsg);
+                    exceptions.Add(ex);
+                }
+
+                // Parsing is skipped after a zip error, and also when the caller's exceptions list
+                // is already non-empty.
+                if (exceptions.Count == 0)
+                {
+                    try
+                    {
+                        var hhResult = HandHistoryParserFacade.GetNewInstance.ParseHandHistory(strHandHistoryTempFileName);
+                        
+                        // If no hand names a hero, defaultScreenName is written into every hand.
+                        // With neither, the exception is logged as a parse error.
+                        string screenName = hhResult.Hands.FirstOrDefault(x => x.Hero?.PlayerName != null)?.Hero.PlayerName;
+                        if (screenName == null)
+                        {
+                            if (defaultScreenName == null)
+                                throw new Exception("Hand history contains no screenname");
+                            screenName = defaultScreenName;
+                            UpdateHandHistoryHero(screenName, hhResult.Hands);
+                        }
+                        log.ScreenName = screenName;
+
+                        // With crmDbFilter the returned list can be shorter than the parsed one;
+                        // the log line shows both counts.
+                        result = crmDbFilter ? DataImportFacade.FilterOutHandHistory(hhResult.Hands, screenName, PokerRoomEnum.PokerStars) : hhResult.Hands;
+
+
+                        sb.AppendLine($"parse: total {hhResult.Hands.Count}, pass {result.Count}, err {hhResult.Errors.Count}");
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        throw;
+                    }
+                    catch (Exception ex)
+                    {
+                        var exMsg = string.Join(" ", ex.Message.Split(Environment.NewLine.ToArray()));
+                        sb.AppendLine("parse error: " + exMsg);
+                        exceptions.Add(ex);
+                    }
+                }
+
+            }
+            finally
+            {
+                try
+                {
+                    // The name stays empty when unzipping failed. File.Exists then returns false
+                    // and nothing is deleted.
+                    if (File.Exists(strHandHistoryTempFileName))
+                        File.Delete(strHandHistoryTempFileName);
+                }
+                catch (Exception ex)
+                {
+                    var exMsg = string.Join(" ", ex.Message.Split(Environment.NewLine.ToArray()));
+                    sb.AppendLine("delete temp file error: " + exMsg);
+                    exceptions.Add(ex);
+                }
+            }
+            return result;
+        }
+    }
+}
