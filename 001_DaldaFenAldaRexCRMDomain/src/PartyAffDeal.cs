@@ -1,4 +1,3 @@
-using PartyPOkerTestApp.Domain;
 using System;
 
 namespace DaldaFen.AldaRex.CRM.Domain

@@ -1,5 +1,3 @@
-using DaldaFen.AldaRex.CRM.Domain.HyperTracker;
-using DaldaFen.AldaRex.CRM.Domain.PartyPoker;
 using System.Collections.Generic;
 
 namespace DaldaFen.AldaRex.CRM.Domain

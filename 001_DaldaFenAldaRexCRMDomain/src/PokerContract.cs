@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
-using DaldaFen.Basis.Attributes;
 using MoreLinq;
 
 namespace DaldaFen.AldaRex.CRM.Domain

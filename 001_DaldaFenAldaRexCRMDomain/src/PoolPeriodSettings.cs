@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
-using DaldaFen.Basis.Attributes;
 
 namespace DaldaFen.AldaRex.CRM.Domain
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Data.Entity;
+using DaldaFen.AldaRex.CRM.Domain.EntityConfiguration;
 
 namespace DaldaFen.AldaRex.CRM.Domain
 {
@@ -35,9 +36,11 @@ namespace DaldaFen.AldaRex.CRM.Domain
         /// <summary>
         /// This overload is for bulk or read-only work that turns off lazy loading or change
         /// detection. Both parameters default to true, which gives the same behaviour as the
-        /// parameterless constructor.
+        /// parameterless constructor. The two exclude flags are named only by callers that load
+        /// fast and VGG tournament types as well.
         /// </summary>
-        public SchoolDBContext(bool lazyLoadingEnabled = true, bool autoDetectChanges = true)
+        public SchoolDBContext(bool lazyLoadingEnabled = true, bool autoDetectChanges = true,
+            bool excludeFastTournTypeFromLoad = true, bool excludeVGGTournTypeFromLoad = true)
             : base("name=AldaRexDBConnection")
         {
             this.Configuration.LazyLoadingEnabled = lazyLoadingEnabled;

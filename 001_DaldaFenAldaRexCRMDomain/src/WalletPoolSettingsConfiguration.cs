@@ -1,5 +1,4 @@
 using DaldaFen.AldaRex.CRM.Domain;
-using DaldaFen.AldaRex.CRM.Domain.Models;
 using System.Data.Entity.ModelConfiguration;
 
 namespace DaldaFen.AldaRex.CRM.Domain

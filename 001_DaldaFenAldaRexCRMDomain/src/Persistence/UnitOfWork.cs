@@ -236,7 +236,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Persistence
                 entry.OriginalValues.SetValues(databaseValues);
 
                 // column properties will be based on original values
-                List<PropertyChange> propChanges = PropertyChange.GetChanges(null, entry.OriginalValues);
+                List<PropertyChange> propChanges = PropertyChange.GetChanges(null, entry.OriginalValues, null);
                 changeLogs.AddRange(propChanges.Select(x => new ChangeLog {
                     PropertyName = x.PropertyName,
                     OldValue = x.OldValue,

@@ -197,7 +197,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Persistence.Repositories
                                         x => x.ScreenNameId == screenNameId && x.DateTime >= beginDate && x.DateTime <= endDate);
 
             var negativeRecs = filteredAuditRecords.Where(x => ((x.Amount < 0.0m) && (x.ActionDescription.ActionType == AuditActionTypeEnum.TournamentRegistration)));
-            var positiveRecs = filteredAuditRecords.Where(x => ((x.Amount > 0.0m) && (x.ActionDescription.ActionType == AuditActionTypeEnum.TournamentCancellation)));
+            var positiveRecs = filteredAuditRecords.Where(x => ((x.Amount > 0.0m) && (x.ActionDescription.ActionType == AuditActionTypeEnum.TournamentUnregistration)));
 
             // The Any check only avoids summing an empty set; a record with no game description or
             // no rake value inside a non-empty set is not skipped here.

@@ -77,7 +77,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Persistence.Repositories
 
             // SUM over no rows gives null, which becomes 0, so a pool without corrections totals 0
             // rather than failing.
-            return query.Sum(x => x.Reliable.Amount) ?? 0;
+            return query.Sum(x => (decimal?)x.Reliable.Amount) ?? 0;
         }
     }
 }

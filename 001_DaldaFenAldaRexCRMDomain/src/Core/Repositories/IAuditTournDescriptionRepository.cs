@@ -1,0 +1,6 @@
+namespace DaldaFen.AldaRex.CRM.Domain.Core.Repositories
+{
+    public interface IAuditTournDescriptionRepository : IRepository<AuditTournDescription>
+    {
+    }
+}
