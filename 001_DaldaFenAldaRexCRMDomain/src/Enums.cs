@@ -246,6 +246,12 @@ namespace DaldaFen.AldaRex.CRM.Domain
         GGPoker,
         [Display(Name = "iPoker")]
         IPoker,
+        [Display(Name = "WPN", AutoGenerateField = false)]
+        WPN,
+        [Display(Name = "BWin", AutoGenerateField = false)]
+        BWin,
+        [Display(Name = "Ladbrokes", AutoGenerateField = false)]
+        Ladbrokes,
     }
 
     /// <summary>

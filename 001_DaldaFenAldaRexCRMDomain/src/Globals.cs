@@ -102,7 +102,9 @@ namespace DaldaFen.AldaRex.CRM.Domain
         [Display(Name = "RON", AutoGenerateField = false)]
         RON = 11,
         [Display(Name = "UST", AutoGenerateField = false)]
-        Crypto_UST = 12
+        Crypto_UST = 12,
+        [Display(Name = "CHP", AutoGenerateField = false)]
+        CHP = 13
     }
 
     /// <summary>

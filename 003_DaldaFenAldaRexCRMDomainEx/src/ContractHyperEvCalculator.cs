@@ -65,7 +65,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             // generic setups.
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.none;
+                reservation = PokerRoomReservationEnum.COM;
             }
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             // The tournament number must reach some setup start, the rake must match exactly, and
@@ -129,11 +129,11 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             {
                 // On ggpoker, a setup stack of 0 means the stack is taken from the tournament
                 // itself.
-                var startingStack = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.ggpoker ? tourn.StartingStackSize : setupWrapper.StartingStackSize;
+                var startingStack = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGPoker ? tourn.StartingStackSize : setupWrapper.StartingStackSize;
                 return HyperEvCore(startingStack, setupWrapper.TableSize, buyin, chipEvWon, setupWrapper.TBA, setupWrapper.TBAadjusted) * setupWrapper.EvDeal;
             }
 
-            if (setupWrapper.PoolFormula == PoolFormula.Top3)
+            if (setupWrapper.PoolFormula == PoolFormula.MultEV)
             {
                 // First place is weighted by the chip share (ev + stack) / (3·stack). For example,
                 // stack 500 and ev +250 give 0.5. The remaining probability is split evenly
@@ -147,7 +147,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 return rejtopjcalc - buyin;
             }
 
-            if (setupWrapper.PoolFormula == PoolFormula.SFt)
+            if (setupWrapper.PoolFormula == PoolFormula.AverageEV)
             {
                 // This uses averaged stack and prize figures instead of per-multiplier ones.
                 // Second and third together get the prize pool minus first place, halved.
@@ -158,7 +158,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                     / 2 - buyin;
             }
 
-            if (setupWrapper.PoolFormula == PoolFormula.EVx50)
+            if (setupWrapper.PoolFormula == PoolFormula.MultEV50)
             {
                 // Below ×50 the per-multiplier Top3 formula applies. At ×50 and above, or with no
                 // multiplier, the averaged EVx50 figures are used.
@@ -187,7 +187,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             var chipEvWon = tourn.Summary.ChipEvWon.Value;
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setupWrapper = GetSetupWrapper(hash, tourn.Number, rake, date);
-            var startingStack = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.ggpoker ? tourn.StartingStackSize : setupWrapper.StartingStackSize;
+            var startingStack = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGPoker ? tourn.StartingStackSize : setupWrapper.StartingStackSize;
             return HyperEvCore(startingStack, setupWrapper.TableSize, buyin, chipEvWon, setupWrapper.TBAtopjack, setupWrapper.TBAadjustedTopjack) * setupWrapper.EvDeal;
         }
 
@@ -203,7 +203,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             // For progressive KO, the participation comes from the realised multiplier net/buyin.
             // For example, 2500/25 gives 100. The won table is used only when that exact
             // multiplier is a key.
-            if (tourn.Flags == TournamentFlagEnum.progressive_KO)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 var mult = moneyNetWon / buyin;
                 if (setupWrapper.Participation.WonParticipation.Keys.Contains(mult))
@@ -260,7 +260,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setupWrapper = GetSetupWrapper(hash, tourn.Number, rake, date);
             decimal k = 0.0m;
-            if (tourn.Flags == TournamentFlagEnum.progressive_KO)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 // A progressive KO jackpot counts only when the multiplier is an exact
                 // won-participation key with a nonzero share. Otherwise k stays 0.
@@ -291,8 +291,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
         public override bool CanCalculateJackpotEvWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
         {
-            // Jackpot values exist only for tournev2 progressive KO tournaments.
-            if (pokerRoom != PokerRoomEnum.tournev2 || !tourn.Flags.HasFlag(TournamentFlagEnum.progressive_KO))
+            // Jackpot values exist only for Winamax Spin & Go tournaments.
+            if (pokerRoom != PokerRoomEnum.Winamax || !tourn.Flags.HasFlag(TournamentFlagEnum.SpinAndGo))
             {
                 return false;
             }
@@ -306,7 +306,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
         public override bool CanCalculateJackpotNetWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
         {
-            if (pokerRoom != PokerRoomEnum.tournev2 || !tourn.Flags.HasFlag(TournamentFlagEnum.progressive_KO))
+            if (pokerRoom != PokerRoomEnum.Winamax || !tourn.Flags.HasFlag(TournamentFlagEnum.SpinAndGo))
             {
                 return false;
             }

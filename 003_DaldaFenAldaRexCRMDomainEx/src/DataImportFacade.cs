@@ -3,16 +3,10 @@ using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.Core;
 using DaldaFen.AldaRex.CRM.Domain.Core.Repositories;
 using DaldaFen.AldaRex.CRM.Domain.Ex;
-using DaldaFen.AldaRex.CRM.Domain.Ex.Audit;
-using DaldaFen.AldaRex.CRM.Domain.Ex.DataImport;
-using DaldaFen.AldaRex.CRM.Domain.Ex.DataImport.Controllers;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
-using DaldaFen.AldaRex.CRM.Domain.Ex.GGPoker;
 using DaldaFen.AldaRex.CRM.Domain.Ex.Helpers;
 using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport;
 using DaldaFen.AldaRex.CRM.Domain.Ex.IPoker;
-using DaldaFen.AldaRex.CRM.Domain.Ex.Simulation;
-using DaldaFen.AldaRex.CRM.Domain.Ex.Winamax.XmlParser;
 using DaldaFen.AldaRex.CRM.Domain.Extensions;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
 using DaldaFen.AldaRex.DLL.Audit;
@@ -22,7 +16,6 @@ using DaldaFen.AldaRex.DLL.Tools;
 using DaldaFen.AldaRex.DLL.Tools.HandHistoryEx;
 using DaldaFen.AldaRex.DLL.Tools.Helpers;
 using HandHistories.Objects.Hand;
-using HandHistories.Parser.Utils.FastParsing;
 using MoreLinq;
 using System;
 using System.Collections.Generic;
@@ -145,7 +138,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             // Only the heads-up name patterns get the Heads_up flag and a currency taken from the
             // symbol. Every other new description is Regular with no currency.
-            List<AuditTournDescription> newTournDescriptions = tournDistinctList.Where(x => !dbTournDescriptions.Any(z => z.Name == x)).Select(x => new AuditTournDescription() { Name = x, Flags = (x.Contains("[HU 2 Players]") || x.Contains("[HU Turbo 2 Players") || x.Contains("[HU Hyper-Turbo 2 Players]")) ? TournamentFlagEnum.Heads_up : TournamentFlagEnum.Regular, BuyInCurrency =  (x.Contains("[HU 2 Players]") || x.Contains("[HU Turbo 2 Players") || x.Contains("[HU Hyper-Turbo 2 Players]")) ? (x.Contains('$') ? CurrencyEnum.USD : (x.Contains('€') ? CurrencyEnum.EUR : (x.Contains('£') ? CurrencyEnum.GBP : (CurrencyEnum?)null))) : (CurrencyEnum?)null }).ToList();
+            List<AuditTournDescription> newTournDescriptions = tournDistinctList.Where(x => !dbTournDescriptions.Any(z => z.Name == x)).Select(x => new AuditTournDescription() { Name = x, Flags = (x.Contains("[HU 2 Players]") || x.Contains("[HU Turbo 2 Players") || x.Contains("[HU Hyper-Turbo 2 Players]")) ? TournamentFlagEnum.HeadsUp : TournamentFlagEnum.None, BuyInCurrency =  (x.Contains("[HU 2 Players]") || x.Contains("[HU Turbo 2 Players") || x.Contains("[HU Hyper-Turbo 2 Players]")) ? (x.Contains('$') ? CurrencyEnum.USD : (x.Contains('€') ? CurrencyEnum.EUR : (x.Contains('£') ? CurrencyEnum.GBP : (CurrencyEnum?)null))) : (CurrencyEnum?)null }).ToList();
             if(newTournDescriptions.Count > 0)
             {
                 unitOfWork.AuditTournDescriptions.AddRange(newTournDescriptions);
@@ -336,7 +329,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
         private void ValidataAuditRecordsBeforeSave(List<AuditRecord> records)
         {
-            if (records.Where(x => x.ActionDescription.ActionType == AuditActionTypeEnum.TournBuyin || x.ActionDescription.ActionType == AuditActionTypeEnum.TournUnregister || x.ActionDescription.ActionType == AuditActionTypeEnum.TournComplete)
+            if (records.Where(x => x.ActionDescription.ActionType == AuditActionTypeEnum.TournamentRegistration || x.ActionDescription.ActionType == AuditActionTypeEnum.TournamentUnregistration || x.ActionDescription.ActionType == AuditActionTypeEnum.TournamentComplete)
                 .Where(x => !x.TournamentDescriptionId.HasValue || !x.GameDescriptionId.HasValue).Count() > 0)
             {
                 throw new Exception("Pre-save validation audit history records error.");
@@ -414,7 +407,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             List<TournamentDescription> tourns = null;
             using (IUnitOfWork unitOfWork = new UnitOfWork(new SchoolDBContext()))
             {
-                tourns = unitOfWork.TournDescriptions.GetTournamentDescriptions(pokerRoom).ToList();
+                tourns = unitOfWork.TournDescriptions.GetTournamentDescriptions(pokerRoom, fetchNestedObjects: true).ToList();
             }
 
             List<ScreenName> screenNames = null;
@@ -450,7 +443,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 DateTime = DateTime.UtcNow,
                 FileName = new FileInfo(filePath).Name,
                 FileLength = new FileInfo(filePath).Length,
-                DataImportType = DataImportTypeEnum.HandHistory,
+                DataImportType = DataImportTypeEnum.HandHistoryFile,
                 DataImportSource = source
             };
 
@@ -564,7 +557,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             }
             catch (OperationCanceledException err)
             {
-                importLog.DataImportStatus = DataImportStatusEnum.Cancelled;
+                importLog.DataImportStatus = DataImportStatusEnum.Canceled;
                 errors.Add(err);
             }
 
@@ -573,7 +566,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             if(importLog.DataImportStatus == default(DataImportStatusEnum))
             {
                 importLog.DataImportStatus = errors.Count == 0 
-                    ? DataImportStatusEnum.Succeeded : DataImportStatusEnum.Failed;
+                    ? DataImportStatusEnum.Success : DataImportStatusEnum.Error;
             }
             importLog.Errors = errors.Count == 0 ? null : (string.Join(Environment.NewLine, errors.Select(x => x.ToString())));
 
@@ -587,7 +580,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             }
             catch (Exception err)
             {
-                importLog.DataImportStatus = DataImportStatusEnum.Failed;
+                importLog.DataImportStatus = DataImportStatusEnum.Error;
                 string errStr = string.Join(" ", err.Message.Split(Environment.NewLine.ToArray()));
                 importLog.Details = importLog.Details + Environment.NewLine + "log error: " + errStr;
             }
@@ -608,7 +601,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 DateTime = DateTime.UtcNow,
                 FileName = new FileInfo(filePath).Name,
                 FileLength = new FileInfo(filePath).Length,
-                DataImportType = DataImportTypeEnum.AuditHistory,
+                DataImportType = DataImportTypeEnum.AuditHistoryFile,
                 DataImportSource = source
             };
 
@@ -711,7 +704,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             }
             catch (OperationCanceledException err)
             {
-                importLog.DataImportStatus = DataImportStatusEnum.Cancelled;
+                importLog.DataImportStatus = DataImportStatusEnum.Canceled;
                 errors.Add(err);
             }
 
@@ -719,7 +712,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             if(importLog.DataImportStatus == default(DataImportStatusEnum))
             {
                 importLog.DataImportStatus = errors.Count == 0
-                    ? DataImportStatusEnum.Succeeded : DataImportStatusEnum.Failed;
+                    ? DataImportStatusEnum.Success : DataImportStatusEnum.Error;
             }
             importLog.Errors = errors.Count == 0 ? null : (string.Join(Environment.NewLine, errors.Select(x => x.ToString())));
 
@@ -733,7 +726,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             }
             catch (Exception err)
             {
-                importLog.DataImportStatus = DataImportStatusEnum.Failed;
+                importLog.DataImportStatus = DataImportStatusEnum.Error;
                 string errStr = string.Join(" ", err.Message.Split(Environment.NewLine.ToArray()));
                 importLog.Details = importLog.Details + Environment.NewLine + "log error: " + errStr;
             }
@@ -752,9 +745,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             DataImportLog importLog = new DataImportLog()
             {
                 DateTime = DateTime.UtcNow,
-                DataImportType = DataImportTypeEnum.HandHistory,
-                DataImportSource = list.Tournaments.All(x => x.HandHistoryVerification == ImportDataSource.Adjusted) ? 
-                    DataImportSourceEnum.LiveTrackerDesktop : DataImportSourceEnum.LiveTrackerBrowser
+                DataImportType = DataImportTypeEnum.HandHistoryFile,
+                DataImportSource = list.Tournaments.All(x => x.HandHistoryVerification == ImportDataSource.CRMSystem) ? 
+                    DataImportSourceEnum.HTVerified : DataImportSourceEnum.HTManual
             };
             
             try
@@ -765,12 +758,12 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
                 log.AppendLine(logMessage);
 
-                importLog.DataImportStatus = DataImportStatusEnum.Succeeded;
+                importLog.DataImportStatus = DataImportStatusEnum.Success;
             }
             catch(Exception err)
             {
                 importLog.Errors = err.ToString();
-                importLog.DataImportStatus = DataImportStatusEnum.Failed;
+                importLog.DataImportStatus = DataImportStatusEnum.Error;
                 string errStr = string.Join(" ", err.Message.Split(Environment.NewLine.ToArray()));
                 log.AppendLine("error: " + errStr);
             }
@@ -787,7 +780,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 }
                 catch (Exception err)
                 {
-                    importLog.DataImportStatus = DataImportStatusEnum.Failed;
+                    importLog.DataImportStatus = DataImportStatusEnum.Error;
                     string errStr = string.Join(" ", err.Message.Split(Environment.NewLine.ToArray()));
                     importLog.Details = importLog.Details + Environment.NewLine + "error: " + errStr;
                 }
@@ -837,8 +830,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             DataImportLog importLog = new DataImportLog()
             {
                 DateTime = DateTime.UtcNow,
-                DataImportType = DataImportTypeEnum.AuditHistory,
-                DataImportSource = DataImportSourceEnum.LiveTrackerDesktop
+                DataImportType = DataImportTypeEnum.AuditHistoryFile,
+                DataImportSource = DataImportSourceEnum.HTVerified
             };
 
             try
@@ -851,7 +844,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
                         string message = null;
 
-                        this.SaveAuditHistoryCore(list.ScreenName.Name, list.ScreenName.PokerRoom, aRecords, list.FromDate, list.ToDate, LanguageEnum.English, null, unitOfWork, out message);
+                        this.SaveAuditHistoryCore(list.ScreenName.Name, list.ScreenName.PokerRoom, aRecords, list.FromDate, list.ToDate, LanguageEnum.EN, null, unitOfWork, out message);
 
                         log.AppendLine(message);
                     }
@@ -869,7 +862,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             }
             catch (OperationCanceledException err)
             {
-                importLog.DataImportStatus = DataImportStatusEnum.Cancelled;
+                importLog.DataImportStatus = DataImportStatusEnum.Canceled;
                 errors.Add(err);
             }
 
@@ -877,7 +870,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             if (importLog.DataImportStatus == default(DataImportStatusEnum))
             {
                 importLog.DataImportStatus = errors.Count == 0
-                    ? DataImportStatusEnum.Succeeded : DataImportStatusEnum.Failed;
+                    ? DataImportStatusEnum.Success : DataImportStatusEnum.Error;
             }
             importLog.Errors = errors.Count == 0 ? null : (string.Join(Environment.NewLine, errors.Select(x => x.ToString())));
 
@@ -888,7 +881,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             }
             catch (Exception err)
             {
-                importLog.DataImportStatus = DataImportStatusEnum.Failed;
+                importLog.DataImportStatus = DataImportStatusEnum.Error;
                 string errStr = string.Join(" ", err.Message.Split(Environment.NewLine.ToArray()));
                 importLog.Details = importLog.Details + Environment.NewLine + "log error: " + errStr;
             }
@@ -962,7 +955,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 dest.Buyin.PrizePoolValue = source.Buyin.PrizePoolValue;
                 // The money result comes from the source unless the stored reliability is false. A
                 // source at AuditHistory level or above overrides that and is used anyway.
-                if (dest.IsReliable == null || dest.IsReliable == true || source.AuditHistoryVerification >= ImportDataSource.AuditHistory)
+                if (dest.IsReliable == null || dest.IsReliable == true || source.AuditHistoryVerification >= ImportDataSource.PokerRoom)
                 {
                     if (!skipMonNetWon)
                     {
@@ -1112,8 +1105,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             // verification level was Adjusted. Records from Adjusted sources keep the reliability
             // flag they arrived with, and so do Winamax rooms and sources whose hand history is
             // Missing.
-            if (updated && dest.ScreenName.PokerRoom != PokerRoomEnum.Winamax && source.HandHistoryVerification != ImportDataSource.Missing &&
-                hhVerPrev != ImportDataSource.Adjusted && auVerPrev != ImportDataSource.Adjusted)
+            if (updated && dest.ScreenName.PokerRoom != PokerRoomEnum.Winamax && source.HandHistoryVerification != ImportDataSource.None &&
+                hhVerPrev != ImportDataSource.CRMSystem && auVerPrev != ImportDataSource.CRMSystem)
             {
                 dest.IsReliable = dest.IsTournReliable();
             }
@@ -1122,7 +1115,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             // zero. This applies only to a reliable tournament known from hand history alone, with
             // no audit data, and not when the Winamax guard says to keep the stored value.
             if (dest.Summary.MoneyNetWon == decimal.Zero && source.Summary.MoneyNetWon != decimal.Zero && dest.IsReliable == true
-                && dest.HandHistoryVerification == ImportDataSource.HandHistory && dest.AuditHistoryVerification == ImportDataSource.Missing
+                && dest.HandHistoryVerification == ImportDataSource.Client && dest.AuditHistoryVerification == ImportDataSource.None
                 && !skipMonNetWon)
             {
                 dest.Summary.MoneyNetWon = source.Summary.MoneyNetWon;
@@ -1301,11 +1294,11 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             {
                 foreach (TournamentDTO t in serviceTournaments)
                 {
-                    if (t.HandHistoryVerification == ImportDataSource.Adjusted)
+                    if (t.HandHistoryVerification == ImportDataSource.CRMSystem)
                     {
                         if (t.ScreenName.PokerRoom == PokerRoomEnum.Winamax || t.ScreenName.PokerRoom == PokerRoomEnum.IPoker)
                         {
-                            t.AuditHistoryVerification = ImportDataSource.AuditHistory;
+                            t.AuditHistoryVerification = ImportDataSource.PokerRoom;
                         }
                     }
                 }
@@ -1339,7 +1332,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 {
                     if (z.ScreenName.PokerRoom == PokerRoomEnum.IPoker || z.ScreenName.PokerRoom == PokerRoomEnum.Winamax)
                     {
-                        if (fTournaments.All(x => x.HandHistoryVerification == ImportDataSource.Adjusted))
+                        if (fTournaments.All(x => x.HandHistoryVerification == ImportDataSource.CRMSystem))
                         {
                             this.UpdateAuditHistoryCoverage(z.ScreenName.Id, fTournaments);
                         }
@@ -1392,13 +1385,13 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 // also given AuditHistory audit verification.
                 if (saveMode.HasFlag(SaveTournamentMode.LocalVerification))
                 {
-                    hhVer = ImportDataSource.HandHistory;
-                    audVer = ImportDataSource.Missing;
+                    hhVer = ImportDataSource.Client;
+                    audVer = ImportDataSource.None;
                 }
                 else
                 {
-                    audVer = z.ScreenName.PokerRoom == PokerRoomEnum.Winamax || z.ScreenName.PokerRoom == PokerRoomEnum.GGPoker || z.ScreenName.PokerRoom == PokerRoomEnum.IPoker ? ImportDataSource.AuditHistory : ImportDataSource.Missing;
-                    hhVer = ImportDataSource.Adjusted;
+                    audVer = z.ScreenName.PokerRoom == PokerRoomEnum.Winamax || z.ScreenName.PokerRoom == PokerRoomEnum.GGPoker || z.ScreenName.PokerRoom == PokerRoomEnum.IPoker ? ImportDataSource.PokerRoom : ImportDataSource.None;
+                    hhVer = ImportDataSource.CRMSystem;
                 }
                 fTournaments = this.GetTournaments(z.ScreenName, z.Tournaments.ToList(), hhVer, audVer);
 
@@ -1453,7 +1446,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 }
 
                 fTournaments = this.GetTournaments(screenName, auditRecords,
-                    ImportDataSource.Missing, ImportDataSource.AuditHistory);
+                    ImportDataSource.None, ImportDataSource.PokerRoom);
             }
             this.SaveTournamentsCore(screenName, pokerRoom, fTournaments, out message);
             return message;
@@ -1487,12 +1480,12 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             HyperEvCalculator defaultCalc = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Default, screenName.PlayerId);
             HyperEvCalculator contractCalc = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Contract, screenName.PlayerId);
 
-            foreach (AuditRecord z in auditRecords.Where(x => x.TournamentDescription != null && (x.TournamentDescription.Flags == TournamentFlagEnum.Single_table || x.TournamentDescription.Flags == TournamentFlagEnum.Heads_up)))
+            foreach (AuditRecord z in auditRecords.Where(x => x.TournamentDescription != null && (x.TournamentDescription.Flags == TournamentFlagEnum.SpinAndGo || x.TournamentDescription.Flags == TournamentFlagEnum.HeadsUp)))
             {
                 Tournament current = result.FirstOrDefault(x => x.Number == z.Number.Value);
                 if (current == null)
                 {
-                    if (z.TournamentDescription.Flags == TournamentFlagEnum.Single_table)
+                    if (z.TournamentDescription.Flags == TournamentFlagEnum.SpinAndGo)
                     {
                         if (z.TournamentDescription.Name.Contains("Flash"))
                         {
@@ -1505,7 +1498,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                         }
                         if (z.TournamentDescription.Name.ToLower().Contains("spin") && z.TournamentDescription.Name.ToLower().Contains("max"))
                         {
-                            current.NotInPool = NotInPool.Spin_Max;
+                            current.NotInPool = NotInPool.SpinAndGoMax;
                         }
                     }
                     else
@@ -1521,7 +1514,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                         }
                         if (z.TournamentDescription.Name.Contains("[HU Hyper-Turbo 2 Players]") || z.TournamentDescription.Name.Contains("[Heads-Up - Hyper]"))
                         {
-                            speed = TournamentSpeedEnum.Hyper;
+                            speed = TournamentSpeedEnum.SuperTurbo;
                         }
                         if (z.TournamentDescription.Name.Contains("[HU Turbo 2 Players]") || z.TournamentDescription.Name.Contains("[Heads-Up - Turbo]"))
                         {
@@ -1542,19 +1535,19 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                     result.Add(current);
                 }
 
-                if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournWin)
+                if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournamentWon)
                 {
                     current.Summary.MoneyNetWon = z.Amount;
                 }
-                else if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournBuyin)
+                else if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournamentRegistration)
                 {
                     current.DateTimeRegister = z.DateTime;
                 }
-                else if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournUnregister)
+                else if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournamentUnregistration)
                 {
                     current.DateTimeUnRegister = z.DateTime;
                 }
-                else if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournComplete)
+                else if (z.ActionDescription.ActionType == AuditActionTypeEnum.TournamentComplete)
                 {
                     current.DateTimeComplete = z.DateTime;
                 }
@@ -1631,15 +1624,15 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 current.AuditHistoryVerification = audVer;
                 current.HandHistoryVerification = hhVer;
 
-                current.Flags = firstHand.Hand.GameDescription.SeatType.MaxPlayers == 2 ? TournamentFlagEnum.Heads_up : TournamentFlagEnum.Single_table;
-                current.Speed = TournamentSpeedEnum.Hyper;
+                current.Flags = firstHand.Hand.GameDescription.SeatType.MaxPlayers == 2 ? TournamentFlagEnum.HeadsUp : TournamentFlagEnum.SpinAndGo;
+                current.Speed = TournamentSpeedEnum.SuperTurbo;
                 // The starting stack is the average of the first hand's stacks across the maximum
                 // seats. For example, three players with 500 each at a 3-max table gives 1500 / 3
                 // = 500. Fewer seated players than MaxPlayers lowers the result.
                 current.StartingStackSize = firstHand.Hand.Players.Sum(y => y.StartingStack) / firstHand.Hand.GameDescription.SeatType.MaxPlayers;
 
                 TournamentDescription d = current.FindDescription(screenName, dbTournamentDescriptions);
-                if (current.Flags == TournamentFlagEnum.Heads_up && d != null)
+                if (current.Flags == TournamentFlagEnum.HeadsUp && d != null)
                 {
                     current.Speed = d.Speed;
                 }
@@ -1655,7 +1648,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 current.IsComplete = t.Hands.Select(x => x.Hand).IsTournComplete();
                 // Winamax data with both levels at AuditHistory or above trusts only the parser's
                 // Reliable flag. Other data must also pass IsTournReliable.
-                current.IsReliable = screenName.PokerRoom == PokerRoomEnum.Winamax && audVer >= ImportDataSource.AuditHistory && hhVer >= ImportDataSource.AuditHistory 
+                current.IsReliable = screenName.PokerRoom == PokerRoomEnum.Winamax && audVer >= ImportDataSource.PokerRoom && hhVer >= ImportDataSource.PokerRoom 
                     ? t.Reliable != false : t.Reliable != false && current.IsTournReliable();
 
                 if (screenName.PokerRoom == PokerRoomEnum.GGPoker)

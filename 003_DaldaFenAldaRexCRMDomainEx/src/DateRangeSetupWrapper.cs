@@ -16,10 +16,10 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             MultiplierParticipationList newParticipation = new MultiplierParticipationList();
             newParticipation.CopyFrom(participation);
 
-            // Under this profit rule for GG SpinGold, the first multiplier's participation is set
-            // aside as jackpot data and zeroed before the TBA and participation tables are built.
+            // Under this profit rule for Winamax Spin & Go, the first multiplier's participation is
+            // set aside as jackpot data and zeroed before the TBA and participation tables are built.
             // The TBA coefficients then exclude that multiplier.
-            if (rule == ProfitRuleEnum.ProfitRule03 && desc.PokerRoom == PokerRoomEnum.GGNetwork && desc.Flags.HasFlag(TournamentFlagEnum.SpinGold) && newParticipation.MultParticipation01 != 0)
+            if (rule == ProfitRuleEnum.Jackpot && desc.PokerRoom == PokerRoomEnum.Winamax && desc.Flags.HasFlag(TournamentFlagEnum.SpinAndGo) && newParticipation.MultParticipation01 != 0)
             {
                 JackpotSetupItem01 = setup.Item01;
                 // Total frequency across all items, including those with zero frequency.

@@ -36,7 +36,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
     {
       switch (value)
       {
-        case AuditPokerRoom.GGPokerOk: return PokerRoomEnum.GGPokerOk;
+        case AuditPokerRoom.GGPokerOk: return PokerRoomEnum.GGPoker;
         case AuditPokerRoom.PokerStars: return PokerRoomEnum.PokerStars;
         case AuditPokerRoom.Winamax: return PokerRoomEnum.Winamax;
         // Rooms without a case here, including values added to AuditPokerRoom later, throw rather
@@ -49,7 +49,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
     {
       // AuditLanguage.None is treated as English, so a record without a language still maps to a
       // value.
-      if (value == AuditLanguage.None || value == AuditLanguage.EN)
+      if (value == AuditLanguage.None || value == AuditLanguage.EN_EN)
         return LanguageEnum.EN;
       if (value == AuditLanguage.RU)
         return LanguageEnum.RU;

@@ -47,7 +47,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 throw new Exception(string.Format("Player with id {0} doesn't exist in database", userCrmId));
             }
 
-            var screenNames = crmPlayer.ScreenNames.Where(x => x.PokerRoom == PokerRoomEnum.GGPokerok && x.IsActive).ToList();
+            var screenNames = crmPlayer.ScreenNames.Where(x => x.PokerRoom == PokerRoomEnum.GGPoker && x.IsActive).ToList();
             if (screenNames.Count == 0)
             {
                 throw new Exception("Player " + crmPlayer.Username + " doesn't have active GGPokerok screen name.");
@@ -146,7 +146,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             string filePath = DownloadHandHistory(archiveName, directoryPath, urls);
 
 
-            var ids = ImportHandHistory(screenName, filePath, DataImportSourceEnum.PokerCraft, unitOfWork);
+            var ids = ImportHandHistory(screenName, filePath, DataImportSourceEnum.WebAPI, unitOfWork);
 
             // Coverage is updated only after a successful import, because ImportHandHistory throws
             // on error.
@@ -238,7 +238,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 FileName = new FileInfo(hhArchivePath).Name,
                 FileLength = new FileInfo(hhArchivePath).Length,
 
-                DataImportType = DataImportTypeEnum.HandHistory,
+                DataImportType = DataImportTypeEnum.HandHistoryFile,
                 DataImportSource = source
             };
 
@@ -248,7 +248,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             try
             {
                 var archiveStrategy = new GGPokerokArchiveImportStrategy(hhArchivePath, null);
-                parserHands = archiveStrategy.ParseHandHistoryAndCalculate(PokerTrackerEnum.None, out megaTourIds, ref errors, ref dataImportLog, ref importDetails, screenName.Name);
+                parserHands = archiveStrategy.ParseHandHistoryAndCalculate(default(PokerTrackerEnum), out megaTourIds, ref errors, ref dataImportLog, ref importDetails, screenName.Name);
             }
             catch (Exception ex)
             {
@@ -288,9 +288,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 dataImportLog.Details = importDetails.ToString().Trim(Environment.NewLine.ToCharArray());
                 // The parse strategy may already have set a status through the ref log; this only
                 // fills it when it is still Unknown.
-                if (dataImportLog.DataImportStatus == DataImportStatusEnum.Unknown)
+                if (dataImportLog.DataImportStatus == DataImportStatusEnum.None)
                 {
-                    dataImportLog.DataImportStatus = (errors.Count == 0) ? DataImportStatusEnum.OK : DataImportStatusEnum.Error;
+                    dataImportLog.DataImportStatus = (errors.Count == 0) ? DataImportStatusEnum.Success : DataImportStatusEnum.Error;
                 }
 
                 dataImportLog.Errors = (errors.Count == 0) ? null : string.Join(Environment.NewLine, errors.Select(x => x.ToString()));

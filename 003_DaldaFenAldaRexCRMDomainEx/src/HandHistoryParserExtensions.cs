@@ -14,26 +14,29 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         {
             switch (value)
             {
+                case SiteName.PokerStars:
                 case SiteName.TigerGaming:
                 case SiteName.Microgaming:
                 case SiteName.Microgaming2:
-                case SiteName.WinningPokerNetwork:
-                    return PokerRoomEnum.pokerstars;
+                case SiteName.Winning:
+                    return PokerRoomEnum.PokerStars;
                 case SiteName.Full:
                 case SiteName.FullTilt:
                 case SiteName.PokerTracker:
                 case SiteName.PokerStarsFr:
                 case SiteName.PokerStarsIt:
-                    return PokerRoomEnum.fulltilt;
+                    return PokerRoomEnum.PokerStars;
+                case SiteName.Winamax:
                 case SiteName.PokerTournev2:
-                    return PokerRoomEnum.tournev2;
-                case SiteName.GgPoker:
-                    return PokerRoomEnum.ggpoker;
+                    return PokerRoomEnum.Winamax;
+                case SiteName.GGPoker:
+                    return PokerRoomEnum.GGPoker;
                 case SiteName.IPoker:
+                    return PokerRoomEnum.IPoker;
                 case SiteName.PartyPokerNetwork:
                 case SiteName.PartyPokerNetworkLive:
                 case SiteName.DoylesRoomComAndAg:
-                    return PokerRoomEnum.partypoker;
+                    return PokerRoomEnum.PartyPoker;
                 default:
                     throw new NotImplementedException("Not implemented domain poker room.");
             }
@@ -47,8 +50,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         {
             switch (value)
             {
-                case GameType.Tournament:
-                    return PokerGameEnum.holdem;
+                case GameType.NoLimitHoldem:
+                    return PokerGameEnum.Holdem;
                 default:
                     throw new NotImplementedException("Not implemented domain poker game.");
             }
@@ -62,8 +65,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         {
             switch (value)
             {
-                case GameType.Tournament:
-                    return PokerLimitEnum.limit;
+                case GameType.NoLimitHoldem:
+                    return PokerLimitEnum.NoLimit;
                 default:
                     throw new NotImplementedException("Not implemented domain poker limit.");
             }
@@ -77,15 +80,15 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             switch (value)
             {
                 case PokerFormat.MultiTable:
-                    return TournamentTypeEnum.reg;
+                    return TournamentTypeEnum.STT;
                 default:
                     throw new NotImplementedException("Not implemented domain tourn type.");
             }
         }
 
         /// <summary>
-        /// Only USD and tournament chips map. Any other currency throws, so a hand history in
-        /// another currency stops the import.
+        /// Only USD, euro and tournament chips map. Any other currency throws, so a hand history
+        /// in another currency stops the import.
         /// </summary>
         public static CurrencyEnum ToDomain(this Currency value)
         {
@@ -93,8 +96,10 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             {
                 case Currency.USD:
                     return CurrencyEnum.USD;
-                case Currency.Tournament:
-                    return CurrencyEnum.T;
+                case Currency.EURO:
+                    return CurrencyEnum.EUR;
+                case Currency.CHIPS:
+                    return CurrencyEnum.CHP;
                 default:
                     throw new NotImplementedException("Not implemented domain currency.");
             }
@@ -109,8 +114,10 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             {
                 case CurrencyEnum.USD:
                     return Currency.USD;
-                case CurrencyEnum.T:
-                    return Currency.Tournament;
+                case CurrencyEnum.EUR:
+                    return Currency.EURO;
+                case CurrencyEnum.CHP:
+                    return Currency.CHIPS;
                 default:
                     throw new NotImplementedException("Not implemented currency.");
             }

@@ -62,9 +62,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
         public static int GetTournamentTypeHash(Tournament tournament, PokerRoomEnum pokerRoom, PokerRoomReservationEnum pokerRoomReservation)
         {
-            // Sports betting has no meaningful starting stack, so zero is used to keep such
-            // tournaments under one key whatever stack was recorded.
-            decimal startackStack = pokerRoom == PokerRoomEnum.SportsBetting ? decimal.Zero : tournament.StartingStackSize;
+            // GGPoker starting stacks are not compared with the descriptions', so zero is used to
+            // keep such tournaments under one key whatever stack was recorded.
+            decimal startackStack = pokerRoom == PokerRoomEnum.GGPoker ? decimal.Zero : tournament.StartingStackSize;
             return GetTournamentTypeHash(pokerRoom, pokerRoomReservation, tournament.ScreenName.PokerRoomSkin(), tournament.Flags, tournament.Speed, startackStack, tournament.Buyin.Currency, tournament.Buyin.TotalValue);
         }
 
@@ -75,7 +75,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         /// </summary>
         public static HyperEvCalculator CreateCalculator(
             IUnitOfWork unitOfWork, HyperEvCalculatorType type,
-            int playerId, int poolId)
+            int playerId, int poolId = 0)
         {
             _reservations = unitOfWork.TournDescriptions.GetAll(true).Select(x => x.Reservation).Distinct().ToList();
             switch (type)
@@ -103,7 +103,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         /// during construction. Both built-in types copy their data into lists with ToList for this
         /// reason.
         /// </summary>
-        public static HyperEvCalculator CreateCalculator(HyperEvCalculatorType type, int playerId, int poolId)
+        public static HyperEvCalculator CreateCalculator(HyperEvCalculatorType type, int playerId, int poolId = 0)
         {
             using (var unitOfWork = new UnitOfWork(new SchoolDBContext()))
             {

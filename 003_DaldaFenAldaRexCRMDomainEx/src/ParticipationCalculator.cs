@@ -14,10 +14,10 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             // Equality, not HasFlag, so a SpinGold tournament carrying any other flag gets a share
             // of 1.
-            if (tourn.Flags == TournamentFlagEnum.SpinGold)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 if (tourn.IPokerSplit != null
-                    && tourn.IPokerSplit == IPokerSplit.Type1)
+                    && tourn.IPokerSplit == IPokerSplit.Yes)
                 {
                     // Multiplier.Value throws when the multiplier is missing. That exception is
                     // not caught here.

@@ -25,6 +25,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         {
             var mapper = new MapperConfiguration(cfg =>
             {
+                cfg.ShouldMapMethod = m => false;
                 cfg.AddProfile<ServiceMapperProfile>();
             }).CreateMapper();
             return mapper;

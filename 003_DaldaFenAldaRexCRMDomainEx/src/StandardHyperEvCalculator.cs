@@ -73,7 +73,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             // A reservation outside the configured set is treated as Play before hashing.
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -123,7 +123,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             // 0.1 applies to non-Turbo tournaments and to Turbo multipliers missing from the
             // matching participation table.
             var part = 0.1m;
-            if (tourn.Flags == TournamentFlagEnum.Turbo)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 // Exact ratio, e.g. netWon 50 on buy-in 5 gives 10, which must equal a table key.
                 // A buy-in of 0 throws DivideByZeroException.
@@ -185,7 +185,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             var setup = GetSetupWrapper(hash, tourn.Number);
 
             var part = 0.1m;
-            if (tourn.Flags == TournamentFlagEnum.Turbo)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 var mult = netWon / buyIn;
 
@@ -215,7 +215,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -230,7 +230,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -254,7 +254,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -263,7 +263,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             var part = 0.0m;
             // Turbo qualifies only when the multiplier is a won-table key with a non-zero share.
             // Any other flag qualifies on the multiplier alone.
-            if (tourn.Flags == TournamentFlagEnum.Turbo)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 if (setup.Participation.WonParticipation.Keys.Contains(mult))
                 {
@@ -285,6 +285,30 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         public TournNumberSetupWrapper GetSetupWrapper(int tournHash, long tournNumber)
         {
             return _setups[tournHash].FirstOrDefault(x => tournNumber >= x.FromTournNumber);
+        }
+
+        /// <summary>
+        /// Jackpot figures come only from a contract's jackpot participation, which these setups
+        /// do not carry.
+        /// </summary>
+        public override bool CanCalculateJackpotEvWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return false;
+        }
+
+        public override bool CanCalculateJackpotNetWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return false;
+        }
+
+        public override decimal? CalculateJackpotEvWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return null;
+        }
+
+        public override decimal? CalculateJackpotNetWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return null;
         }
     }
 }

@@ -95,7 +95,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -145,7 +145,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             // 0.1 applies to non-Turbo tournaments and to Turbo multipliers missing from the
             // config's tables.
             var part = 0.1m;
-            if (tourn.Flags == TournamentFlagEnum.Turbo)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 // Exact ratio, e.g. netWon 50 on buy-in 5 gives 10, which must equal a table key.
                 // A buy-in of 0 throws DivideByZeroException.
@@ -206,7 +206,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             var setup = GetSetupWrapper(hash, tourn.Number);
 
             var part = 0.1m;
-            if (tourn.Flags == TournamentFlagEnum.Turbo)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 var mult = netWon / buyIn;
 
@@ -236,7 +236,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -251,7 +251,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -275,7 +275,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.Play;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -284,7 +284,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             var part = 0.0m;
             // Turbo qualifies only when the multiplier is a won-table key with a non-zero share.
             // Any other flag qualifies on the multiplier alone.
-            if (tourn.Flags == TournamentFlagEnum.Turbo)
+            if (tourn.Flags == TournamentFlagEnum.SpinAndGo)
             {
                 if (setup.Participation.WonParticipation.Keys.Contains(mult))
                 {
@@ -306,6 +306,30 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         public TournNumberSetupWrapper GetSetupWrapper(int tournHash, long tournNumber)
         {
             return _setups[tournHash].FirstOrDefault(x => tournNumber >= x.FromTournNumber);
+        }
+
+        /// <summary>
+        /// Jackpot figures come only from a contract's jackpot participation, which these setups
+        /// do not carry.
+        /// </summary>
+        public override bool CanCalculateJackpotEvWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return false;
+        }
+
+        public override bool CanCalculateJackpotNetWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return false;
+        }
+
+        public override decimal? CalculateJackpotEvWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return null;
+        }
+
+        public override decimal? CalculateJackpotNetWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return null;
         }
     }
 }

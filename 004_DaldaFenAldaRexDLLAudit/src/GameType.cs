@@ -12,6 +12,10 @@ namespace DaldaFen.AldaRex.DLL.Audit
         /// <summary>
         /// Tournaments
         /// </summary>
-        tournaments
+        tournaments,
+        /// <summary>
+        /// Cash games
+        /// </summary>
+        Cash
     }
 }

@@ -18,7 +18,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
 
         public static ChipEvCalculator GetCalculator(PokerTrackerEnum tracker)
         {
-            if (tracker == PokerTrackerEnum.HM2)
+            if (tracker == PokerTrackerEnum.HoldemManager)
             {
                 return _holdemManagerChipEvCalculator;
             }

@@ -25,7 +25,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
         }
 
         /// <summary>
-        /// Integer codes 1, 2 and 3 map to USD, EURO and CHIPS; any other value throws.
+        /// Integer codes of CurrencyEnum USD, EUR and CHP map to USD, EURO and CHIPS; any other value throws.
         /// </summary>
         public static HandHistories.Objects.GameDescription.Currency GetHHParserCurrency(int currency)
         {
@@ -35,14 +35,14 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                     return HandHistories.Objects.GameDescription.Currency.USD;
                 case 2:
                     return HandHistories.Objects.GameDescription.Currency.EURO;
-                case 3:
+                case (int)CurrencyEnum.CHP:
                     return HandHistories.Objects.GameDescription.Currency.CHIPS;
                 default:
                     throw new ArgumentException(nameof(currency));
             }
         }
 
-        public static HandHistories.Objects.GameDescription.Currency GetHHParserCurrency(CurrencyEnum currency)
+        public static HandHistories.Objects.GameDescription.Currency GetHHParserCurrency(this CurrencyEnum currency)
         {
             switch (currency)
             {
@@ -70,9 +70,9 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
         public static HandHistories.Objects.GameDescription.Buyin GetHHBuyin(TournamentBuyin buyin)
         {
             var currency = GetHHParserCurrency(buyin.Currency);
-            // Builds the buy-in from rake and prize pool, with false, 0, false for the remaining
+            // Builds the buy-in from prize pool and rake, with false, 0, false for the remaining
             // arguments.
-            return HandHistories.Objects.GameDescription.Buyin.FromBuyinRake(buyin.RakeValue, buyin.PrizePoolValue,
+            return HandHistories.Objects.GameDescription.Buyin.FromBuyinRake(buyin.PrizePoolValue, buyin.RakeValue,
                 currency, false, 0, false);
         }
 
@@ -97,9 +97,9 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                 case HandHistories.Objects.GameDescription.SiteName.Microgaming:
                 case HandHistories.Objects.GameDescription.SiteName.PacificPoker:
                 case HandHistories.Objects.GameDescription.SiteName.TitanPoker:
-                    result = PokerRoomEnum.iPoker;
+                    result = PokerRoomEnum.IPoker;
                     break;
-                case HandHistories.Objects.GameDescription.SiteName.Party:
+                case HandHistories.Objects.GameDescription.SiteName.PartyPoker:
                     result = PokerRoomEnum.PartyPoker;
                     break;
             }
@@ -117,10 +117,10 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
             {
                 case PokerRoomEnum.WPN:
                     return HandHistories.Objects.GameDescription.SiteName.Winning;
-                case PokerRoomEnum.iPoker:
+                case PokerRoomEnum.IPoker:
                     return HandHistories.Objects.GameDescription.SiteName.IPoker;
                 case PokerRoomEnum.PartyPoker:
-                    return HandHistories.Objects.GameDescription.SiteName.Party;
+                    return HandHistories.Objects.GameDescription.SiteName.PartyPoker;
                 default:
                     throw new ArgumentException(nameof(pokerroom));
             }
@@ -135,10 +135,10 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
             {
                 case (int)PokerRoomEnum.WPN:
                     return HandHistories.Objects.GameDescription.SiteName.Winning;
-                case (int)PokerRoomEnum.iPoker:
+                case (int)PokerRoomEnum.IPoker:
                     return HandHistories.Objects.GameDescription.SiteName.IPoker;
                 case (int)PokerRoomEnum.PartyPoker:
-                    return HandHistories.Objects.GameDescription.SiteName.Party;
+                    return HandHistories.Objects.GameDescription.SiteName.PartyPoker;
                 default:
                     throw new ArgumentException(nameof(pokerroom));
             }

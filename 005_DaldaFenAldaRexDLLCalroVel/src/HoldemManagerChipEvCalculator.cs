@@ -137,7 +137,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                 catch (KeyNotFoundException)
                 {
                     summaries[action.PlayerName + "\u00A0"].ChipsNetWon += action.Amount;
-                    action.ResetPlayerName(action.PlayerName + "\u00A0");
+                    action.PlayerName = action.PlayerName + "\u00A0";
                 }
 
                 if (action.IsAllIn)
@@ -149,8 +149,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
 
                 switch (action.HandActionType)
                 {
-                    case HandActionType.SHOW:
-                    case HandActionType.SHOW_HAND:
+                    case HandActionType.SHOWS:
                         summaries[action.PlayerName].SawShowdown = true;
 
                         if (summaries[action.PlayerName].Player.HoleCards != null)
@@ -161,7 +160,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
 
                         break;
                     case HandActionType.WINS:
-                    case HandActionType.WINS_MUCK:
+                    case HandActionType.WINS_SIDE_POT:
                         {
                             WinningsAction winAction = (WinningsAction)action;
                             int potNumber = winAction.PotNumber;
@@ -180,10 +179,11 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                     case HandActionType.POSTS:
                     case HandActionType.SMALL_BLIND:
                     case HandActionType.BIG_BLIND:
-                    case HandActionType.GIVE_BACK_UNCALLED_BET:
+                    case HandActionType.UNCALLED_BET:
                         summaries[action.PlayerName].ChipsOnTable += action.Amount * -1;
                         break;
                     case HandActionType.CHECK:
+                    case HandActionType.MUCKS:
                     case HandActionType.UNKNOWN:
                         break;
                     default:

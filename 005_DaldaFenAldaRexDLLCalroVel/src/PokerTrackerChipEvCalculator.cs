@@ -183,13 +183,12 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                     // so later lookups in this loop hit that key; if that key is also absent the
                     // exception propagates.
                     handSummaries[action.PlayerName + "\u00A0"].ChipsNetWon += action.Amount;
-                    action.ResetPlayerName(action.PlayerName + "\u00A0");
+                    action.PlayerName = action.PlayerName + "\u00A0";
                 }
                 
 
                 switch (action.HandActionType)
                 {
-                    case HandActionType.SHOW:
                     case HandActionType.SHOWS:
                         var player = handSummaries[action.PlayerName].Player;
                         if (player.HoleCards != null)
@@ -199,7 +198,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                         handSummaries[action.PlayerName].SawShowdown = true;
                         break;
                     case HandActionType.WINS:
-                    case HandActionType.WINS_SIDE_POT_2:
+                    case HandActionType.WINS_SIDE_POT:
                         var potNumber = ((WinningsAction)action).PotNumber;
                         handSummaries[action.PlayerName].WonPots.Add(potNumber);
                         break;
@@ -214,14 +213,16 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                     case HandActionType.CALL:
                     case HandActionType.RAISE:
                     case HandActionType.DOUBLE_BET:
-                    case HandActionType.INITIAL_POST_BIG_BLIND:
-                    case HandActionType.INITIAL_POST_LITTLE_BLIND:
+                    case HandActionType.BIG_BLIND:
+                    case HandActionType.SMALL_BLIND:
+                    case HandActionType.ANTE:
                     case HandActionType.ALL_IN:
                         var playerSummary = handSummaries[action.PlayerName];
                         playerSummary.ChipsOnTable -= action.Amount;
                         break;
                     case HandActionType.UNCALLED_BET:
                     case HandActionType.BLIND_POST_MISSED_SMALL_BLIND:
+                    case HandActionType.MUCKS:
                         break;
                     default:
                         // Any action type not listed makes the whole hand fail rather than be
@@ -440,12 +441,12 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
             if (threeHanded)
             {
                 var allInCount = 0;
-                var allInStreet = Street.Ante;
+                var allInStreet = Street.Null;
                 var bets = new Dictionary<string, decimal>();
                 var isPotUnktnown = false;
                 bool heroPreAllIn = false;
                 bool otherWon = false;
-                var mySuicideStreet = Street.Ante;
+                var mySuicideStreet = Street.Null;
 
                 foreach (var action in hh.HandActions)
                 {
@@ -483,7 +484,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                             }
                         }
 
-                        if (action.HandActionType == HandActionType.WINS || action.HandActionType == HandActionType.WINS_SIDE_POT_2)
+                        if (action.HandActionType == HandActionType.WINS || action.HandActionType == HandActionType.WINS_SIDE_POT)
                         {
                             if (action.PlayerName == hh.Hero.PlayerName)
                             {
@@ -626,7 +627,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                     {
                         if (pot.Players.Count == 2)
                         {
-                            if (!pot.Players.Any(x => x.AllInStreet == Street.PreFlop))
+                            if (!pot.Players.Any(x => x.AllInStreet == Street.Preflop))
                             {
                                 var allInPlayer = pot.Players.FirstOrDefault(x => x.ShortAllIn);
                                 // Example: a 3-chip shove into a 100-chip pot gives 0.03, which
@@ -634,8 +635,8 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
                                 if (allInPlayer != null && (allInPlayer.ShortAllInSize / pot.TotalSize <= 0.03m))
                                 {
                                     var allInBoardString = HoldemHand.Hand.MaskToString(pot.AllInBoardMask);
-                                    // Eight characters is four cards of two characters each, so
-                                    // dropping the last card leaves three cards.
+                                    // Eight characters is a flop of three space-separated cards,
+                                    // which goes back to no board; otherwise the last card is dropped.
                                     if (allInBoardString.Length == 8)
                                     {
                                         pot.AllInBoardMask = 0;

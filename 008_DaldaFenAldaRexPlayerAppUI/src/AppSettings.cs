@@ -1,5 +1,4 @@
 using DevExpress.Mvvm;
-using DevExpress.Utils.Serializing;
 using DaldaFen.AldaRex.CRM.Domain.Ex.Security;
 using DaldaFen.AldaRex.PlayerApp.UI.Business;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.FileManager;

@@ -51,7 +51,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.DTOs
         {
             string skin = null;
 
-            if (PokerRoom == PokerRoomEnum.GGNetwork)
+            if (PokerRoom == PokerRoomEnum.GGPoker)
             {
                 skin = GGNetworkBrandName?.Trim();
             }

@@ -1,6 +1,4 @@
 using System;
-using DaldaFen.AldaRex.CRM.Domain.Ex.HandHistoriesEx;
-using DaldaFen.AldaRex.DLL.GGPokerok.Tools;
 using HandHistories.Objects.GameDescription;
 
 namespace DaldaFen.AldaRex.CRM.Domain.Ex.DTOs

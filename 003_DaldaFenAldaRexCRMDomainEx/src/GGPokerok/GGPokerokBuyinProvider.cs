@@ -15,7 +15,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.GGPokerok
 
         public GGPokerokBuyinProvider(List<TournamentDescription> tournamentDescriptions)
         {
-            _tournamentDescriptions = tournamentDescriptions.Where(x => x.PokerRoom == PokerRoomEnum.GGNetwork).ToList();
+            _tournamentDescriptions = tournamentDescriptions.Where(x => x.PokerRoom == PokerRoomEnum.GGPoker).ToList();
         }
 
         /// <summary>

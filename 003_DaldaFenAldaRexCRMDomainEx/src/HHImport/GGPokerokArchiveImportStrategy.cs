@@ -90,7 +90,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
                         sb.AppendLine(string.Format("tournaments with now winnings ({0}): {1}", hadsMatchErrors.Count, string.Join(", ", hadsMatchErrors.Select(x => x.ErrorMessage))));
 
                         hhPassed = crmDbFilter ?
-                            DataImportFacade.FilterOutHandHistory(handsParsed.Hands, defaultScreenName, PokerRoomEnum.GGPokerok) :
+                            DataImportFacade.FilterOutHandHistory(handsParsed.Hands, defaultScreenName, PokerRoomEnum.GGPoker) :
                             handsParsed.Hands;
                         sb.AppendLine(string.Format("parse: total {0}, pass {1}, err {2}", handsParsed.Hands.Count, hhPassed.Count, handsParsed.Errors.Count));
                     }
@@ -181,7 +181,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
         /// </summary>
         private ScreenName GetGGPokerokScreenName(string screenName, Core.IUnitOfWork unitOfWork)
         {
-            var screenNames = unitOfWork.ScreenNames.Find(x => x.Name == screenName, false).Where(x => x.PokerRoom == PokerRoomEnum.GGPokerok).Where(x => x.IsActive).ToList();
+            var screenNames = unitOfWork.ScreenNames.Find(x => x.Name == screenName, false).Where(x => x.PokerRoom == PokerRoomEnum.GGPoker).Where(x => x.IsActive).ToList();
 
             if (screenNames.Count == 0)
             {

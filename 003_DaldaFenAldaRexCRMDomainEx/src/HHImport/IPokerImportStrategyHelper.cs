@@ -11,10 +11,6 @@ using HandHistories.Objects.Actions;
 using HandHistories.Objects.GameDescription;
 
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
-using DaldaFen.AldaRex.CRM.Domain.DB;
-using DaldaFen.AldaRex.CRM.Domain.Enums;
-using DaldaFen.AldaRex.CRM.Domain.Ex.ValueObjects;
-using DaldaFen.AldaRex.DLL.GGPokerok.Forex;
 using NLog;
 using DaldaFen.AldaRex.CRM.Domain.Persistence.Repositories;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
@@ -32,7 +28,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport {
 			#region Player Names
 
 			using (var unitOfWork = new UnitOfWork(new SchoolDBContext())) {
-                var screenNames = unitOfWork.ScreenNames.GetScreenNames(iPokerNickname, PokerRoomEnum.POKER888, true);
+                var screenNames = unitOfWork.ScreenNames.GetScreenNames(iPokerNickname, PokerRoomEnum.IPoker, true);
 
 				var oldNames = new Dictionary<string, string>();
 				foreach (var screenName in screenNames) {
@@ -56,15 +52,15 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport {
 
 			List<TournamentDescription> descriptions = null;
 			using (var unitOfWork = new UnitOfWork(new SchoolDBContext())) {
-				var screenNames = unitOfWork.ScreenNames.GetScreenNames(iPokerNickname, PokerRoomEnum.POKER888, true).ToList();
+				var screenNames = unitOfWork.ScreenNames.GetScreenNames(iPokerNickname, PokerRoomEnum.IPoker, true).ToList();
 				if (screenNames.Count == 0) {
-					descriptions = unitOfWork.TournDescriptions.GetAll(true).Where(x => x.PokerRoom == PokerRoomEnum.POKER888).ToList();
+					descriptions = unitOfWork.TournDescriptions.GetAll(true).Where(x => x.PokerRoom == PokerRoomEnum.IPoker).ToList();
 				} else if (screenNames.Count == 1) {
 					var reservation = screenNames[0].PokerRoomReservation;
-					descriptions = unitOfWork.TournDescriptions.GetAll(true).Where(x => x.PokerRoom == PokerRoomEnum.POKER888 && x.Reservation == reservation).ToList();
+					descriptions = unitOfWork.TournDescriptions.GetAll(true).Where(x => x.PokerRoom == PokerRoomEnum.IPoker && x.Reservation == reservation).ToList();
 				} else {
 					var reservations = screenNames.Select(x => x.PokerRoomReservation);
-					descriptions = unitOfWork.TournDescriptions.GetAll(true).Where(x => x.PokerRoom == PokerRoomEnum.POKER888 && reservations.Contains(x.Reservation)).ToList();
+					descriptions = unitOfWork.TournDescriptions.GetAll(true).Where(x => x.PokerRoom == PokerRoomEnum.IPoker && reservations.Contains(x.Reservation)).ToList();
 				}
 
 				descriptions.ForEach(x => { var y = x.MultipliersSetups.ToList(); });
@@ -193,7 +189,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport {
 
 			#region Player Names
 
-            var snLocal = screenNames.Where(x => x.PokerRoom == PokerRoomEnum.POKER888 && x.Name.ToLower().Trim() == nickname.ToLower().Trim());
+            var snLocal = screenNames.Where(x => x.PokerRoom == PokerRoomEnum.IPoker && x.Name.ToLower().Trim() == nickname.ToLower().Trim());
             var oldNames = new Dictionary<string, string>();
 			foreach (var screenName in snLocal) {
 				if (!string.IsNullOrWhiteSpace(screenName.OldName)) {
@@ -208,20 +204,20 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport {
 			}
 
 			UpdatePlayerName(hands, oldNames);
-			screenNames = screenNames.Where(x => x.PokerRoom == PokerRoomEnum.POKER888).ToList();
+			screenNames = screenNames.Where(x => x.PokerRoom == PokerRoomEnum.IPoker).ToList();
 
 			#endregion
 
 			#region TOURNAMENT DESCRIPTIONS : BUYINS
 
 			if (screenNames.Count == 0){
-				descriptions = descriptions.Where(x => x.PokerRoom == PokerRoomEnum.POKER888).ToList();
+				descriptions = descriptions.Where(x => x.PokerRoom == PokerRoomEnum.IPoker).ToList();
 			} else if (screenNames.Count == 1) {
 				var reservation = screenNames[0].PokerRoomReservation;
-				descriptions = descriptions.Where(x => x.PokerRoom == PokerRoomEnum.POKER888 && x.Reservation == reservation).ToList();
+				descriptions = descriptions.Where(x => x.PokerRoom == PokerRoomEnum.IPoker && x.Reservation == reservation).ToList();
 			} else {
 				var reservations = screenNames.Select(x => x.PokerRoomReservation);
-				descriptions = descriptions.Where(x => x.PokerRoom == PokerRoomEnum.POKER888 && reservations.Contains(x.Reservation)).ToList();
+				descriptions = descriptions.Where(x => x.PokerRoom == PokerRoomEnum.IPoker && reservations.Contains(x.Reservation)).ToList();
 			}
 
 			foreach (var handsInGroup in groupedHands) {

@@ -45,16 +45,16 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 var uID = contr.UserId;
                 // A player stays if the contract auto-prolongs and has at least one auto-prolonged
                 // tournament in a known room.
-                hasProlong = contr.AutoProlongation && contr.Tournaments.Any(x => x.Autoprolongate && x.Description.PokerRoom != PokerRoomEnum.unknown_poker_room);
+                hasProlong = contr.AutoProlongation && contr.Tournaments.Any(x => x.Autoprolongate && x.Description.PokerRoom != PokerRoomEnum.None);
                 // A player also stays if they already have a next-pool contract with a tournament
                 // in a known room.
-                if (!hasProlong) hasProlong = nextPoolContracts.Any(x => x.UserId == uID && x.Tournaments.Any(t => t.Description.PokerRoom != PokerRoomEnum.unknown_poker_room));
+                if (!hasProlong) hasProlong = nextPoolContracts.Any(x => x.UserId == uID && x.Tournaments.Any(t => t.Description.PokerRoom != PokerRoomEnum.None));
                 // Or if the next-pool contract auto-prolongs an unknown-room tournament.
-                if (!hasProlong) hasProlong = nextPoolContracts.Any(x => x.UserId == uID && x.AutoProlongation && x.Tournaments.Any(t => t.Autoprolongate && t.Description.PokerRoom == PokerRoomEnum.unknown_poker_room));
+                if (!hasProlong) hasProlong = nextPoolContracts.Any(x => x.UserId == uID && x.AutoProlongation && x.Tournaments.Any(t => t.Autoprolongate && t.Description.PokerRoom == PokerRoomEnum.None));
                 // A player whose tournaments are all in unknown rooms is kept only while they have
                 // no next-pool contract. A contract with no tournaments also passes All.
                 if (!hasProlong)
-                    hasProlong = contr.Tournaments.All(x => x.Description.PokerRoom == PokerRoomEnum.unknown_poker_room)
+                    hasProlong = contr.Tournaments.All(x => x.Description.PokerRoom == PokerRoomEnum.None)
                         && !nextPoolContracts.Any(x => x.UserId == uID);
                 if (!hasProlong) resExitPool.Add(uID);
             }

@@ -1,5 +1,4 @@
 using AutoMapper;
-using DaldaFen.AldaRex.CRM.Domain.Core.Models;
 using DaldaFen.AldaRex.CRM.Domain.Core.Repositories;
 using DaldaFen.AldaRex.CRM.Domain.Ex.Extensionss;
 using DaldaFen.AldaRex.CRM.Domain.Helpers;
@@ -33,8 +32,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
 
             // Amounts are converted to USD by multiplying by these rates: EUR by the set rate, USD
             // by 1.
-            rates.Add(CurrencyEnum.Eur, (decimal)exchangeRate);
-            rates.Add(CurrencyEnum.Usd, 1.0m);
+            rates.Add(CurrencyEnum.EUR, (decimal)exchangeRate);
+            rates.Add(CurrencyEnum.USD, 1.0m);
 
             return rates;
         }
@@ -116,11 +115,11 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 List<PaymentProperties> paymentProperties = null;
                 // Mode One takes fees from the user's contracts in the next pool, and Individual
                 // from this pool. When there is no next pool, mode One has no fee properties.
-                if (contract.PoolFeeMode == PoolFeeMode.One)
+                if (contract.PoolFeeMode == PoolFeeMode.Prepaid)
                 {
                     paymentProperties = usersCurrentPoolPaymentProperties != null && usersCurrentPoolPaymentProperties.Keys.Contains(contract.UserId) ? usersCurrentPoolPaymentProperties[contract.UserId] : null;
                 }
-                else if (contract.PoolFeeMode == PoolFeeMode.Individual)
+                else if (contract.PoolFeeMode == PoolFeeMode.Postpaid)
                 {
                     paymentProperties = usersContractProperties != null && usersContractProperties.Keys.Contains(contract.UserId) ? usersContractProperties[contract.UserId] : null;
                 }
@@ -175,7 +174,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 correctionRates = GetRates(previousPool ?? pool, true);
                 closedCurrentRates = GetRates(pool, (pool.ClosedResult.LastCalculatedDate.HasValue));
 
-                if (contract.PoolFeeMode == PoolFeeMode.One)
+                if (contract.PoolFeeMode == PoolFeeMode.Prepaid)
                 {
                     if (nextPool != null)
                     {
@@ -186,7 +185,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                     // calculation.
                     previousPoolPaymentProperties = GetUserContractProperties(previousPool.Id, contract.UserId, correctionRates, unitOfWork);
                 }
-                else if (contract.PoolFeeMode == PoolFeeMode.Individual)
+                else if (contract.PoolFeeMode == PoolFeeMode.Postpaid)
                 {
                     paymentProperties = GetUserContractProperties(pool.Id, contract.UserId, currentRates, unitOfWork);
                     currentPoolPaymentProperties = paymentProperties;
@@ -861,7 +860,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 {
                     // The fine applies only when some PokerStars stake still has no audit
                     // verification.
-                    if (dbContract.Tournaments.Any(x => x.Description.PokerRoom == PokerRoomEnum.PokerStars && x.PoolContractDetails.AuditVerStatus == VerificationEnum.None))
+                    if (dbContract.Tournaments.Any(x => x.Description.PokerRoom == PokerRoomEnum.PokerStars && x.PoolContractDetails.AuditVerStatus == VerificationEnum.Low))
                     {
                         SetAuditFine(dbContract);
                     }
@@ -907,7 +906,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
         /// </summary>
         private decimal GetPoolFee(PokerRoomEnum pokerRoom, decimal buyin)
         {
-            if (pokerRoom == PokerRoomEnum.VisionGG)
+            if (pokerRoom == PokerRoomEnum.GGPoker)
             {
                 if (buyin < 20m)
                 {
@@ -933,7 +932,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 return buyin * 0.4m;
             }
             
-            if (pokerRoom == PokerRoomEnum.PokerBROS)
+            if (pokerRoom == PokerRoomEnum.IPoker)
             {
                 if (buyin < 20m)
                 {
@@ -963,7 +962,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 return buyin * 0.4m;
             }
 
-            if (pokerRoom == PokerRoomEnum.WinamaxPoker)
+            if (pokerRoom == PokerRoomEnum.Winamax)
             {
                 if (buyin < 25m)
                 {
@@ -1096,7 +1095,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
             decimal negativeDifference = 0;
             // Under the default rule, the pool's added swing is the positive net result of
             // contracts that lost EV but won money, plus the net-won add-on.
-            if (pool.Settings.ProfitRule == ProfitRuleEnum.Default)
+            if (pool.Settings.ProfitRule == ProfitRuleEnum.OneCFC)
             {
                 // Negative Difference
                 negativeDifference = poolContractsNotExcluded
@@ -1105,7 +1104,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                     .Sum(x => x.Tournaments.Sum(y => y.PoolContractDetails.AllResults.EvDealMoneyNetWonCustom * currentRates[y.Description.BuyinCurrency])) 
                     + pool.Settings.NetWonAddOn;
             }
-            else if (pool.Settings.ProfitRule == ProfitRuleEnum.HsDistribution || pool.Settings.ProfitRule == ProfitRuleEnum.ProStackBuyin || pool.Settings.ProfitRule == ProfitRuleEnum.ProStackSwing)
+            else if (pool.Settings.ProfitRule == ProfitRuleEnum.Winnings || pool.Settings.ProfitRule == ProfitRuleEnum.Buyins || pool.Settings.ProfitRule == ProfitRuleEnum.Jackpot)
             {
                 negativeDifference = pool.Settings.NetWonAddOn;
             }
@@ -1149,7 +1148,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
         }
         private void CalculateStakeDataAfterSummary(PokerPoolContract contract, ContractTournDescription stake, PoolContractResultDetails detail, PoolPeriod pool, Dictionary<CurrencyEnum, decimal> currentRates, bool jackpotForceCalculation)
         {
-            if (pool.Settings.ProfitRule == ProfitRuleEnum.HsDistribution)
+            if (pool.Settings.ProfitRule == ProfitRuleEnum.Winnings)
             {
                 // Under HsDistribution, a stake gets its EV share of the pool's reliable winnings
                 // plus add-on and scam, minus its own buy-ins. For example, EV 200 of a pool's
@@ -1166,7 +1165,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 detail.WinamaxJackpotHsPayOff = null;
                 detail.WinamaxJackpotProfit = null;
             }
-            else if (pool.Settings.ProfitRule == ProfitRuleEnum.ProStackBuyin)
+            else if (pool.Settings.ProfitRule == ProfitRuleEnum.Buyins)
             {
                 var maxBuyin = pool.Result.ReliableResults.Buyin;
                 var totalSwing = pool.Result.ReliableResults.TotalSwing;
@@ -1180,7 +1179,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 detail.WinamaxJackpotHsPayOff = null;
                 detail.WinamaxJackpotProfit = null;
             }
-            else if (pool.Settings.ProfitRule == ProfitRuleEnum.ProStackSwing)
+            else if (pool.Settings.ProfitRule == ProfitRuleEnum.Jackpot)
             {
                 var maxBuyin = pool.Result.ReliableResults.Buyin;
                 var totalSwing = pool.Result.ReliableResults.TotalSwing;
@@ -1195,7 +1194,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 // Jackpot figures are computed when the stake has both jackpot values, or when
                 // jackpots exist elsewhere in the contract and this is a flagged Winamax stake.
                 // Missing values are then treated as 0.
-                if (detail.WinamaxJackpotEvWon != null && detail.WinamaxJackpotNetWon != null || jackpotForceCalculation && stake.Description.PokerRoom == PokerRoomEnum.WinamaxPoker && stake.Description.Flags.HasFlag(TournamentFlagEnum.DaldaFenOrWinamax))
+                if (detail.WinamaxJackpotEvWon != null && detail.WinamaxJackpotNetWon != null || jackpotForceCalculation && stake.Description.PokerRoom == PokerRoomEnum.Winamax && stake.Description.Flags.HasFlag(TournamentFlagEnum.SpinAndGo))
                 {
                     detail.WinamaxJackpotEvWon = detail.WinamaxJackpotEvWon!=null? detail.WinamaxJackpotEvWon.Value : 0;
                     detail.WinamaxJackpotNetWon = detail.WinamaxJackpotNetWon != null ? detail.WinamaxJackpotNetWon.Value : 0;
@@ -1249,7 +1248,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 var multiplier = 0m;
                 var swingShare = contract.StakingInvolvement;
 
-                if (contract.StakingPlan == StakingPlanEnum.Classic)
+                if (contract.StakingPlan == StakingPlanEnum.FixedRev)
                 {
                     // The classic plan uses the school's share as the rate, shown as a whole
                     // percent. For example, 0.25 is shown as "25 %".
@@ -1308,8 +1307,8 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
         private void SetVerificationStatus(ContractTournDescription stake, List<Tournament> tourns, List<AuditDateRange> coverage, DateRange dateRange, int auditCoverage)
         {
             int notCoverageDayCount = 0;
-            var auditStatus = VerificationEnum.None;
-            var hhStatus = VerificationEnum.None;
+            var auditStatus = VerificationEnum.Low;
+            var hhStatus = VerificationEnum.Low;
             //
             // 1. Check audit coverage dates
             //
@@ -1326,11 +1325,11 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 if (coverage.Any(x => dateRange.BeginDate >= x.BeginDate && x.EndDate.AddDays(0) >= dateRange.EndDate)
                     && (tourns.Count == 0 || tourns.All(x => x.AuditHistoryVerification > ImportDataSource.None)))
                 {
-                    auditStatus = VerificationEnum.Full;
+                    auditStatus = VerificationEnum.High;
                 }
                 else if (coverage.Any(x => dateRange.BeginDate >= x.BeginDate && x.EndDate >= dateRange.EndDate.AddDays(auditCoverage)))
                 {
-                    auditStatus = VerificationEnum.Warning;
+                    auditStatus = VerificationEnum.Normal;
                     var auditDateRange = coverage.FirstOrDefault(x => dateRange.BeginDate >= x.BeginDate && x.EndDate >= dateRange.EndDate.AddDays(auditCoverage));
 
                     notCoverageDayCount = (dateRange.EndDate.Date - auditDateRange.EndDate.Date).Days + 1;
@@ -1369,7 +1368,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
             // coverage.
             if (tourns.Any(x => x.AuditHistoryVerification == ImportDataSource.None))
             {
-                auditStatus = VerificationEnum.None;
+                auditStatus = VerificationEnum.Low;
             }
             if (tourns.Count == 0)
             {
@@ -1397,8 +1396,8 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
             }
 
             Dictionary<CurrencyEnum, decimal> rates = new Dictionary<CurrencyEnum, decimal>();
-            rates.Add(CurrencyEnum.Usd, 1.0m);
-            rates.Add(CurrencyEnum.Eur, (decimal)contract.Pool.Settings.ExchangeRateEURUSD);
+            rates.Add(CurrencyEnum.USD, 1.0m);
+            rates.Add(CurrencyEnum.EUR, (decimal)contract.Pool.Settings.ExchangeRateEURUSD);
 
             var maxStake = contract.Tournaments
                 .Where(x => x.Description.PokerRoom == PokerRoomEnum.PokerStars)
@@ -1456,8 +1455,8 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
         private DateTime GetPoolPeriodBeginDate(PoolPeriod pool, PokerRoomEnum pokerRoom)
         {
             if (pokerRoom == PokerRoomEnum.PokerStars 
-                || pokerRoom == PokerRoomEnum.VisionGG 
-                || pokerRoom == PokerRoomEnum.PokerBROS)
+                || pokerRoom == PokerRoomEnum.GGPoker 
+                || pokerRoom == PokerRoomEnum.IPoker)
             {
                 return pool.PokerStarsBeginDate;
             }
@@ -1465,7 +1464,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
             {
                 return pool.PartyPokerBeginDate;
             }
-            else if (pokerRoom == PokerRoomEnum.WinamaxPoker)
+            else if (pokerRoom == PokerRoomEnum.Winamax)
             {
                 return pool.WinamaxBeginDate;
             }
@@ -1478,8 +1477,8 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
         private DateTime GetPoolPeriodEndDate(PoolPeriod pool, PokerRoomEnum pokerRoom)
         {
             if (pokerRoom == PokerRoomEnum.PokerStars 
-                || pokerRoom == PokerRoomEnum.VisionGG 
-                || pokerRoom == PokerRoomEnum.PokerBROS)
+                || pokerRoom == PokerRoomEnum.GGPoker 
+                || pokerRoom == PokerRoomEnum.IPoker)
             {
                 return pool.PokerStarsEndDate;
             }
@@ -1487,7 +1486,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
             {
                 return pool.PartyPokerEndDate;
             }
-            else if (pokerRoom == PokerRoomEnum.WinamaxPoker)
+            else if (pokerRoom == PokerRoomEnum.Winamax)
             {
                 return pool.WinamaxEndDate;
             }
@@ -1576,11 +1575,11 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 // Buy-ins are compared in USD, but the stored max stake keeps the original
                 // currency. When buy-ins tie, the sort by room descending decides which stake's
                 // room and currency are used.
-                maxStake = stakes.OrderByDescending(x => x.Description.PokerRoom).MaxBy(x => x.Description.BuyinTotalValue * (x.Description.BuyinCurrency == CurrencyEnum.Eur ? rates[CurrencyEnum.Eur] : 1.0m));
+                maxStake = stakes.OrderByDescending(x => x.Description.PokerRoom).MaxBy(x => x.Description.BuyinTotalValue * (x.Description.BuyinCurrency == CurrencyEnum.EUR ? rates[CurrencyEnum.EUR] : 1.0m));
             }
             if (customMultStakes.Count > 0)
             {
-                maxCustomMultStake = customMultStakes.OrderByDescending(x => x.Description.PokerRoom).MaxBy(x => x.Description.BuyinTotalValue * (x.Description.BuyinCurrency == CurrencyEnum.Eur ? rates[CurrencyEnum.Eur] : 1.0m));
+                maxCustomMultStake = customMultStakes.OrderByDescending(x => x.Description.PokerRoom).MaxBy(x => x.Description.BuyinTotalValue * (x.Description.BuyinCurrency == CurrencyEnum.EUR ? rates[CurrencyEnum.EUR] : 1.0m));
             }
 
             var result = new PaymentProperties()
@@ -1670,7 +1669,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
         {
             var pool = contract.Pool;
 
-            var tournaments = contract.Tournaments.Where(x => x.Description.PokerRoom == PokerRoomEnum.PokerStars && x.PoolContractDetails.AuditVerStatus == VerificationEnum.None);
+            var tournaments = contract.Tournaments.Where(x => x.Description.PokerRoom == PokerRoomEnum.PokerStars && x.PoolContractDetails.AuditVerStatus == VerificationEnum.Low);
             // The trailing underscore makes a screen name match only as a whole prefix in the file
             // names. Without it, a name that is a prefix of another name would also match.
             var withoutScreenNameNames = tournaments.Select(x => x.ScreenName.Name + "_").Distinct();

@@ -70,7 +70,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 throw new Exception("Found multiple tournament descriptions: hh + room + res.");
             else if (pokerRoom == PokerRoomEnum.GGPoker)
             {
-                temp_com = temp.Where(x => x.Reservation == PokerRoomReservationEnum.NotSpecified).ToList();
+                temp_com = temp.Where(x => x.Reservation == PokerRoomReservationEnum.COM).ToList();
                 if (temp_com.Count == 1)
                     return temp_com.First();
                 else if (temp_com.Count > 1)
@@ -99,7 +99,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
 
             if (des.PokerLimit == hh.GameDescription.GameType.ToDomainLimit() && des.PokerGame == hh.GameDescription.GameType.ToDomainGame())
                 if (des.TableSize == hh.GameDescription.SeatType.MaxPlayers)
-                    if (des.Flags == (hh.GameDescription.SeatType.MaxPlayers == 3 ? PokerFlags.ThreeMax : PokerFlags.Regular))
+                    if (des.Flags == (hh.GameDescription.SeatType.MaxPlayers == 3 ? TournamentFlagEnum.SpinAndGo : TournamentFlagEnum.None))
                         if (des.Type == hh.GameDescription.PokerFormat.ToDomain())
                             if (des.BuyinCurrency == hh.GameDescription.Buyin.Currency.ToDomain())
                                 if (des.BuyinRake(hh.TournamentId.Value).Equals(hh.GameDescription.Buyin.Rake))

@@ -15,7 +15,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
     {
         #region domain entities
 
-        public static decimal BuyinRake(this TournamentDescription desc, long number)
+        public static decimal BuyinRake(this TournamentDescription desc, long number = long.MaxValue)
         {
             // Picks the tier with the highest FirstTournNumber not above number. Tiers at 0 and
             // 1000 give the 1000 tier for tournament 1500 and the 0 tier for 999.
@@ -26,7 +26,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
             return step == null ? 0.0m : step.BuyinRake;
         }
 
-        public static decimal BuyinPrizePool(this TournamentDescription desc, long number)
+        public static decimal BuyinPrizePool(this TournamentDescription desc, long number = long.MaxValue)
         {
             // Prize pool is whatever part of the total buy-in the rake does not take. A total of
             // 10 with rake 0.8 leaves 9.2.
@@ -88,7 +88,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
             {
                 // Only for GGPoker, a description with no reservation set serves as the default
                 // when none matches the exact reservation.
-                temp_com = temp.Where(x => x.Reservation == PokerRoomReservationEnum.NotSpecified).ToList();
+                temp_com = temp.Where(x => x.Reservation == PokerRoomReservationEnum.COM).ToList();
                 if (temp_com.Count == 1)
                     return temp_com.First();
                 else if (temp_com.Count > 1)
@@ -125,7 +125,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 throw new Exception("Found multiple tournament descriptions: hh + room + res.");
             else if (pokerRoom == PokerRoomEnum.GGPoker)
             {
-                temp_com = temp.Where(x => x.Reservation == PokerRoomReservationEnum.NotSpecified).ToList();
+                temp_com = temp.Where(x => x.Reservation == PokerRoomReservationEnum.COM).ToList();
                 if (temp_com.Count == 1)
                     return temp_com.First();
                 else if (temp_com.Count > 1)
@@ -141,9 +141,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
 
         private static bool TournamentHasDescription(this TournamentDescription des, Tournament trn)
         {
-            // For Unibet descriptions the starting stack is not compared. For every other room it
+            // For GGPoker descriptions the starting stack is not compared. For every other room it
             // must match exactly.
-            if (!(des.PokerRoom == PokerRoomEnum.Unibet || trn.StartingStackSize == des.StartingStackSize))
+            if (!(des.PokerRoom == PokerRoomEnum.GGPoker || trn.StartingStackSize == des.StartingStackSize))
                 return false;
 
             return des.PokerLimit.Equals(trn.PokerLimit)
@@ -167,7 +167,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
 
             if (des.PokerLimit == hh.GameDescription.GameType.ToDomainLimit() && des.PokerGame == hh.GameDescription.GameType.ToDomainGame())
                 if (des.TableSize == hh.GameDescription.SeatType.MaxPlayers)
-                    if (des.Flags == (hh.GameDescription.SeatType.MaxPlayers == 3 ? PokerFlags.ThreeMax : PokerFlags.Regular))
+                    if (des.Flags == (hh.GameDescription.SeatType.MaxPlayers == 3 ? TournamentFlagEnum.SpinAndGo : TournamentFlagEnum.None))
                         if (des.Type == hh.GameDescription.PokerFormat.ToDomain())
                             if (des.BuyinCurrency == hh.GameDescription.Buyin.Currency.ToDomain())
                                 if (des.BuyinRake(hh.TournamentId.Value).Equals(hh.GameDescription.Buyin.Rake))

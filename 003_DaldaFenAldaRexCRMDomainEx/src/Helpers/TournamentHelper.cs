@@ -1,5 +1,4 @@
 using DaldaFen.AldaRex.CRM.Domain.Ex.PokerMath;
-using DaldaFen.AldaRex.DLL.HandHistories;
 using MoreLinq;
 using System;
 using System.Linq;
@@ -78,7 +77,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
 
             // HH Verification.
 
-            tourn.Summary.HHCalcVerification = VerificationEnum.FullCorrectness;
+            tourn.Summary.HHCalcVerification = VerificationEnum.High;
 
             // Mode 1: the player's chip net equals minus the starting stack, meaning every chip
             // was lost. Figures are copied as computed into both summaries.
@@ -97,7 +96,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 tourn.Summary.ReliableCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
                 // Hand-history verification below FullCorrectness is reported as
                 // CompleteVerification, otherwise as FullCorrectness.
-                tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < VerificationEnum.FullCorrectness ? VerificationEnum.CompleteVerification : VerificationEnum.FullCorrectness;
+                tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < ImportDataSource.PokerRoom ? VerificationEnum.Normal : VerificationEnum.High;
             }
             else if (tourn.Summary.ChipNetWon != null && tourn.Summary.ChipNetWon == tourn.StartingStackSize * (tourn.TableSize - 1))
             {
@@ -143,9 +142,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                     tourn.Summary.ReliableCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
                 }
 
-                tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < VerificationEnum.FullCorrectness ? VerificationEnum.CompleteVerification : VerificationEnum.FullCorrectness;
+                tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < ImportDataSource.PokerRoom ? VerificationEnum.Normal : VerificationEnum.High;
             }
-            else if (tourn.IPokerSplit == IPokerSplit.FirstType || tourn.IPokerSplit == IPokerSplit.SecondType)
+            else if (tourn.IPokerSplit == IPokerSplit.Yes || tourn.IPokerSplit == IPokerSplit.Maybe)
             {
                 // Mode 10 applies to either split type and keeps all computed figures;
                 // UpdateMultiplier skips Pokernews tournaments of these types once a multiplier
@@ -161,7 +160,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 tourn.Summary.ReliableCalcSummary.HyperEV = tourn.Summary.HyperEvWon;
                 tourn.Summary.AllCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
                 tourn.Summary.ReliableCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
-                tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < VerificationEnum.FullCorrectness ? VerificationEnum.CompleteVerification : VerificationEnum.FullCorrectness;
+                tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < ImportDataSource.PokerRoom ? VerificationEnum.Normal : VerificationEnum.High;
             }
             else
             {
@@ -173,7 +172,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 // verification becomes Unknown.
                 if (tourn.Summary.Hands < 2)
                 {
-                    if (tourn.AuditHistoryVerification >= VerificationEnum.FullCorrectness)
+                    if (tourn.AuditHistoryVerification >= ImportDataSource.PokerRoom)
                     {
                         tourn.Summary.AlgorithmMode = 4;
                         tourn.Summary.AllCalcSummary.EvChips = 0.0M;
@@ -207,9 +206,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                         tourn.Summary.ReliableCalcSummary.NetWon = jackVerification ? (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue) : 0.0M;
                     }
 
-                    tourn.Summary.HHCalcVerification = VerificationEnum.Unknown;
+                    tourn.Summary.HHCalcVerification = VerificationEnum.Low;
                 }
-                else if (tourn.AuditHistoryVerification >= VerificationEnum.FullCorrectness)
+                else if (tourn.AuditHistoryVerification >= ImportDataSource.PokerRoom)
                 {
                     tourn.Summary.AlgorithmMode = 6;
                     tourn.Summary.AllCalcSummary.EvChips = tourn.Summary.ChipEvWon;
@@ -222,9 +221,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                     tourn.Summary.ReliableCalcSummary.HyperEV = tourn.Summary.HyperEvWon;
                     tourn.Summary.AllCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
                     tourn.Summary.ReliableCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
-                    tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < VerificationEnum.FullCorrectness ? VerificationEnum.CompleteVerification : VerificationEnum.FullCorrectness;
+                    tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < ImportDataSource.PokerRoom ? VerificationEnum.Normal : VerificationEnum.High;
                 }
-                else if (tourn.HandHistoryVerification >= VerificationEnum.FullCorrectness)
+                else if (tourn.HandHistoryVerification >= ImportDataSource.PokerRoom)
                 {
                     // Mode 7 leaves HHCalcVerification at FullCorrectness as set above.
                     tourn.Summary.AlgorithmMode = 7;
@@ -274,7 +273,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                         tourn.Summary.ReliableCalcSummary.NetWon = 0.0M;
                     }
 
-                    tourn.Summary.HHCalcVerification = VerificationEnum.CompleteVerification;
+                    tourn.Summary.HHCalcVerification = VerificationEnum.Normal;
                 }
             }
 
@@ -293,14 +292,14 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
             bool canThrow = false)
         {
             // A multiplier that is already set for these rooms is never overwritten.
-            if (pokerRoom == PokerRoomEnum.GgPoker && tourn.Multiplier != null)
+            if (pokerRoom == PokerRoomEnum.GGPoker && tourn.Multiplier != null)
                 return;
 
             if (pokerRoom == PokerRoomEnum.Winamax && tourn.Multiplier != null)
                 return;
 
-            if (pokerRoom == PokerRoomEnum.Pokernews
-                 && (tourn.IPokerSplit == IPokerSplit.FirstType || tourn.IPokerSplit == IPokerSplit.SecondType)
+            if (pokerRoom == PokerRoomEnum.IPoker
+                 && (tourn.IPokerSplit == IPokerSplit.Yes || tourn.IPokerSplit == IPokerSplit.Maybe)
                  && tourn.Multiplier != null)
                 return;
 

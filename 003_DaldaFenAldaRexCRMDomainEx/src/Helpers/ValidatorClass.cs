@@ -11,9 +11,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
         {
             switch (t.Flags)
             {
-                case TournamentFlagEnum.SIT_n_GO:
+                case TournamentFlagEnum.SpinAndGo:
                     return new SpinAndGoValidator();
-                case TournamentFlagEnum.HEADS_UP:
+                case TournamentFlagEnum.HeadsUp:
                     return new HeadsUpValidator();
                 default:
                     // Any flag other than the two handled kinds throws, so callers must filter

@@ -104,44 +104,44 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.IPoker
                                         // starting stack of zero throws.
                                         result.MoneyNetWon = tournMoneyNetWon * 2 * heroStackSizeRatio;
                                         result.Multiplier = multiplierItem.Multiplier();
-                                        result.IPokerSplit = IPokerSplit.SelfSplit;
+                                        result.IPokerSplit = IPokerSplit.Yes;
                                         result.IsComplete = true;
                                     }
                                     else
                                     {
                                         // A single split item matched but another payout fits too,
                                         // so this is flagged without changing the amounts.
-                                        result.IPokerSplit = IPokerSplit.RealyOrPossible;
+                                        result.IPokerSplit = IPokerSplit.Maybe;
                                     }
                                 }
                                 else
                                 {
-                                    result.IPokerSplit = IPokerSplit.None;
+                                    result.IPokerSplit = IPokerSplit.No;
                                 }
                             }
                             else
                             {
-                                result.IPokerSplit = IPokerSplit.None;
+                                result.IPokerSplit = IPokerSplit.No;
                             }
                         }
                         else
                         {
-                            result.IPokerSplit = IPokerSplit.None;
+                            result.IPokerSplit = IPokerSplit.No;
                         }
                     }
                     else
                     {
-                        result.IPokerSplit = IPokerSplit.None;
+                        result.IPokerSplit = IPokerSplit.No;
                     }
                 }
                 else
                 {
-                    result.IPokerSplit = IPokerSplit.None;
+                    result.IPokerSplit = IPokerSplit.No;
                 }
             }
             else
             {
-                result.IPokerSplit = IPokerSplit.None;
+                result.IPokerSplit = IPokerSplit.No;
             }
 
             return result;
@@ -217,42 +217,42 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.IPoker
                                         var heroStackSizeRatio = ((hand.Hero.StartingStack + heroHandActions.Sum(x => x.Amount)) / hand.Players.Sum(x => x.StartingStack));
                                         result.MoneyNetWon = tournMoneyNetWon * 2 * heroStackSizeRatio;
                                         result.Multiplier = multiplierItem.Multiplier();
-                                        result.IPokerSplit = IPokerSplit.SelfSplit;
+                                        result.IPokerSplit = IPokerSplit.Yes;
                                         result.IsComplete = true;
                                     }
                                     else
                                     {
-                                        result.IPokerSplit = IPokerSplit.RealyOrPossible;
+                                        result.IPokerSplit = IPokerSplit.Maybe;
                                     }
                                 }
                                 else
                                 {
-                                    result.IPokerSplit = IPokerSplit.None;
+                                    result.IPokerSplit = IPokerSplit.No;
                                 }
                             }
                             else
                             {
-                                result.IPokerSplit = IPokerSplit.None;
+                                result.IPokerSplit = IPokerSplit.No;
                             }
                         }
                         else
                         {
-                            result.IPokerSplit = IPokerSplit.None;
+                            result.IPokerSplit = IPokerSplit.No;
                         }
                     }
                     else
                     {
-                        result.IPokerSplit = IPokerSplit.None;
+                        result.IPokerSplit = IPokerSplit.No;
                     }
                 }
                 else
                 {
-                    result.IPokerSplit = IPokerSplit.None;
+                    result.IPokerSplit = IPokerSplit.No;
                 }
             }
             else
             {
-                result.IPokerSplit = IPokerSplit.None;
+                result.IPokerSplit = IPokerSplit.No;
             }
 
             return result;

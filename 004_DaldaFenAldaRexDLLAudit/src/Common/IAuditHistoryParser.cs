@@ -20,7 +20,9 @@ namespace DaldaFen.AldaRex.DLL.Audit.Common
 
         DE,
 
-        FR
+        FR,
+
+        None
     }
 
     /// <summary>
@@ -36,7 +38,9 @@ namespace DaldaFen.AldaRex.DLL.Audit.Common
 
         PartyPoker,
 
-        Winamax
+        Winamax,
+
+        GGPokerOk
     }
 
     /// <summary>

@@ -94,7 +94,7 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
 
         private static void CreateGameTypeSubline()
         {
-            if (_hand.GameDescription.GameType == GameType.NoLimitHoldem)
+            if (_hand.GameDescription.GameType == HandHistories.Objects.GameDescription.GameType.NoLimitHoldem)
             {
                 HandHistory = HandHistory + "NL Texas Hold'em ";
             }

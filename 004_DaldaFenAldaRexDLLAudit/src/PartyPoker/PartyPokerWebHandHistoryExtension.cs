@@ -498,9 +498,8 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
 
         private static DateTime ConvertDateOfHand(PartyPokerWebHandHistory hand)
         {
-            // Time.Start is in Unix epoch milliseconds. The result goes through UtcToEasternTime,
-            // even though it is stored in DateOfHandUtc.
-            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(hand.Time.Start).UtcToEasternTime();
+            // Time.Start is in Unix epoch milliseconds; the text shows it in Eastern time.
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(hand.Time.Start);
         }
 
         private static BoardCards ConvertComumnityCards(Events[] roundEvents)
@@ -580,12 +579,12 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
             return pokerFormat;
         }
 
-        private static GameType ConvertGameType(Game game)
+        private static HandHistories.Objects.GameDescription.GameType ConvertGameType(Game game)
         {
             // Only no-limit Texas Hold'em is accepted, and any other game stops the conversion.
             if (game.Type.Equals("TEXAS_HOLDEM") && game.Limit.Equals("NO_LIMIT"))
             {
-                return GameType.NoLimitHoldem;
+                return HandHistories.Objects.GameDescription.GameType.NoLimitHoldem;
             }
 
             throw new NotImplementedException($"ConvertGameType: unexpected game type - {game.Limit} {game.Type}");

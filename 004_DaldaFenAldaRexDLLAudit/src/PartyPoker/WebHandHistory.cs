@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using HandHistories.Objects.Players;
-using HandHistories.Parser.Utils;
 using HandHistories.Objects.Actions;
 using HandHistories.Objects.Hand;
 using HandHistories.Objects.Cards;

@@ -29,8 +29,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
         public static bool IsSpinAndGo(HandHistory hand)
         {
             return hand.GameDescription.SeatType.MaxPlayers == 3
-                && hand.GameDescription.GameType == GameType.Tournament
-                && hand.GameDescription.PokerFormat == PokerFormat.FreezeOut
+                && hand.GameDescription.GameType == GameType.NoLimitHoldem
+                && hand.GameDescription.PokerFormat == PokerFormat.SitAndGo
                 && IsSpinAndGoBuyin(hand);
         }
 
@@ -59,8 +59,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
         public static bool IsHeadsUp(HandHistory hand)
         {
             return hand.GameDescription.SeatType.MaxPlayers == 2
-                   && hand.GameDescription.GameType == GameType.Tournament
-                   && hand.GameDescription.PokerFormat == PokerFormat.FreezeOut
+                   && hand.GameDescription.GameType == GameType.NoLimitHoldem
+                   && hand.GameDescription.PokerFormat == PokerFormat.SitAndGo
                    && (IsHeadsUpTurboBuyin(hand) || IsHeadsUpHyperTurboBuyin(hand) || IsHeadsUpRegularBuyin(hand));
         }
 

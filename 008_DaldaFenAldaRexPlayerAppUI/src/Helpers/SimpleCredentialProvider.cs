@@ -1,6 +1,3 @@
-using DaldaFen.AldaRex.DLL.Tools.Security;
-using DaldaFen.AldaRex.DLL.Tools.Services;
-using DaldaFen.AldaRex.WebAPI.Client.Interface;
 
 namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
 {

@@ -1,5 +1,4 @@
 using HandHistories.Objects.GameDescription;
-using HandHistories.Parser.Parsers.Base;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

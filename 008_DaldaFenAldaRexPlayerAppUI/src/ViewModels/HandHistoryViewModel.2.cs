@@ -1,4 +1,3 @@
-using Quartz;
 using HandHistories.Objects.Cards;
 using System.Collections.Generic;
 using System;
@@ -14,7 +13,6 @@ using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.DTOs;
 using DaldaFen.AldaRex.DLL.Tools;
 using DaldaFen.AldaRex.PlayerApp.UI.Business;
-using DaldaFen.AldaRex.PlayerApp.UI.Views.Controls;
 using DaldaFen.AldaRex.WebAPI.Client;
 using DaldaFen.AldaRex.WebAPI.Models;
 using Newtonsoft.Json;
@@ -354,7 +352,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
         }
 
         /// <summary>
-        /// Returns true if any loaded tournament comes from SiteName.GGClub, and false when none
+        /// Returns true if any loaded tournament comes from SiteName.GGPoker, and false when none
         /// are loaded.
         /// </summary>
         bool IsGGPokerok() {
@@ -362,7 +360,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
             if (x == null)
                 return false;
             else
-                return x.ToList().Any(xx => xx.PokerRoom == SiteName.GGClub);
+                return x.ToList().Any(xx => xx.PokerRoom == SiteName.GGPoker);
         }
         
         void UpdatePartyPokerMirrorUrl() {

@@ -10,21 +10,14 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
     using System.IO;
     using System.Data;
 
-    using Aspects;
-    using Messages;
     using SessionViewModels;
 
     using DevExpress.Mvvm;
     using DevExpress.Mvvm.DataAnnotations;
     using DevExpress.Mvvm.POCO;
-    using DevExpress.Xpf.Grid.Printing;
-    using DevExpress.XtraPrinting;
-    using DevExpress.Xpf.Printing;
 
-    using Compression;
     using DLL.HSMath;
 
-    using HandHistories.Parser.Parsers.Factory;
     using HandHistories.Objects.Tournament;
     using HandHistories.Objects.Hand;
 

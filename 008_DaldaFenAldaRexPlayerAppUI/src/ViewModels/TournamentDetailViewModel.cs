@@ -1,7 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
-using DevExpress.Utils.Extensions;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.Ex;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
@@ -9,7 +8,6 @@ using DaldaFen.AldaRex.CRM.Domain.Ex.Helpers;
 using DaldaFen.AldaRex.CRM.Domain.Ex.IPoker;
 using DaldaFen.AldaRex.DLL.Tools.HandHistoryEx;
 using DaldaFen.AldaRex.WebAPI.Client;
-using DaldaFen.AldaRex.WebAPI.Models.Tview;
 using HandHistories.Objects.Cards;
 using HandHistories.Objects.Hand;
 using HandHistories.Objects.Players;
@@ -259,7 +257,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 			}
 			decimal moneyWon = foundWin?.Amount ?? 0.0M;
 
-			if (PokerRoom == HandHistories.Objects.GameDescription.SiteName.GGNetwork)
+			if (PokerRoom == HandHistories.Objects.GameDescription.SiteName.GGPoker)
 			{
 				Multiplier = lastHand.Extras.GGPokerMultiplier;
 			}
@@ -331,7 +329,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 					MoneyNetWon = (player.Winnings?.Amount ?? 0.0M) - ts.Buyin.TotalBuyin();
 				}
 				if (Multiplier == null ||
-					(PokerRoom != HandHistories.Objects.GameDescription.SiteName.GGNetwork &&
+					(PokerRoom != HandHistories.Objects.GameDescription.SiteName.GGPoker &&
 					PokerRoom != HandHistories.Objects.GameDescription.SiteName.IPoker &&
 					PokerRoom != HandHistories.Objects.GameDescription.SiteName.Winamax))
 				{

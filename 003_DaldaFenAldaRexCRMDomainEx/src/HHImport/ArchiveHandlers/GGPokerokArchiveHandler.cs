@@ -39,7 +39,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers
 
             // Summary mode only changes how lines are merged: empty lines are dropped and no
             // separator is added.
-            var mode = hh ? ArchiveContentMode.Full : ArchiveContentMode.TournSummary;
+            var mode = hh ? ArchiveContentMode.HandHistory : ArchiveContentMode.TournSummary;
 
             // A null filter extracts every entry, so summary mode reads the same files as
             // hand-history mode.

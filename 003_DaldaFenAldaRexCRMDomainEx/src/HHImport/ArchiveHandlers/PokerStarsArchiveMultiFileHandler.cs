@@ -45,11 +45,11 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers
             if (password == null)
                 password = GetPasswordFromArchiveName(new FileInfo(filePath).Name);
 
-            var mode = hh ? ArchiveContentMode.Full : ArchiveContentMode.TournSummary;
+            var mode = hh ? ArchiveContentMode.HandHistory : ArchiveContentMode.TournSummary;
 
             // The filter decides which kind of file goes into the merge; summaries are merged with
             // empty lines dropped.
-            var regex = mode == ArchiveContentMode.Full ? hhFile : tsFile;
+            var regex = mode == ArchiveContentMode.HandHistory ? hhFile : tsFile;
 
             var content = ArchiveHelper.UnzipArchiveIntoMemory(filePath, password, regex);
 

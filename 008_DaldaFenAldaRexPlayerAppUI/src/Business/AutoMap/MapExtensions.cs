@@ -1,9 +1,7 @@
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels;
 using AutoMapper;
-using DaldaFen.AldaRex.PlayerApp.UI.Business.AutoConfigurator;
 using Microsoft.Win32;
-using DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Settings.UpgradeOptions;
 using DaldaFen.AldaRex.DLL.Audit;
 
 namespace DaldaFen.AldaRex.PlayerApp.UI.Business.AutoMap

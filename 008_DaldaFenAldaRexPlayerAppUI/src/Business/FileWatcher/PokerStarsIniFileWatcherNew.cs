@@ -5,7 +5,6 @@ using System.Threading;
 using NLog;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.Analytics.Jobs;
 using System.Windows;
-using DaldaFen.AldaRex.PlayerApp.UI.Business.Data.Poker;
 
 namespace DaldaFen.AldaRex.PlayerApp.UI.Business.FileWatcher
 {

@@ -5,7 +5,6 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
     using DevExpress.Mvvm.DataAnnotations;
     using DevExpress.Mvvm.POCO;
     using HandHistories.Objects.GameDescription;
-    using HSEnums = DaldaFen.AldaRex.CRM.Domain.Enums;
 
     public class BuyinFilter : Filter
     {

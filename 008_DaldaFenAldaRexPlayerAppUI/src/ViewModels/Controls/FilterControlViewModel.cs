@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using DaldaFen.AldaRex.PlayerApp.Core.WinLogger;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.PlayerApp.UI.Business;
 using HandHistories.Objects.GameDescription;
 using MoreLinq;
-using DaldaFen.AldaRex.PlayerApp.UI.Views.Controls;
-using DaldaFen.AldaRex.PlayerApp.Core;
 
 namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
 {

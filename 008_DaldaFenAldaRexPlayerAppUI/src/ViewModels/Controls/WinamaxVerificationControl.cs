@@ -4,12 +4,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
     using DevExpress.Mvvm.DataAnnotations;
     using DevExpress.Mvvm.POCO;
     using DevExpress.Xpf.Core;
-    using DaldaFen.AldaRex.Audit.Client;
-    using DaldaFen.AldaRex.ClientSidePersonalization.ViewModels;
-    using DaldaFen.AldaRex.CRM.Domain.Enums;
     using DaldaFen.AldaRex.PlayerApp;
-    using DaldaFen.AldaRex.PlayerApp.ViewModels;
-    using DaldaFen.AldaRex.PlayerApp.VMM.Server.Messages.Messages;
     using DaldaFen.AldaRex.Tools.Locale;
     using System;
     using System.Collections.Generic;

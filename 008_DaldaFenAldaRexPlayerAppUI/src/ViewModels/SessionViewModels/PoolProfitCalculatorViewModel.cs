@@ -229,7 +229,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                         // Each tournament is converted into the display currency on its own,
                         // because the list can mix dollar and euro buy-ins.
                         if (UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.USD) crr = (1 / EurRate);
-                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EUR) crr = EurRate;
+                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EURO) crr = EurRate;
                         return value * crr;
 
                     });
@@ -238,7 +238,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                         var value = x.Summary.ReliableCalcSummary.PoolEV ?? 0.0M;
                         decimal crr = 1M;
                         if (UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.USD) crr = (1 / EurRate);
-                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EUR) crr = EurRate;
+                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EURO) crr = EurRate;
                         return value * crr;
                     });
                 }
@@ -249,7 +249,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                         var value = x.Summary.ReliableCalcSummary.NetWon ?? 0.0M;
                         decimal crr = 1M;
                         if (UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.USD) crr = (1 / EurRate);
-                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EUR) crr = EurRate;
+                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EURO) crr = EurRate;
                         return value * crr;
 
                     });
@@ -258,13 +258,13 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                         var value = x.Summary.ReliableCalcSummary.HyperEV ?? 0.0M;
                         decimal crr = 1M;
                         if (UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.USD) crr = (1 / EurRate);
-                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EUR) crr = EurRate;
+                        if (!UseEuroCurrency && x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EURO) crr = EurRate;
                         return value * crr;
                     });
                 }
 
                 // Buy-ins always end up in dollars, whatever the display currency.
-                BuyinsUSD = _tourns.Sum(x => x.Buyin.TotalBuyin() * (x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EUR ? EurRate : 1.0M));
+                BuyinsUSD = _tourns.Sum(x => x.Buyin.TotalBuyin() * (x.Buyin.Currency == HandHistories.Objects.GameDescription.Currency.EURO ? EurRate : 1.0M));
                 // NetWon is in the display currency here, so it only needs converting when euro is
                 // displayed.
                 NetWonUsd = NetWon * (UseEuroCurrency ? EurRate : 1M);

@@ -5,7 +5,6 @@ using System.Windows.Markup;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
-using DaldaFen.AldaRex.PlayerApp.UI.Properties;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels.MainMenu;
 using System.Diagnostics;
 

@@ -1,0 +1,254 @@
+// Stands in for the product's web API: the /ht/ and /banners/ routes HsApiClient calls, answered by the project's own code.
+using AutoMapper;
+using DaldaFen.AldaRex.CRM.Domain;
+using DaldaFen.AldaRex.CRM.Domain.Core;
+using DaldaFen.AldaRex.CRM.Domain.Core.Repositories;
+using DaldaFen.AldaRex.CRM.Domain.DTOs;
+using DaldaFen.AldaRex.CRM.Domain.Ex;
+using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
+using DaldaFen.AldaRex.CRM.Domain.Ex.Security;
+using DaldaFen.AldaRex.CRM.Domain.Persistence;
+using DaldaFen.AldaRex.WebAPI.Models.Banners;
+using DaldaFen.AldaRex.WebAPI.Models.HyperTracker;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json;
+using SqlServerOnSqlite;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace WebApi
+{
+    public static class WebApiServer
+    {
+        private static readonly ConcurrentDictionary<string, UserDTO> _tokens = new ConcurrentDictionary<string, UserDTO>();
+        private static IMapper Mapper => ServiceMapperProfile9.Mapper;
+
+        public static void Main(string[] args) => Build(args).Run();
+
+        /// <summary>Starts the server (e.g. "--urls", "http://127.0.0.1:0"); the bound address is in Urls.</summary>
+        public static WebApplication Start(params string[] args)
+        {
+            WebApplication app = Build(args);
+            app.Start();
+            return app;
+        }
+
+        public static WebApplication Build(string[] args)
+        {
+            WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
+            WebApplication app = builder.Build();
+            IConfiguration config = app.Configuration;
+            UseDatabase(config.GetConnectionString("AldaRexDBConnection"));
+
+            app.MapPost("/ht/Login", async Task<IResult> (HttpRequest r) =>
+            {
+                LoginModel login = await Body<LoginModel>(r);
+                if (login?.Username != config["ApiUser:Username"] || login?.Password != config["ApiUser:Password"])
+                    return Results.BadRequest("Wrong user name or password.");
+                return Db(uow =>
+                {
+                    WebUser webUser = uow.WebUsers.FirstOrDefault(x => x.Username == login.Username && x.CrmUserId != null);
+                    if (webUser == null)
+                        return Results.BadRequest("User " + login.Username + " has no CRM player.");
+                    string token = Guid.NewGuid().ToString("N");
+                    _tokens[token] = new UserDTO { UserWebID = webUser.Id, UserCrmID = webUser.CrmUserId.Value, Token = token };
+                    return Json(new UserDTO { UserWebID = webUser.Id, UserCrmID = webUser.CrmUserId.Value, Token = EncryptionHelper.Encrypt(token, null) });
+                });
+            });
+
+            RouteGroupBuilder ht = app.MapGroup("/ht");
+            ht.AddEndpointFilter(async (context, next) =>
+            {
+                string auth = context.HttpContext.Request.Headers.Authorization.ToString();
+                if (!auth.StartsWith("Bearer ") || !_tokens.ContainsKey(auth.Substring(7)))
+                    return Results.Unauthorized();
+                return await next(context);
+            });
+
+            ht.MapGet("/GetPlayer", (int userCrmID) => Db(uow => Json(new PlayerDTO
+            {
+                ScreenNames = uow.ScreenNames.GetPlayerScreenNames(userCrmID, true).Select(x => Mapper.Map<ScreenNameDTO>(x)).ToList()
+            })));
+            ht.MapGet("/GetWebUser", (int userWebID) => Db(uow =>
+            {
+                WebUser webUser = uow.WebUsers.GetCrmUser(userWebID);
+                return Json(new WebUserDTO { Username = webUser.Username, Email = webUser.Email });
+            }));
+            ht.MapGet("/GetPoolPeriod", (int targetPoolIndex) => Db(uow => Json(Mapper.Map<PoolPeriodDTO>(PoolByIndex(uow, targetPoolIndex)))));
+            // PoolID 0 or less is taken as a pool index, as the player app passes GetPlayerPoolContracts(0) for the current pool.
+            ht.MapGet("/GetPlayerPoolContracts", (int userCrmID, int poolID) => Db(uow =>
+            {
+                int poolId = poolID > 0 ? poolID : PoolByIndex(uow, poolID).Id;
+                return Json(uow.PokerPoolContracts.GetPlayerContracts(userCrmID, poolId, poolId, true, true).Select(x => Mapper.Map<PoolContractDTO>(x)).ToList());
+            }));
+            ht.MapGet("/GetTournDescriptions", () => Db(uow =>
+                Json(uow.TournDescriptions.GetTournamentDescriptions(null, true, true).Select(x => Mapper.Map<TournamentDescriptionDTO>(x)).ToList())));
+            ht.MapGet("/GetPlayerTournaments", (int userCrmID, DateTime fromDate, DateTime toDate) => Db(uow =>
+                Json(uow.ScreenNames.GetPlayerScreenNames(userCrmID, true)
+                    .SelectMany(s => uow.Tournaments.GetScreenNameTournaments(s.Id, true, false, fromDate, toDate, true))
+                    .Select(x => Mapper.Map<TournamentDTO>(x)).ToList())));
+            foreach (string room in new[] { "Winamax", "IPoker", "PartyPoker", "PokerStars" })
+                ht.MapGet("/Get" + room + "Data", () => Json(new SiteDataDTO
+                {
+                    IPAddresses = config.GetSection("SiteData:" + room + ":IPAddresses").Get<List<string>>() ?? new List<string>(),
+                    SiteMirrors = config.GetSection("SiteData:" + room + ":SiteMirrors").Get<List<string>>() ?? new List<string>()
+                }));
+            ht.MapGet("/GetPokerRoomVerificationRules", () => Json(PokerRoomVerificationRules.Get()));
+
+            ht.MapPost("/SendTournamentList", async (HttpRequest r) =>
+            {
+                TournamentListDTO list = await Body<TournamentListDTO>(r);
+                return Db(uow => Imported(new DataImportFacade().ServiceTournamentsList(list, !list.IsLiveSessionMode, uow, Mapper)));
+            });
+            ht.MapPost("/SendAuditRecordList", async (HttpRequest r) =>
+            {
+                AuditRecordMapListDTO list = await Body<AuditRecordMapListDTO>(r);
+                return Db(uow => Imported(new DataImportFacade().ServiceAuditRecordsList(list, uow, Mapper)));
+            });
+            // The request is recorded in the import log; the audit itself is fetched later from the room.
+            ht.MapPost("/SendAuditDownloadUrl", async (HttpRequest r) =>
+            {
+                AuditDownloadUrlModel model = await Body<AuditDownloadUrlModel>(r);
+                string user = _tokens[r.Headers.Authorization.ToString().Substring(7)].UserCrmID.ToString();
+                return Db(uow =>
+                {
+                    DataImportLog log = new DataImportLog
+                    {
+                        DateTime = DateTime.UtcNow,
+                        DataImportType = DataImportTypeEnum.AuditHistoryFile,
+                        DataImportSource = DataImportSourceEnum.HTVerified,
+                        FileName = model.Url,
+                        Details = "Audit download requested by player " + user
+                    };
+                    uow.DataImportLogs.Add(log);
+                    uow.Complete();
+                    return Json(log.Id);
+                });
+            });
+            ht.MapPost("/CreateScreenName", async (HttpRequest r) =>
+            {
+                CreateScreenNameModel model = await Body<CreateScreenNameModel>(r);
+                return Db(uow =>
+                {
+                    ScreenName screenName = new ScreenName { PlayerId = model.UserCrmID, Name = model.ScreenName, PokerRoom = model.PokerRoom, PokerRoomReservation = model.Reservation, IsActive = model.IsActive };
+                    uow.ScreenNames.Add(screenName);
+                    uow.Complete();
+                    return Json(screenName.Id);
+                });
+            });
+            ht.MapPost("/ChangeScreenNameReservation", async (HttpRequest r) =>
+            {
+                ChangeScreenNameReservationModel model = await Body<ChangeScreenNameReservationModel>(r);
+                return Db(uow =>
+                {
+                    uow.ScreenNames.Get(model.ScreenNameID).PokerRoomReservation = model.Reservation;
+                    return Json(uow.Complete());
+                });
+            });
+            ht.MapPost("/UploadGGPokerokV2", async (HttpRequest r) =>
+            {
+                UploadGGPokerokModel model = await Body<UploadGGPokerokModel>(r);
+                return Db(uow =>
+                {
+                    UploadGGPokerokResultDTO result = new UploadGGPokerokResultDTO();
+                    try
+                    {
+                        GGPokerokImportFacade facade = new GGPokerokImportFacade(model.ApiKey, config["GGPokerok:DecryptServiceUrl"]);
+                        Tuple<ScreenName, DaldaFen.AldaRex.DLL.GGPokerok.PokerCraft.Models.PokerCraftPlayerInfo> scrName = facade.GetGGPokerokScrName(model.UserCrmID, uow);
+                        List<long> numbers = facade.ImportFromPokerCraft(scrName.Item1, scrName.Item1.GGNetworkBrandId, scrName.Item1.GGNetworkSiteId,
+                            model.FromDate, model.ToDate, Path.Combine(Path.GetTempPath(), config["GGPokerok:DirectoryPath"]), null, uow);
+                        result.Tournaments = uow.Tournaments.GetTournamentsByNumber(scrName.Item1.Id, numbers, true).Select(x => Mapper.Map<TournamentDTO>(x)).ToList();
+                        result.Message = result.Tournaments.Count + " tournaments imported.";
+                    }
+                    catch (Exception err)
+                    {
+                        result.ErrorCode = 1;
+                        result.ErrorMessage = err.Message;
+                    }
+                    return Json(result);
+                });
+            });
+            ht.MapPost("/SendActionLog", async (HttpRequest r) =>
+            {
+                LogDTO log = await Body<LogDTO>(r);
+                return Db(uow => { new DataImportFacade().SaveClientActionLog(log, uow, Mapper); return Json(1); });
+            });
+            ht.MapGet("/CanSendStreamLogs", (int userCrmID) => Json(new CanSendStreamLogsDTO
+            {
+                LogTypes = config.GetSection("StreamLogs:LogTypes").Get<List<StreamLogType>>() ?? new List<StreamLogType>(),
+                LogLevels = config.GetSection("StreamLogs:LogLevels").Get<List<StreamLogLevel>>() ?? new List<StreamLogLevel>()
+            }));
+            ht.MapPost("/SendStreamLogs", async (HttpRequest r) =>
+            {
+                StreamLogListDTO list = await Body<StreamLogListDTO>(r);
+                return Db(uow => { new DataImportFacade().SaveHyperTrackerStreamLogs(list, uow, Mapper); return Json(list.Logs.Count); });
+            });
+
+            // With no campaign at all there is no time stamp to give (Timestamp() throws), so the default one goes out.
+            app.MapGet("/banners/GetAdvState", () => Db(uow =>
+            {
+                int count = uow.AdvCampaigns.Count();
+                return Json(new AdvStateModel { TimeStamp = count == 0 ? default(DateTime) : uow.AdvCampaigns.Timestamp(), Count = count });
+            }));
+            // Running campaigns for the place, or the default ones when none runs there.
+            app.MapGet("/banners/GetAdvBanners", (int webUserID, BannerPlace place, SizeOfBanner size) => Db(uow =>
+            {
+                List<AdvCampaign> campaigns = uow.AdvCampaigns.GetRunningCampaigns().Where(x => x.WhereToShow.HasFlag(place)).ToList();
+                if (campaigns.Count == 0)
+                    campaigns = uow.AdvCampaigns.GetDefaultCampaigns().Where(x => x.WhereToShow.HasFlag(place)).ToList();
+                return Json(campaigns.SelectMany(c => c.Banners.Where(b => b.Size == size)
+                    .Select(b => new AdvBannerModel { Place = place, Size = b.Size, Image = b.Image, Url = c.Url })).ToList());
+            }));
+            return app;
+        }
+
+        /// <summary>
+        /// Run on its own, the server gives EF its SQLite provider and the connection string of its settings; started inside
+        /// a process whose config file names AldaRexDBConnection (the tests), it uses that one.
+        /// </summary>
+        private static void UseDatabase(string connectionString)
+        {
+            if (System.Configuration.ConfigurationManager.ConnectionStrings["AldaRexDBConnection"] != null)
+                return;
+            DbConfiguration.SetConfiguration(new SqlServerOnSqliteConfiguration());
+            typeof(System.Configuration.ConfigurationElementCollection).GetField("_readOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(System.Configuration.ConfigurationManager.ConnectionStrings, false);
+            System.Configuration.ConfigurationManager.ConnectionStrings.Add(new System.Configuration.ConnectionStringSettings("AldaRexDBConnection", connectionString, SqlServerOnSqliteConfiguration.ProviderName));
+        }
+
+        private static PoolPeriod PoolByIndex(IUnitOfWork uow, int index)
+        {
+            PoolPeriodProjections all = PoolPeriodProjections.IncludeSettings | PoolPeriodProjections.IncludeResults | PoolPeriodProjections.IncludeClosedResults;
+            PoolPeriod pool = uow.PoolPeriods.GetCurrentPool(PokerRoomEnum.PokerStars, null, all);
+            for (int i = index; i < 0 && pool != null; i++)
+                pool = uow.PoolPeriods.GetPreviousPool(pool.Id, true, all);
+            return pool;
+        }
+
+        private static IResult Imported(DataImportLog log) =>
+            log.DataImportStatus == DataImportStatusEnum.Error ? Results.BadRequest(log.Details) : Json(1);
+
+        private static IResult Db(Func<IUnitOfWork, IResult> answer)
+        {
+            using (IUnitOfWork uow = new UnitOfWork(new SchoolDBContext()))
+                return answer(uow);
+        }
+
+        private static IResult Json(object value) => Results.Content(JsonConvert.SerializeObject(value), "application/json");
+
+        private static async Task<T> Body<T>(HttpRequest request)
+        {
+            using (StreamReader reader = new StreamReader(request.Body))
+                return JsonConvert.DeserializeObject<T>(await reader.ReadToEndAsync());
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using DaldaFen.AldaRex.CRM.Domain;
+using DaldaFen.AldaRex.CRM.Domain.Ex;
+using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport;
+using DaldaFen.AldaRex.CRM.Domain.Persistence;
+using DaldaFen.AldaRex.Tests.Domain;
+using Xunit;
+
+namespace DaldaFen.AldaRex.Tests.DomainEx
+{
+    [Collection("Db")]
+    public class HandHistoryImportTests
+    {
+        internal static string Data([CallerFilePath] string source = null) => Path.Combine(Path.GetDirectoryName(source), "..", "Data", "DomainEx");
+        internal static readonly string PsHands = Path.Combine(Data(), "PokerStars", "HH20240301 T3456789012 No Limit Holdem.txt");
+        internal static readonly string PsSummary = Path.Combine(Data(), "PokerStars", "TS20240301 T3456789012 No Limit Holdem.txt");
+        internal static readonly string IPokerSession = Path.Combine(Data(), "IPoker", "Twister 550001.xml");
+        internal static readonly string WmHands = Path.Combine(Data(), "Winamax", "20240301_Expresso(700000001)_real_holdem_no-limit.txt");
+        internal static readonly string WmSummary = Path.Combine(Data(), "Winamax", "20240301_Expresso(700000001)_real_holdem_no-limit_summary.txt");
+
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "hhimport-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>A player with one screen name in the room and the 3-max description the hands match.</summary>
+        private static void Register(UnitOfWork uow, string name, PokerRoomEnum room, CurrencyEnum currency, decimal total, decimal rake)
+        {
+            uow.ScreenNames.Add(new ScreenName { Name = name, PokerRoom = room, Player = new Player { Username = name + "-" + room } });
+            var description = new TournamentDescription { Name = "Spin 3-max", TableSize = 3, StartingStackSize = 500, PokerRoom = room, PokerGame = PokerGameEnum.Holdem,
+                PokerLimit = PokerLimitEnum.NoLimit, Type = TournamentTypeEnum.STT, Speed = TournamentSpeedEnum.SuperTurbo, Flags = TournamentFlagEnum.SpinAndGo, BuyinTotalValue = total, BuyinCurrency = currency };
+            description.MultipliersSetups.Add(new TournamentMultipliersSetup { BuyinRake = rake, FirstTournNumber = 1 });
+            uow.TournDescriptions.Add(description);
+            uow.Complete();
+        }
+
+        private string Copy(string file, string name = null)
+        {
+            Directory.CreateDirectory(Path.Combine(_dir, "in"));
+            var path = Path.Combine(_dir, "in", name ?? Path.GetFileName(file));
+            File.Copy(file, path);
+            return path;
+        }
+
+        private string Zip(string name, params string[] files)
+        {
+            Directory.CreateDirectory(Path.Combine(_dir, "in"));
+            var path = Path.Combine(_dir, "in", name);
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+                foreach (var file in files)
+                    zip.CreateEntryFromFile(file, Path.GetFileName(file));
+            return path;
+        }
+
+        private DataImportLog Import(string file)
+        {
+            return new DataImportFacade().HandHistoryFile(file, Path.Combine(_dir, "ok"), Path.Combine(_dir, "err"), DataImportSourceEnum.CRMApp, null, SaveTournamentMode.None, CancellationToken.None);
+        }
+
+        private static Tournament Saved(UnitOfWork uow, string name, PokerRoomEnum room, long number)
+        {
+            var screenName = uow.ScreenNames.FindScreenName(name, room);
+            return uow.Tournaments.GetScreenNameTournaments(screenName.Id, false, new[] { number }).Single();
+        }
+
+        [Fact]
+        public void PokerStarsTextFileIsImportedForItsScreenNameAndAnotherPlayersFileIsRejected()
+        {
+            using (var uow = Db.Fresh())
+            {
+                Register(uow, "Hero", PokerRoomEnum.PokerStars, CurrencyEnum.USD, 5m, 0.20m);
+                var file = Copy(PsHands, "hands.txt");
+                File.AppendAllText(file, File.ReadAllText(PsSummary));
+
+                var log = Import(file);
+
+                Assert.True(log.DataImportStatus == DataImportStatusEnum.Success, log.Details + log.Errors);
+                Assert.Equal("Hero", log.ScreenName);
+                Assert.True(File.Exists(Path.Combine(_dir, "ok", "hands.txt")) || Directory.GetFiles(Path.Combine(_dir, "ok"), "*", SearchOption.AllDirectories).Length == 1);
+                Assert.False(File.Exists(file));
+                var tourn = Saved(new UnitOfWork(new SchoolDBContext()), "Hero", PokerRoomEnum.PokerStars, 3456789012);
+                Assert.Equal(4, tourn.Summary.Hands);
+                Assert.Equal(20m, tourn.Summary.MoneyNetWon);
+                Assert.Equal(5m, tourn.Buyin.TotalValue);
+                Assert.Equal(1000m, tourn.Summary.ChipNetWon);
+                Assert.NotEqual(tourn.Summary.ChipNetWon, tourn.Summary.ChipEvWon);
+                Assert.True(tourn.IsComplete);
+                Assert.Single(new UnitOfWork(new SchoolDBContext()).DataImportLogs.GetAll(), x => x.FileName == "hands.txt");
+
+                var other = Copy(PsHands, "other.txt");
+                File.WriteAllText(other, File.ReadAllText(other).Replace("Hero", "Stranger"));
+                var otherLog = Import(other);
+                Assert.Equal(DataImportStatusEnum.Error, otherLog.DataImportStatus);
+                Assert.Contains("Stranger", otherLog.Details);
+                Assert.Single(Directory.GetFiles(Path.Combine(_dir, "err"), "*", SearchOption.AllDirectories));
+            }
+        }
+    }
+}
