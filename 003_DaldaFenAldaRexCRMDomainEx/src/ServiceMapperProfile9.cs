@@ -1,4 +1,6 @@
 using AutoMapper;
+using System.Linq;
+using System.Reflection;
 
 namespace DaldaFen.AldaRex.CRM.Domain.Ex
 {
@@ -25,7 +27,10 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         {
             var mapper = new MapperConfiguration(cfg =>
             {
-                cfg.ShouldMapMethod = m => false;
+                // Generic extension methods with type constraints (System.Linq's MaxInteger and the
+                // like on .NET 7+) cannot be bound to arbitrary source types: keep them out of
+                // method mapping.
+                cfg.ShouldMapMethod = m => !m.IsGenericMethodDefinition || m.GetGenericArguments().All(x => x.GenericParameterAttributes == GenericParameterAttributes.None && x.GetGenericParameterConstraints().Length == 0);
                 cfg.AddProfile<ServiceMapperProfile>();
             }).CreateMapper();
             return mapper;

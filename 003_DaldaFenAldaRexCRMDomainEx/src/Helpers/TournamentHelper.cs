@@ -94,8 +94,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 tourn.Summary.ReliableCalcSummary.HyperEV = tourn.Summary.HyperEvWon;
                 tourn.Summary.AllCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
                 tourn.Summary.ReliableCalcSummary.NetWon = (tourn.Summary.MoneyNetWon - tourn.Buyin.TotalValue);
-                // Hand-history verification below FullCorrectness is reported as
-                // CompleteVerification, otherwise as FullCorrectness.
+                // Hand-history verification below PokerRoom is reported as Normal, otherwise as
+                // High.
                 tourn.Summary.HHCalcVerification = tourn.HandHistoryVerification < ImportDataSource.PokerRoom ? VerificationEnum.Normal : VerificationEnum.High;
             }
             else if (tourn.Summary.ChipNetWon != null && tourn.Summary.ChipNetWon == tourn.StartingStackSize * (tourn.TableSize - 1))
@@ -225,7 +225,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 }
                 else if (tourn.HandHistoryVerification >= ImportDataSource.PokerRoom)
                 {
-                    // Mode 7 leaves HHCalcVerification at FullCorrectness as set above.
+                    // Mode 7 leaves HHCalcVerification at High as set above.
                     tourn.Summary.AlgorithmMode = 7;
                     tourn.Summary.AllCalcSummary.EvChips = tourn.Summary.ChipEvWon;
                     tourn.Summary.ReliableCalcSummary.EvChips = tourn.Summary.ChipEvWon;

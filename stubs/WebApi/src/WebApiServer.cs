@@ -50,6 +50,20 @@ namespace WebApi
             IConfiguration config = app.Configuration;
             UseDatabase(config.GetConnectionString("AldaRexDBConnection"));
 
+            // An error goes back as a 500 whose body is its message, which the client shows after "API: ".
+            app.Use(async (context, next) =>
+            {
+                try
+                {
+                    await next(context);
+                }
+                catch (Exception err)
+                {
+                    context.Response.StatusCode = StatusCodes.Status500InternalServerError;
+                    await context.Response.WriteAsync(JsonConvert.SerializeObject(err.GetBaseException().Message));
+                }
+            });
+
             app.MapPost("/ht/Login", async Task<IResult> (HttpRequest r) =>
             {
                 LoginModel login = await Body<LoginModel>(r);

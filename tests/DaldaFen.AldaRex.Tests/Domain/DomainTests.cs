@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DaldaFen.AldaRex.CRM.Domain;
+using DaldaFen.AldaRex.CRM.Domain.DataCache;
 using DaldaFen.AldaRex.CRM.Domain.Extensions;
 using Xunit;
 
@@ -130,6 +131,206 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 Assert.Equal(10.25m, uow.PoolCorrections.GetPoolCorrectionTotalAmount(pools[1].Id));
                 Assert.Equal(12.5m, uow.PoolCorrections.GetPoolCorrectionTotalAmount(pools[1].Id, pools[0].Id));
             }
+        }
+
+        [Fact]
+        public void AuditRecordsGiveTotalRakeAndRewards()
+        {
+            using (var uow = Db.Fresh())
+            {
+                AuditActionDescription Action(string name) => uow.AuditActionDescriptions.SingleOrDefault(x => x.Name == name && x.Language == LanguageEnum.EN);
+                var rewards = new AuditActionDescription { Name = "StarsRewards", ActionType = AuditActionTypeEnum.StarsRewards };
+                var cashback = new AuditActionDescription { Name = "Cashback", ActionType = AuditActionTypeEnum.PartyCashback };
+                var game = new AuditGameDescription { Name = "$3.25+$0.25", BuyinPrizePoolValue = 3.25m, BuyinRakeValue = 0.25m };
+                var stars = NewScreenName("stars");
+                var party = NewScreenName("party", PokerRoomEnum.PartyPoker);
+                void Add(ScreenName sn, int day, AuditActionDescription action, decimal amount, decimal balance = 0, AuditGameDescription g = null, decimal coins = 0, decimal tmoney = 0) =>
+                    uow.AuditRecords.Add(new AuditRecord { ScreenName = sn, DateTime = new DateTime(2017, 7, day, 10, 0, 0), ActionDescription = action, Amount = amount, StarsCoinBalance = balance, GameDescription = g, AccruedStarsCoin = coins, AccruedTMoney = tmoney });
+                Add(stars, 1, Action("Tournament Registration"), -3.5m, 100, game);
+                Add(stars, 2, Action("Tournament Registration"), -3.5m, 150, game);
+                Add(stars, 3, Action("Tournament Unregistration"), 3.5m, 120, game);
+                Add(stars, 5, Action("Deposit (Player)"), 10m, 200);
+                Add(stars, 10, rewards, 5m, coins: 300m, tmoney: 2m);
+                Add(party, 2, cashback, 1.5m);
+                Add(party, 20, cashback, 2.25m);
+                Add(party, 31, cashback, 7m);
+                uow.Complete();
+
+                DateTime from = new DateTime(2017, 7, 1), to = new DateTime(2017, 7, 30);
+                Assert.Equal(0.25m, uow.AuditRecords.GetTotalRake(stars.Id, from, to));
+                // StarsCoin: before 2017-07-06 from balance rises (50 + 80), after it accrued (300); in hundredths.
+                Assert.Equal(5m + 4.3m + 2m, uow.AuditRecords.GetTotalRewards(stars.Id, from, to));
+                Assert.Equal(1.3m, uow.AuditRecords.GetTotalRewards(stars.Id, from, new DateTime(2017, 7, 5, 23, 0, 0)));
+                Assert.Equal(3.75m, uow.AuditRecords.GetTotalRewards(party.Id, from, to));
+                Assert.Equal(4, uow.AuditRecords.GetRecords(stars.Id, from, new DateTime(2017, 7, 5, 23, 0, 0)).Count());
+            }
+        }
+
+        [Fact]
+        public void ImportLogsFindDuplicatesAndTrackerAndStreamLogsAreKept()
+        {
+            using (var uow = Db.Fresh())
+            {
+                var player = new Player { Username = "tracker" };
+                uow.DataImportLogs.Add(new DataImportLog { DateTime = new DateTime(2021, 3, 1), ScreenName = "ace", FileName = "a.txt", FileLength = 1234 });
+                uow.HyperTrackerLogs.Add(new HyperTrackerLog { Player = player, LogType = TrackerLogTypeEnum.ApplicationStartup, LogDescription = "1.2.3" });
+                uow.HyperTrackerStreamLogs.Add(new HyperTrackerStreamLog { Player = player, ShortLogMessage = "started", SessionGuid = "s1" });
+                uow.Complete();
+
+                Assert.True(uow.DataImportLogs.IsDuplicate(1234, "ace", new DateTime(2021, 2, 1)));
+                Assert.False(uow.DataImportLogs.IsDuplicate(1234, "ace", new DateTime(2021, 3, 2)));
+                Assert.False(uow.DataImportLogs.IsDuplicate(1235, "ace", 10));
+                Assert.True(uow.DataImportLogs.IsDuplicate(1234, null, 10));
+                Assert.Equal("1.2.3", uow.HyperTrackerLogs.PlayerLogs(player.Id).Single().LogDescription);
+                Assert.Equal("tracker", uow.HyperTrackerLogs.LogsWithPlayer().Single().Player.Username);
+            }
+            using (var uow = new CRM.Domain.Persistence.UnitOfWork(new SchoolDBContext()))
+                Assert.Equal("s1", uow.HyperTrackerStreamLogs.Find(x => x.ShortLogMessage == "started").Single().SessionGuid);
+        }
+
+        [Fact]
+        public void GGPokerokRecordsOfPeriodAndCoverage()
+        {
+            using (var uow = Db.Fresh())
+            {
+                var sn = NewScreenName("gg", PokerRoomEnum.GGPoker);
+                Assert.Null(uow.GGPokerokAuditRecords.GetCoverageDateRange(0));
+                foreach (var day in new[] { 3, 9, 17 })
+                {
+                    uow.GGPokerokAuditRecords.Add(new GGPokerokAuditRecord { ScreenName = sn, Date = new DateTime(2022, 5, day), Type = "Tournament", Amount = -day });
+                    uow.GGPokerokSessionRecords.Add(new GGPokerokSessionRecord { ScreenName = sn, SessionId = "s" + day, FromTime = day * 1000L, ToTime = day * 1000L + 500 });
+                }
+                uow.Complete();
+
+                Assert.Equal(new[] { -9m, -17m }, uow.GGPokerokAuditRecords.GetRecords(sn.Id, new DateTime(2022, 5, 4), null).Select(r => r.Amount).OrderByDescending(a => a));
+                Assert.Equal(new[] { new DateTime(2022, 5, 3), new DateTime(2022, 5, 17) }, uow.GGPokerokAuditRecords.GetCoverageDateRange(sn.Id));
+                Assert.Equal(new[] { "s3", "s9" }, uow.GGPokerokSessionRecords.GetRecords(sn.Id, null, 9000).Select(r => r.SessionId).OrderBy(x => x));
+            }
+        }
+
+        [Fact]
+        public void FinanceTransactionsAccountsAndPoolWallets()
+        {
+            using (var uow = Db.Fresh())
+            {
+                var player = new Player { Username = "payer" };
+                var cash = new TransactionAccount { Name = "Cash", Number = 1, Type = TransAccountType.Balance, Group = TransAccountGroup.Active };
+                var fees = new TransactionAccount { Name = "Fees", Number = 2, Type = TransAccountType.ProfitLoss, Group = TransAccountGroup.Active };
+                var tech = new TransactionAccount { Name = "Tech", Number = 3, Type = TransAccountType.Technical, Group = TransAccountGroup.Passive };
+                var type = new TransactionType { Name = "Fee", DebitAccounts = new System.Collections.Generic.List<TransactionAccount> { cash }, CreditAccounts = new System.Collections.Generic.List<TransactionAccount> { fees, tech } };
+                foreach (var day in new[] { 1, 15, 28 })
+                    uow.Transactions.Add(new Transaction { Type = type, DebitUser = player, DebitAccount = cash, CreditAccount = fees, FinAmount = day, TransDate = new DateTime(2022, 2, day), PeriodDate = new DateTime(2022, 2, 1), CreatedDate = DateTime.UtcNow });
+                var usdt = new WalletType { Name = "USDT", Currency = "USDT" };
+                uow.UserWallets.Add(new UserWallet { User = player, Type = usdt, WalletId = "T1", IsPoolWallet = true });
+                uow.UserWallets.Add(new UserWallet { User = player, Type = usdt, WalletId = "T2" });
+                uow.Complete();
+
+                Assert.Equal(new[] { 15m, 28m }, uow.Transactions.GetTransactions(player.Id, new DateTime(2022, 2, 10), null).Select(t => t.FinAmount).OrderBy(a => a));
+                Assert.Equal(3, uow.Transactions.GetTransactionsCount(player.Id));
+                Assert.Equal(2, uow.TransactionAccounts.GetAccounts(TransAccountGroup.Active).Count());
+                Assert.Equal("Tech", uow.TransactionAccounts.GetAccounts(TransAccountType.Technical).Single().Name);
+                Assert.Equal("T1", uow.UserWallets.GetPoolWallets(true).Single().WalletId);
+            }
+            using (var uow = new CRM.Domain.Persistence.UnitOfWork(new SchoolDBContext()))
+                Assert.Equal(new[] { "Fees", "Tech" }, uow.TransactionTypes.GetAll().Single().CreditAccounts.Select(a => a.Name).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void TeamsPlayersPermissionsAndReportTournaments()
+        {
+            using (var uow = Db.Fresh())
+            {
+                var sn = NewScreenName("teamer");
+                var played = new Tournament { Number = 1, ScreenName = sn };
+                var other = new Tournament { Number = 2, ScreenName = sn };
+                var team = new Team { Title = "Sharks" };
+                var role = new TeamPlayerRole { Title = "Captain", Slug = "captain" };
+                uow.TeamPlayers.Add(new TeamPlayer { Team = team, Player = sn.Player, Role = role, IsPlayer = true });
+                uow.TeamPermissions.Add(new TeamPermission { Team = team, Permission = new TeamRolePermission { Title = "Reports", Slug = "reports" }, EnableVsDisable = true });
+                var report = new TeamReport { Team = team, Player = sn.Player, Title = "Week", StartDate = new DateTime(2022, 1, 1), EndDate = new DateTime(2022, 1, 7) };
+                uow.TeamReportTournaments.Add(new TeamReportTournament { TeamReport = report, Tournament = played, HyperEvWonCustom = 1.5m });
+                uow.Tournaments.Add(other);
+                uow.Complete();
+
+                Assert.Equal("teamer", uow.TeamPlayers.Find(x => x.TeamId == team.Id).Single().Player.ScreenNames.Single().Name);
+                Assert.Equal("reports", uow.TeamPermissions.Find(x => x.TeamId == team.Id && x.EnableVsDisable).Single().Permission.Slug);
+                Assert.Equal(1.5m, uow.TeamReportTournaments.GetByTournaments(new System.Collections.Generic.List<Tournament> { played, other }).Single().HyperEvWonCustom);
+                Assert.Equal("Week", uow.Teams.Get(team.Id).Reports.Single().Title);
+            }
+        }
+
+        [Fact]
+        public void WebPortalCrmUserCampaignsAndBanners()
+        {
+            using (var uow = Db.Fresh())
+            {
+                var crm = new Player { Username = "crm" };
+                uow.Players.Add(crm);
+                uow.Complete();
+                var web = new WebUser { Email = "a@b.c", Username = "web", Password = "x", Salt = "s", Sex = "m", CrmUserId = crm.Id };
+                uow.WebUsers.Add(web);
+                var now = DateTime.Now;
+                var running = new AdvCampaign { Name = "run", IsEnabled = true, Type = CampaignType.Normal, StartDate = now.AddDays(-1), TimeStamp = new DateTime(2022, 3, 1) };
+                uow.AdvCampaigns.Add(running);
+                uow.AdvCampaigns.Add(new AdvCampaign { Name = "later", IsEnabled = true, Type = CampaignType.Normal, StartDate = now.AddDays(1), TimeStamp = new DateTime(2022, 3, 5) });
+                uow.AdvCampaigns.Add(new AdvCampaign { Name = "default", IsEnabled = true, Type = CampaignType.Default, TimeStamp = new DateTime(2022, 3, 2) });
+                uow.AdvBanners.Add(new AdvBanner { Campaign = running, Image = new byte[] { 1, 2, 3 } });
+                uow.Complete();
+
+                Assert.Equal(crm.Id, uow.WebUsers.GetCrmUser(web.Id).CrmUserId);
+                Assert.Null(uow.WebUsers.GetCrmUserAsync(web.Id + 1).Result);
+                Assert.Equal("run", uow.AdvCampaigns.GetRunningCampaigns().Single().Name);
+                Assert.Equal("default", uow.AdvCampaigns.GetDefaultCampaigns().Single().Name);
+                Assert.Equal(new DateTime(2022, 3, 5), uow.AdvCampaigns.Timestamp());
+                Assert.Equal(3, uow.AdvCampaigns.Count());
+            }
+            using (var uow = new CRM.Domain.Persistence.UnitOfWork(new SchoolDBContext()))
+                Assert.Equal(new byte[] { 1, 2, 3 }, uow.AdvBanners.Find(b => b.Campaign.Name == "run").Single().Image);
+        }
+
+        [Fact]
+        public void HandHistorySharingContractsAndReports()
+        {
+            using (var uow = Db.Fresh())
+            {
+                var buyer = new Player { Username = "buyer" };
+                var contract = new HandHistorySharingContract { User = buyer, CreationDate = DateTime.UtcNow, BeginDate = new DateTime(2022, 1, 1), EndDate = new DateTime(2022, 2, 1), Price = 50m };
+                uow.HandHistorySharingContracts.Add(new HandHistorySharingContract { User = buyer, CreationDate = DateTime.UtcNow, BeginDate = new DateTime(2022, 3, 1) });
+                var sharing = new HandHistorySharing { Name = "Jan", BeginDate = new DateTime(2022, 1, 1), EndDate = new DateTime(2022, 1, 31), ExecuteDate = new DateTime(2022, 2, 1) };
+                var report = new HandHistorySharingReport { Sharing = sharing, Contract = contract, SentDate = new DateTime(2022, 2, 1), FileName = "jan.zip" };
+                uow.HandHistorySharingReportItems.Add(new HandHistorySharingReportItem { Report = report, Tournament = new TournamentDescription { Name = "spin" }, PlayedHandsCount = 10, ReceivedHandsCount = 8 });
+                uow.Complete();
+
+                Assert.Equal(50m, uow.HandHistorySharingContracts.GetContracts(new DateTime(2022, 1, 15), new DateTime(2022, 1, 20)).Single().Price);
+                Assert.Equal("Jan", uow.HandHistorySharings.GetSharings(new DateTime(2022, 1, 1), new DateTime(2022, 2, 1)).Single().Name);
+                Assert.Equal("jan.zip", uow.HandHistorySharingReports.GetReports(sharing.Id).Single().FileName);
+                Assert.Equal(8, uow.HandHistorySharingReportItems.GetItems(report.Id).Single().ReceivedHandsCount);
+                Assert.Equal(contract.Id, uow.HandHistorySharings.GetSharing(sharing.Id).Reports.Single().Contract.Id);
+            }
+        }
+
+        [Fact]
+        public void GlobalPoolContextCachesPoolPeriods()
+        {
+            using (var uow = Db.Fresh())
+            {
+                var begin = new DateTime(2023, 1, 1);
+                var pools = Enumerable.Range(0, 3).Select(i => new PoolPeriod { Name = "C" + i, PokerStarsBeginDate = begin.AddMonths(i), PokerStarsEndDate = begin.AddMonths(i + 1).AddMilliseconds(-1) }).ToList();
+                foreach (var pool in pools)
+                {
+                    uow.PoolPeriods.Add(pool);
+                    uow.Complete();
+                }
+                uow.ScreenNames.Add(NewScreenName("cached"));
+                uow.Complete();
+            }
+            CRM.Domain.DataCache.GlobalPoolContext.Initialize();
+            var cache = CRM.Domain.DataCache.GlobalPoolContext.DbCache;
+            var c1 = cache.PoolPeriods.Single(p => p.Name == "C1");
+            Assert.Equal("C1", cache.PoolPeriods.GetPeriod(c1.Id).Name);
+            Assert.Equal("C2", cache.PoolPeriods.GetNextPeriod(c1.Id).Name);
+            Assert.Equal("C0", cache.PoolPeriods.GetPreviousPeriod(c1.Id).Name);
+            Assert.Equal("cached", cache.ScreenNames.Single().Name);
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Threading;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.Ex;
 using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport;
+using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
 using DaldaFen.AldaRex.Tests.Domain;
 using Xunit;
@@ -99,5 +100,65 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 Assert.Single(Directory.GetFiles(Path.Combine(_dir, "err"), "*", SearchOption.AllDirectories));
             }
         }
-    }
+    
+        [Fact]
+        public void IPokerXmlAndPokerStarsAndWinamaxArchivesAreImported()
+        {
+            using (var uow = Db.Fresh())
+            {
+                Register(uow, "Hero", PokerRoomEnum.IPoker, CurrencyEnum.USD, 5m, 0.35m);
+                Register(uow, "Hero", PokerRoomEnum.PokerStars, CurrencyEnum.USD, 5m, 0.20m);
+                Register(uow, "Hero", PokerRoomEnum.Winamax, CurrencyEnum.EUR, 5m, 0.35m);
+
+                var logs = new[] { Import(Copy(IPokerSession)), Import(Zip("ps.zip", PsHands, PsSummary)), Import(Zip("wm.zip", WmHands, WmSummary)) };
+
+                Assert.All(logs, x => Assert.True(x.DataImportStatus == DataImportStatusEnum.Success, x.Details + x.Errors));
+                Assert.Equal(3, Directory.GetFiles(Path.Combine(_dir, "ok"), "*", SearchOption.AllDirectories).Length);
+                var db = new UnitOfWork(new SchoolDBContext());
+                var ipoker = Saved(db, "Hero", PokerRoomEnum.IPoker, 550001);
+                Assert.Equal((2, 10m, 880001L), (ipoker.Summary.Hands, ipoker.Summary.MoneyNetWon, ipoker.SessionCode.Value));
+                Assert.Equal(515m, ipoker.Summary.ChipNetWon);
+                var ps = Saved(db, "Hero", PokerRoomEnum.PokerStars, 3456789012);
+                Assert.Equal((4, 20m, 1000m), (ps.Summary.Hands, ps.Summary.MoneyNetWon, ps.Summary.ChipNetWon.Value));
+                var wm = Saved(db, "Hero", PokerRoomEnum.Winamax, 700000001);
+                Assert.Equal((2, 10m, 1000m, 2d), (wm.Summary.Hands, wm.Summary.MoneyNetWon, wm.Summary.ChipNetWon.Value, wm.Multiplier.Value));
+                Assert.Equal(CurrencyEnum.EUR, wm.Buyin.Currency);
+                Assert.True(wm.IsComplete);
+            }
+        }
+
+        [Fact]
+        public void PlayerAppParsesFilesWithoutTheDatabaseFilter()
+        {
+            using (Db.Fresh())
+            {
+                // The player app zips a chosen HH/TS pair, parses the archive, then reads its summaries.
+                var files = new List<string> { PsHands, PsSummary };
+                Assert.True(PokerStarsArchiveMultiFileHandler.IsPokerStarsMultiFileArchiveFiles(files));
+                var zip = new PokerStarsArchiveMultiFileHandler().Zip(files);
+                var strategy = (PokerStarsHHArchiveMultiFileImportStrategy)HandHistoryImportStrategy.Create(zip, null);
+                var (errors, log, sb) = (new List<Exception>(), new DataImportLog(), new StringBuilder());
+
+                var hands = strategy.ParseHandHistory(out List<long?> noSummary, ref errors, ref log, ref sb, false, null);
+                strategy.ParseHandHistory(out List<HandHistories.Objects.Tournament.TournSummary> summaries, ref errors);
+
+                Assert.Empty(errors);
+                Assert.Equal(4, hands.Count);
+                Assert.Empty(noSummary);
+                Assert.Equal("Hero", log.ScreenName);
+                Assert.Equal(20m, hands[0].Hero.Winnings.Amount);
+                Assert.Equal(20m, summaries.Single().Players["Hero"].Winnings.Amount);
+
+                // A PokerStars text file without a hero takes the player's default screen name; iPoker XML is read too.
+                var text = Copy(PsHands, "nohero.txt");
+                File.WriteAllText(text, File.ReadAllText(text).Replace("Dealt to Hero [Ah Kd]", "").Replace("Dealt to Hero [7c 2d]", "").Replace("Dealt to Hero [As Ac]", "").Replace("Dealt to Hero [9s 8s]", ""));
+                var textHands = HandHistoryImportStrategy.Create(text, null).ParseHandHistory(out noSummary, ref errors, ref log, ref sb, false, "Kat 77");
+                Assert.All(textHands, x => Assert.Equal("Kat 77", x.Hero.PlayerName));
+                var xmlHands = HandHistoryImportStrategy.Create(IPokerSession, null).ParseHandHistory(out noSummary, ref errors, ref log, ref sb, false, null);
+                Assert.Empty(errors);
+                Assert.Equal(new long[] { 66000001, 66000002 }, xmlHands.Select(x => x.HandId));
+                Assert.Equal(new decimal?[] { null, 10m }, xmlHands.Select(x => x.Hero.Winnings?.Amount));
+            }
+        }
+}
 }
