@@ -140,9 +140,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             //audit data
             ImportAuditData(screenName.Id, tournamentList.Tournaments.Select(x => x.ToDomain()).ToList(), unitOfWork);
 
-            // The "hh" format is a 12-hour clock, so 01:00 and 13:00 produce the same text. "/" is
-            // the culture date separator and may yield path separators inside the file name.
-            string archiveName = string.Format("{0} (UTC {1:yyyy/MM/dd hh.mm.ss} - {2:yyyy/MM/dd hh.mm.ss})", screenName.Name, fromDateUtc, toDateUtc);
+            string archiveName = string.Format("{0} (UTC {1:yyyy.MM.dd HH.mm.ss} - {2:yyyy.MM.dd HH.mm.ss})", screenName.Name, fromDateUtc, toDateUtc);
             string filePath = DownloadHandHistory(archiveName, directoryPath, urls);
 
 

@@ -41,6 +41,13 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
         /// </summary>
         private static string _defaultCheckForUpdateUrl = Environment.Is64BitProcess ? "https://tracker-updates.example/soft/HyperTracker_Update_x64.xml" : "https://tracker-updates.example/soft/HyperTracker_Update_x32.xml";
 
+        /// <summary>
+        /// Local addresses of the web API and of the WCF data service, used until the settings
+        /// file names others.
+        /// </summary>
+        private static string _defaultApiUrl = "http://127.0.0.1:5080";
+        private static string _defaultDataServiceUrl = "http://127.0.0.1:5081/HyperTrackerServiceData.svc";
+
         static string _filePath = Path.Combine(AppGlobal.SETTINGS_FOLDER_PATH, "HyperTrackerSettings.xml");
 
         static AppSettings _instance;
@@ -343,6 +350,24 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
         }
 
         /// <summary>
+        /// Base address of the web API that PlayerProfile talks to.
+        /// </summary>
+        public string ApiUrl
+        {
+            get { return GetProperty(() => ApiUrl); }
+            set { SetProperty(() => ApiUrl, value); }
+        }
+
+        /// <summary>
+        /// Endpoint address of the WCF data service (HyperTrackerServiceDataClient, WCFProxyHelper).
+        /// </summary>
+        public string DataServiceUrl
+        {
+            get { return GetProperty(() => DataServiceUrl); }
+            set { SetProperty(() => DataServiceUrl, value); }
+        }
+
+        /// <summary>
         /// A plain auto-property, so changes here raise no property-change notification, unlike the
         /// others.
         /// </summary>
@@ -445,6 +470,16 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
             if (string.IsNullOrWhiteSpace(CheckForUpdateUrl))
             {
                 CheckForUpdateUrl = _defaultCheckForUpdateUrl;
+            }
+
+            if (string.IsNullOrWhiteSpace(ApiUrl))
+            {
+                ApiUrl = _defaultApiUrl;
+            }
+
+            if (string.IsNullOrWhiteSpace(DataServiceUrl))
+            {
+                DataServiceUrl = _defaultDataServiceUrl;
             }
 
             if (!SendToServerPSHH.HasValue)

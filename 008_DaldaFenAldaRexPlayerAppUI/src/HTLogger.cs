@@ -41,6 +41,19 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
 			}
 		}
 
+		public void Error(string message)
+		{
+			_fileLogger.Error(message);
+			try
+			{
+				_streamLogger.Error(message, _name, _trackerVersion);
+			}
+			catch (Exception e)
+			{
+				_fileLogger.Error(e, "Failed to stream log.");
+			}
+		}
+
 		public void Error(Exception exception, string message)
 		{
 			_fileLogger.Error(exception, message);

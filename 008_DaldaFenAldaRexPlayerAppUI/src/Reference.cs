@@ -38,19 +38,22 @@ public class UploadFileResponse
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 public class HyperTrackerServiceDataClient : System.ServiceModel.ClientBase<IHyperTrackerServiceData>, IHyperTrackerServiceData
 {
-	public HyperTrackerServiceDataClient()
+	// The WCF client of .NET reads no endpoint configuration: the endpoint name is not looked up,
+	// the binding comes from WCFProxyHelper.CreateBinding and the default address from
+	// AppSettings.DataServiceUrl.
+	public HyperTrackerServiceDataClient() : this("*")
 	{
 	}
 
-	public HyperTrackerServiceDataClient(string endpointConfigurationName) : base(endpointConfigurationName)
+	public HyperTrackerServiceDataClient(string endpointConfigurationName) : this(endpointConfigurationName, DaldaFen.AldaRex.PlayerApp.UI.AppSettings.Instance.DataServiceUrl)
 	{
 	}
 
-	public HyperTrackerServiceDataClient(string endpointConfigurationName, string remoteAddress) : base(endpointConfigurationName, remoteAddress)
+	public HyperTrackerServiceDataClient(string endpointConfigurationName, string remoteAddress) : this(endpointConfigurationName, new System.ServiceModel.EndpointAddress(remoteAddress))
 	{
 	}
 
-	public HyperTrackerServiceDataClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : base(endpointConfigurationName, remoteAddress)
+	public HyperTrackerServiceDataClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : base(DaldaFen.AldaRex.PlayerApp.UI.Helpers.WCFProxyHelper.CreateBinding(remoteAddress.Uri.ToString()), remoteAddress)
 	{
 	}
 

@@ -132,7 +132,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
 				PlayerId = PlayerId(),
 				CreatedAt = DateTime.UtcNow.UtcToEasternTime(),
 				LogType = LoggerToType(loggerName),
-				LogLevel = StreamLogLevel.Info,
+				LogLevel = StreamLogLevel.Information,
 				ShortLogMessage = message,
 				DetailLogMessage = null,
 				HyperTrackerVersion = trackerVersion,
@@ -177,7 +177,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
 				PlayerId = PlayerId(),
 				CreatedAt = DateTime.UtcNow.UtcToEasternTime(),
 				LogType = LoggerToType(loggerName),
-				LogLevel = StreamLogLevel.Info,
+				LogLevel = StreamLogLevel.Information,
 				ShortLogMessage = message,
 				DetailLogMessage = exception?.ToString() + Environment.NewLine + "StackTrace: " + exception?.StackTrace,
 				HyperTrackerVersion = trackerVersion,
@@ -226,15 +226,15 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
 			switch (loggerName)
             {
 				case AppGlobal.Loggers.LOGGER_NAME_BASE:
-					return StreamLogType.Base;
+					return StreamLogType.BaseLogger;
 				case AppGlobal.Loggers.LOGGER_NAME_DEBUG:
-					return StreamLogType.Debug;
+					return StreamLogType.DebugLogger;
 				case AppGlobal.Loggers.LOGGER_NAME_SESSION_MODULE:
-					return StreamLogType.SessionModule;
+					return StreamLogType.SessionModuleLogger;
 				case AppGlobal.Loggers.LOGGER_NAME_SESSION_TRACKER:
-					return StreamLogType.SessionTracker;
+					return StreamLogType.SessionTrackerLogger;
 				case AppGlobal.Loggers.LOGGER_NAME_SESSION_SERVER:
-					return StreamLogType.SessionServer;
+					return StreamLogType.SessionServerLogger;
 				// Names not listed here map to None, which the server filter will keep only if it
 				// asks for None.
 				default:

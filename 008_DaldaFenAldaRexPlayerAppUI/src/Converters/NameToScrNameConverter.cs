@@ -41,10 +41,10 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Converters
                                                                   {
                                                                       if (x.PokerRoom == PokerRoomEnum.IPoker)
                                                                       {
-                                                                          // The enum value IPokerSkin means the skin is given
+                                                                          // The enum value Other means the skin is given
                                                                           // as free text in IPokerSkinOther. Any other value
                                                                           // uses the enum name.
-                                                                          string iPokerSkin = (x.IPokerSkin != IPokerSkinEnum.IPokerSkin ? x.IPokerSkin.ToString() : x.IPokerSkinOther);
+                                                                          string iPokerSkin = (x.IPokerSkin != IPokerSkinEnum.Other ? x.IPokerSkin.ToString() : x.IPokerSkinOther);
 
                                                                           // With no skin text, the bare name is shown.
                                                                           // Otherwise a name "abc" with skin "xyz" becomes
@@ -53,7 +53,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Converters
 
                                                                           return x.Name + " (" + iPokerSkin + ")";
                                                                       }
-                                                                      else if (x.PokerRoom == PokerRoomEnum.GGNetwork)
+                                                                      else if (x.PokerRoom == PokerRoomEnum.GGPoker)
                                                                       {
                                                                           // The GGNetwork brand is appended the same way when
                                                                           // present.

@@ -88,7 +88,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
                 && DomainTournamentDescriptions
                 .Where(x =>
                     x.Flags == TournamentFlagEnum.HeadsUp &&
-                    x.Speed == TournamentSpeedEnum.HyperTurbo &&
+                    x.Speed == TournamentSpeedEnum.SuperTurbo &&
                     x.PokerRoom == hand.GameDescription.Site.ToDomainPokerRoom() &&
                     x.StartingStackSize == hand.Players.Sum(y => y.StartingStack) / hand.GameDescription.SeatType.MaxPlayers
                 )

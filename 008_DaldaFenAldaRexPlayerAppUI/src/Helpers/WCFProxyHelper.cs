@@ -1,4 +1,6 @@
+using System;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 
 namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
@@ -19,9 +21,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
         /// <param name="credentialProvider">optional - username and password credentials to set for session</param>
         public static void Using<T>(System.Action<T> action, ICredentialProvider credentialProvider = null)
         {
-            // The "*" name uses the single client endpoint for T from configuration; the call
-            // fails if there is none, or more than one.
-            var channelFactory = new ChannelFactory<T>("*");
+            // The endpoint is the data service at AppSettings.DataServiceUrl.
+            string address = AppSettings.Instance.DataServiceUrl;
+            var channelFactory = new ChannelFactory<T>(CreateBinding(address), new EndpointAddress(address));
             T proxy = channelFactory.CreateChannel();
 
             // assign credentials if available
@@ -29,7 +31,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
             {
                 // Credentials must be set before the channel is opened, which only happens on its
                 // first call inside action.
-                ClientCredentials clientCreds = channelFactory.Endpoint.Behaviors.Find<ClientCredentials>();
+                ClientCredentials clientCreds = channelFactory.Credentials;
                 clientCreds.UserName.UserName = credentialProvider.Username;
                 clientCreds.UserName.Password = credentialProvider.Password;
             }
@@ -60,6 +62,20 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
                 // the call failed.
                 throw;
             }
+        }
+
+        /// <summary>
+        /// Basic HTTP binding for the data service, streamed for its file uploads; an https
+        /// address gets transport security.
+        /// </summary>
+        public static Binding CreateBinding(string address)
+        {
+            var security = address.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None;
+            return new BasicHttpBinding(security)
+            {
+                TransferMode = TransferMode.Streamed,
+                MaxReceivedMessageSize = int.MaxValue
+            };
         }
     }
 }

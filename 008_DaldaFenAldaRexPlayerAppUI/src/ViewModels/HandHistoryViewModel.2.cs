@@ -254,7 +254,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
                 // send data to server
                 IWebClient webClient = new WebClient(false);
                 
-                var login = PlayerProfile.Instance.Login;
+                var login = PlayerProfile.Instance.UserName;
                 
                 if (login != null) {
                     await webClient.SendLogFiles(encodedData, login);

@@ -16,7 +16,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
     using DevExpress.Mvvm.DataAnnotations;
     using DevExpress.Mvvm.POCO;
 
-    using DLL.HSMath;
+    using DLL.CalroVel;
 
     using HandHistories.Objects.Tournament;
     using HandHistories.Objects.Hand;
@@ -52,7 +52,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
                 var ts = parseSession.Item2.FirstOrDefault(z => z.TournId == y.Number);
                 if (ts != null) {
                     y.UpdateWithTournSummary(ts);
-                    y.Calculate(CRM.ImportDataSource.FileSystem, CRM.ImportDataSource.None);
+                    y.Calculate(CRM.ImportDataSource.Client, CRM.ImportDataSource.None);
                 }
             });
 
@@ -223,7 +223,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
             if (options.MaxDegreeOfParallelism >= 2) { options.MaxDegreeOfParallelism = options.MaxDegreeOfParallelism - 1; }
             Parallel.ForEach(hands, options, hand => {
                 token.ThrowIfCancellationRequested();
-                hand.CompareWithOtherAlgorithm(PokerTrackerEnum.Pt4);
+                hand.CompareWithOtherAlgorithm(PokerTrackerEnum.PokerTracker);
                 Interlocked.Increment(ref _current);
             });
         }

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using DevExpress.Mvvm.POCO;
+using DaldaFen.AldaRex.PlayerApp.UI.Business.Analytics.Jobs;
 
 namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 {

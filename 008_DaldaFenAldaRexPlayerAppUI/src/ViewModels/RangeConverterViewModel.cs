@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.RangeConverter;
+using Range = DaldaFen.AldaRex.PlayerApp.UI.Business.RangeConverter.Range;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;

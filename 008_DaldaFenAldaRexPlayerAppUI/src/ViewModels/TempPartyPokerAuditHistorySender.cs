@@ -74,8 +74,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
                 // The mirror address is refreshed before each request so the web service reaches a
                 // working site.
                 UpdatePartyPokerMirrorUrl();
+                service.Authorize(username, password);
                 DateTime dateNow = DateTime.UtcNow.UtcToEasternTime();
-                _serviceRecords = (await service.GetAuditHistoryAsync(new DatesRange(fromDate, toDate), token))
+                _serviceRecords = (await service.GetAuditHistoryAsync(new DLL.Audit.Common.DatesRange(fromDate, toDate), token))
                     .Select(x => x.ToService())
                     .ToList();
                 // The dates are stored only after the download succeeds, so a failed call leaves
@@ -109,11 +110,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
                 if (retrieveTournNumbers)
                 {
                     // The tournament-number variant is chosen only on request.
-                    return await service.GetWebAuditHistoryWithTournNumbersAsync(new DatesRange(fromDate, toDate), token);
+                    return await service.GetWebAuditHistoryWithTournNumbersAsync(new DLL.Audit.Common.DatesRange(fromDate, toDate), token);
                 }
                 else
                 {
-                    return await service.GetWebAuditHistoryAsync(new DatesRange(fromDate, toDate), token);
+                    return await service.GetWebAuditHistoryAsync(new DLL.Audit.Common.DatesRange(fromDate, toDate), token);
                 }
             }
             catch (Exception ex)

@@ -24,6 +24,7 @@ using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 using AutoMapper;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.AutoMap;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers;
+using TournamentHelper = DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers.TournamentHelper;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions;
 using DaldaFen.AldaRex.PlayerApp.UI.Business;
 
@@ -237,8 +238,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 			if (!IsComplete && !Hands.Any(x => x.IsFromFile))
 			{
 				IsComplete = hands.IsPartyPokerTournComplete();
-				HandHistoryVer = ImportDataSource.HandHistoryAPI;
-				AuditVer = ImportDataSource.Audit;				
+				HandHistoryVer = ImportDataSource.CRMSystem;
+				AuditVer = ImportDataSource.PokerRoom;				
 			}
 
 			Winnings foundWin = null;
@@ -300,7 +301,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 				}
 				catch
 				{
-					IPokerSplit = IPokerSplit.IPokerSplitError;
+					IPokerSplit = CRM.Domain.IPokerSplit.Error;
 				}
 			}
 
@@ -365,12 +366,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 
 		TournamentFlagEnum GetTournamentFlag()
 		{ 
-			// Any size other than 2 to 4 is Standard, including 0 when TableSize was never set.
+			// Any size other than 2 to 4 is None, including 0 when TableSize was never set.
 			if (TableSize == 2)
 				return TournamentFlagEnum.HeadsUp;
 			else if ((TableSize == 3) || (TableSize == 4))
-				return TournamentFlagEnum.ShortHanded;
-			return TournamentFlagEnum.Standard; 
+				return TournamentFlagEnum.SpinAndGo;
+			return TournamentFlagEnum.None; 
 		}
 	}
 }

@@ -32,6 +32,15 @@ namespace DaldaFen.AldaRex.DLL.Tools.HandHistoryEx
         }
 
         /// <summary>
+        /// The PartyPoker rule, for hands not read from a file: the tournament is over when a hand
+        /// carries the hero's prize.
+        /// </summary>
+        public static bool IsPartyPokerTournComplete(this IEnumerable<HandHistory> hands)
+        {
+            return hands.Any(x => x.Hero?.Winnings != null);
+        }
+
+        /// <summary>
         /// A hand the importers can use: not cancelled, of a known tournament, with its seat
         /// type known.
         /// </summary>

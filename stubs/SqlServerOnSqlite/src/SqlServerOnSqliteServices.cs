@@ -6,13 +6,20 @@ using System.Data;
 using System.Data.Common;
 using System.Data.Entity.Core.Common;
 using System.Data.Entity.Core.Common.CommandTrees;
+using System.Data.Entity.Core.Common.CommandTrees.ExpressionBuilder;
 using System.Data.Entity.Core.Metadata.Edm;
+using System.Data.Entity.Infrastructure.Annotations;
+using System.Data.SQLite;
 using System.Data.SQLite.EF6;
 using System.Linq;
 using System.Text;
 
 namespace SqlServerOnSqlite
 {
+    /// <summary>
+    /// The provider EF6 finds for "System.Data.SQLite": SQL text, reading and writing are SQLite's own;
+    /// the SQL Server store types, the schema, the existence check and two SQL Server habits are handled here.
+    /// </summary>
     public class SqlServerOnSqliteServices : DbProviderServices
     {
         public static readonly SqlServerOnSqliteServices Instance = new SqlServerOnSqliteServices();
@@ -36,28 +43,61 @@ namespace SqlServerOnSqlite
         /// </summary>
         protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
         {
-            var command = sqlite.CreateCommandDefinition(((SqlServerTypesManifest)providerManifest).Sqlite, commandTree).CreateCommand();
+            var command = sqlite.CreateCommandDefinition(((SqlServerTypesManifest)providerManifest).Sqlite, WithSetClause(commandTree)).CreateCommand();
             foreach (DbParameter parameter in command.Parameters)
                 if (parameter.DbType == DbType.Decimal)
                     parameter.DbType = DbType.Double;
             return CreateCommandDefinition(command);
         }
 
-        /// <summary>The database exists once its file holds a table.</summary>
-        protected override bool DbDatabaseExists(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
+        /// <summary>
+        /// An update that changes no column of a table (a derived type's change checking the base table's
+        /// rowversion) is written for SQL Server as "SET @p = 0"; here it sets the rowversion, or else the
+        /// first key, to itself, which checks the row the same way and (the trigger watching the other
+        /// columns) keeps the version as SQL Server does.
+        /// </summary>
+        static DbCommandTree WithSetClause(DbCommandTree commandTree)
         {
-            return Run(connection, c =>
-            {
-                c.CommandText = "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'";
-                return Convert.ToInt64(c.ExecuteScalar()) > 0;
-            });
+            var update = commandTree as DbUpdateCommandTree;
+            if (update == null || update.SetClauses.Count > 0)
+                return commandTree;
+            var type = (EntityType)update.Target.VariableType.EdmType;
+            var column = type.Properties.FirstOrDefault(p => p.TypeUsage.EdmType.Name == "rowversion") ?? (EdmProperty)type.KeyMembers[0];
+            var property = update.Target.Variable.Property(column.Name);
+            return new DbUpdateCommandTree(update.MetadataWorkspace, update.DataSpace, update.Target, update.Predicate,
+                new List<DbModificationClause> { DbExpressionBuilder.SetClause(property, property) }.AsReadOnly(), update.Returning);
         }
 
+        /// <summary>The database exists once its file holds a table; a missing file is not created by asking.</summary>
+        protected override bool DbDatabaseExists(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
+        {
+            using (var probe = new SQLiteConnection(connection.ConnectionString + ";FailIfMissing=True"))
+            {
+                try
+                {
+                    probe.Open();
+                }
+                catch (SQLiteException)
+                {
+                    return false;
+                }
+                return Run(probe, c =>
+                {
+                    c.CommandText = "SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'";
+                    return Convert.ToInt64(c.ExecuteScalar()) > 0;
+                });
+            }
+        }
+
+        /// <summary>
+        /// The whole schema in one exclusive transaction, so a reader (GlobalPoolContext's timer) waits for
+        /// all of it instead of finding half.
+        /// </summary>
         protected override void DbCreateDatabase(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
         {
             Run(connection, c =>
             {
-                c.CommandText = DbCreateDatabaseScript(null, storeItemCollection);
+                c.CommandText = "BEGIN EXCLUSIVE;\n" + DbCreateDatabaseScript(null, storeItemCollection) + "COMMIT;";
                 return c.ExecuteNonQuery();
             });
         }
@@ -81,8 +121,8 @@ namespace SqlServerOnSqlite
 
         /// <summary>
         /// One CREATE TABLE per entity set of the store model (join tables of many-to-many maps are entity sets
-        /// there too), keys and foreign keys inline; a rowversion column gets a random default and a trigger
-        /// that renews it on every update, as SQL Server does.
+        /// there too), keys and foreign keys inline, and the indexes the model annotates; a rowversion column
+        /// gets a random default and a trigger that renews it when another column is updated, as SQL Server does.
         /// </summary>
         protected override string DbCreateDatabaseScript(string providerManifestToken, StoreItemCollection storeItemCollection)
         {
@@ -105,14 +145,15 @@ namespace SqlServerOnSqlite
                     if (p.TypeUsage.EdmType.Name == "rowversion")
                     {
                         line += " DEFAULT (randomblob(8))";
-                        script.AppendFormat("CREATE TRIGGER {0} AFTER UPDATE ON {1} FOR EACH ROW BEGIN UPDATE {1} SET {2} = randomblob(8) WHERE rowid = NEW.rowid; END;\n",
-                            Quote((set.Table ?? set.Name) + "_" + p.Name + "_rowversion"), table, Quote(p.Name));
+                        script.AppendFormat("CREATE TRIGGER {0} AFTER UPDATE OF {1} ON {2} FOR EACH ROW BEGIN UPDATE {2} SET {3} = randomblob(8) WHERE rowid = NEW.rowid; END;\n",
+                            Quote((set.Table ?? set.Name) + "_" + p.Name + "_rowversion"),
+                            string.Join(", ", set.ElementType.Properties.Where(c => c.TypeUsage.EdmType.Name != "rowversion").Select(c => Quote(c.Name))), table, Quote(p.Name));
                     }
                     lines.Add(line);
                 }
                 if (!identity)
                     lines.Add("PRIMARY KEY (" + string.Join(", ", keys.Select(k => Quote(k.Name))) + ")");
-                foreach (var link in links.Where(l => l.AssociationSetEnds.Count == 2))
+                foreach (var link in links)
                 {
                     var constraint = link.ElementType.ReferentialConstraints.Single();
                     if (link.AssociationSetEnds[constraint.ToRole.Name].EntitySet != set)
@@ -122,6 +163,11 @@ namespace SqlServerOnSqlite
                         + Quote(principal.Table ?? principal.Name) + " (" + string.Join(", ", constraint.FromProperties.Select(p => Quote(p.Name))) + ")"
                         + (constraint.FromRole.DeleteBehavior == OperationAction.Cascade ? " ON DELETE CASCADE" : ""));
                 }
+                foreach (var index in set.ElementType.Properties
+                    .SelectMany(p => p.MetadataProperties.Select(m => m.Value).OfType<IndexAnnotation>().SelectMany(a => a.Indexes.Select(i => new { i, Column = p.Name })))
+                    .GroupBy(x => x.i.Name ?? "IX_" + x.Column))
+                    script.AppendFormat("CREATE {0}INDEX {1} ON {2} ({3});\n", index.First().i.IsUnique ? "UNIQUE " : "", Quote((set.Table ?? set.Name) + "_" + index.Key),
+                        table, string.Join(", ", index.OrderBy(x => x.i.Order).Select(x => Quote(x.Column))));
                 script.Insert(0, "CREATE TABLE " + table + " (\n  " + string.Join(",\n  ", lines) + "\n);\n");
             }
             return script.ToString();

@@ -104,7 +104,7 @@ namespace SqlServerOnSqlite
         {
             { PrimitiveTypeKind.Boolean, "bit" }, { PrimitiveTypeKind.Byte, "tinyint" }, { PrimitiveTypeKind.Int16, "smallint" },
             { PrimitiveTypeKind.Int32, "int" }, { PrimitiveTypeKind.Int64, "bigint" }, { PrimitiveTypeKind.Double, "float" },
-            { PrimitiveTypeKind.Single, "real" }, { PrimitiveTypeKind.Guid, "uniqueidentifier" }
+            { PrimitiveTypeKind.Guid, "uniqueidentifier" }
         };
 
         PrimitiveType Store(string name)

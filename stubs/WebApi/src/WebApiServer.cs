@@ -2,12 +2,13 @@
 using AutoMapper;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.Core;
-using DaldaFen.AldaRex.CRM.Domain.Core.Repositories;
 using DaldaFen.AldaRex.CRM.Domain.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Ex;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Ex.Security;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
+using DaldaFen.AldaRex.DLL.GGPokerok.PokerCraft;
+using DaldaFen.AldaRex.DLL.GGPokerok.PokerCraft.Models;
 using DaldaFen.AldaRex.WebAPI.Models.Banners;
 using DaldaFen.AldaRex.WebAPI.Models.HyperTracker;
 using Microsoft.AspNetCore.Builder;
@@ -31,7 +32,12 @@ namespace WebApi
     public static class WebApiServer
     {
         private static readonly ConcurrentDictionary<string, UserDTO> _tokens = new ConcurrentDictionary<string, UserDTO>();
-        private static IMapper Mapper => ServiceMapperProfile9.Mapper;
+        // 003's ServiceMapperProfile; AutoMapper 10 fails on .NET 10 when it scans System.Linq's extension methods, so they are left out.
+        private static readonly IMapper Mapper = new MapperConfiguration(cfg =>
+        {
+            cfg.ShouldMapMethod = m => m.DeclaringType != typeof(Enumerable);
+            cfg.AddProfile<ServiceMapperProfile>();
+        }).CreateMapper();
 
         public static void Main(string[] args) => Build(args).Run();
 
@@ -177,8 +183,9 @@ namespace WebApi
                     UploadGGPokerokResultDTO result = new UploadGGPokerokResultDTO();
                     try
                     {
+                        PokerCraftApiClient.DefaultBaseUrl = config["GGPokerok:PokerCraftUrl"] ?? PokerCraftApiClient.DefaultBaseUrl;
                         GGPokerokImportFacade facade = new GGPokerokImportFacade(model.ApiKey, config["GGPokerok:DecryptServiceUrl"]);
-                        Tuple<ScreenName, DaldaFen.AldaRex.DLL.GGPokerok.PokerCraft.Models.PokerCraftPlayerInfo> scrName = facade.GetGGPokerokScrName(model.UserCrmID, uow);
+                        Tuple<ScreenName, PokerCraftPlayerInfo> scrName = facade.GetGGPokerokScrName(model.UserCrmID, uow);
                         List<long> numbers = facade.ImportFromPokerCraft(scrName.Item1, scrName.Item1.GGNetworkBrandId, scrName.Item1.GGNetworkSiteId,
                             model.FromDate, model.ToDate, Path.Combine(Path.GetTempPath(), config["GGPokerok:DirectoryPath"]), null, uow);
                         result.Tournaments = uow.Tournaments.GetTournamentsByNumber(scrName.Item1.Id, numbers, true).Select(x => Mapper.Map<TournamentDTO>(x)).ToList();
@@ -241,10 +248,9 @@ namespace WebApi
 
         private static PoolPeriod PoolByIndex(IUnitOfWork uow, int index)
         {
-            PoolPeriodProjections all = PoolPeriodProjections.IncludeSettings | PoolPeriodProjections.IncludeResults | PoolPeriodProjections.IncludeClosedResults;
-            PoolPeriod pool = uow.PoolPeriods.GetCurrentPool(PokerRoomEnum.PokerStars, null, all);
+            PoolPeriod pool = uow.PoolPeriods.GetCurrentPool(PokerRoomEnum.PokerStars);
             for (int i = index; i < 0 && pool != null; i++)
-                pool = uow.PoolPeriods.GetPreviousPool(pool.Id, true, all);
+                pool = uow.PoolPeriods.GetPreviousPool(pool.Id, true);
             return pool;
         }
 

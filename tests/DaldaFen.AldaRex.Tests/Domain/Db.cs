@@ -14,18 +14,35 @@ namespace DaldaFen.AldaRex.Tests.Domain
 
     static class Db
     {
+        const string FileName = "aldarex.db";
+        static string template;
+
         /// <summary>
-        /// Points AldaRexDBConnection (|DataDirectory|aldarex.db) at a new temp folder and runs the model's
-        /// initializer there (forced: EF runs it once per connection string otherwise), as first use does.
+        /// A new database in a new temp folder for AldaRexDBConnection (|DataDirectory|aldarex.db). The first
+        /// call runs the model's initializer (CreateDatabaseIfNotExists and its Seed) in an empty folder, as
+        /// first use does; later calls copy that file before pointing the connection at it, so a reader that
+        /// may come at any moment (GlobalPoolContext's timer) never meets a half-made database.
         /// </summary>
         public static UnitOfWork Fresh()
         {
+            if (template == null)
+            {
+                AppDomain.CurrentDomain.SetData("DataDirectory", NewDirectory());
+                using (var db = new SchoolDBContext())
+                    db.Database.Initialize(true);
+                template = Path.Combine((string)AppDomain.CurrentDomain.GetData("DataDirectory"), FileName);
+            }
+            var dir = NewDirectory();
+            File.Copy(template, Path.Combine(dir, FileName));
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            return new UnitOfWork(new SchoolDBContext());
+        }
+
+        static string NewDirectory()
+        {
             var dir = Path.Combine(Path.GetTempPath(), "aldarex-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            using (var db = new SchoolDBContext())
-                db.Database.Initialize(true);
-            return new UnitOfWork(new SchoolDBContext());
+            return dir;
         }
     }
 }

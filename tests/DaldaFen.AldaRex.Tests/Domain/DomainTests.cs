@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.DataCache;
 using DaldaFen.AldaRex.CRM.Domain.Extensions;
+using DaldaFen.AldaRex.CRM.Domain.Persistence;
+using DaldaFen.AldaRex.CRM.Domain.Persistence.Repositories;
 using Xunit;
 
 namespace DaldaFen.AldaRex.Tests.Domain
@@ -10,6 +13,16 @@ namespace DaldaFen.AldaRex.Tests.Domain
     [Collection("Db")]
     public class DomainTests
     {
+        static ScreenName NewScreenName(string name, PokerRoomEnum room = PokerRoomEnum.PokerStars)
+        {
+            return new ScreenName { Name = name, PokerRoom = room, Player = new Player { Username = "u_" + name } };
+        }
+
+        static long[] Numbers(IEnumerable<Tournament> tournaments)
+        {
+            return tournaments.Select(t => t.Number).OrderBy(n => n).ToArray();
+        }
+
         [Fact]
         public void NewDatabaseIsCreatedAndSeeded()
         {
@@ -63,16 +76,6 @@ namespace DaldaFen.AldaRex.Tests.Domain
             }
         }
 
-        static ScreenName NewScreenName(string name, PokerRoomEnum room = PokerRoomEnum.PokerStars)
-        {
-            return new ScreenName { Name = name, PokerRoom = room, Player = new Player { Username = "u_" + name } };
-        }
-
-        static long[] Numbers(System.Collections.Generic.IEnumerable<Tournament> tournaments)
-        {
-            return tournaments.Select(t => t.Number).OrderBy(n => n).ToArray();
-        }
-
         [Fact]
         public void TournamentsOfScreenNameByDateNumberDescriptionBuyinAndLast()
         {
@@ -90,7 +93,7 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 Assert.Equal(new long[] { 101, 102, 103 }, Numbers(uow.Tournaments.GetScreenNameTournaments(sn.Id, false, false, from, to)));
                 Assert.Equal(new long[] { 102, 103 }, Numbers(uow.Tournaments.GetScreenNameTournaments(sn.Id, true, 102L, 103L)));
                 Assert.Equal(new long[] { 101, 102 }, Numbers(uow.Tournaments.GetScreenNameTournaments(sn.Id, true, from, to, des)));
-                Assert.Equal(new long[] { 103 }, Numbers(((CRM.Domain.Persistence.Repositories.TournamentRepository)uow.Tournaments)
+                Assert.Equal(new long[] { 103 }, Numbers(((TournamentRepository)uow.Tournaments)
                     .GetScreenNameTournaments(sn.Id, false, from, to, new TournamentBuyin { PrizePoolValue = 10m, RakeValue = 1m, Currency = CurrencyEnum.USD })));
                 Assert.Equal(new long[] { 100, 101 }, Numbers(uow.Tournaments.GetScreenNameTournaments(sn.Id, false, new DateTime(2021, 1, 1), to, null, null, 2)));
                 Assert.Equal(new long[] { 102 }, Numbers(uow.Tournaments.GetScreenNameTournaments(sn.Id, true, from, to, 102L, null, 1, des)));
@@ -184,7 +187,7 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 Assert.Equal("1.2.3", uow.HyperTrackerLogs.PlayerLogs(player.Id).Single().LogDescription);
                 Assert.Equal("tracker", uow.HyperTrackerLogs.LogsWithPlayer().Single().Player.Username);
             }
-            using (var uow = new CRM.Domain.Persistence.UnitOfWork(new SchoolDBContext()))
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
                 Assert.Equal("s1", uow.HyperTrackerStreamLogs.Find(x => x.ShortLogMessage == "started").Single().SessionGuid);
         }
 
@@ -217,7 +220,7 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 var cash = new TransactionAccount { Name = "Cash", Number = 1, Type = TransAccountType.Balance, Group = TransAccountGroup.Active };
                 var fees = new TransactionAccount { Name = "Fees", Number = 2, Type = TransAccountType.ProfitLoss, Group = TransAccountGroup.Active };
                 var tech = new TransactionAccount { Name = "Tech", Number = 3, Type = TransAccountType.Technical, Group = TransAccountGroup.Passive };
-                var type = new TransactionType { Name = "Fee", DebitAccounts = new System.Collections.Generic.List<TransactionAccount> { cash }, CreditAccounts = new System.Collections.Generic.List<TransactionAccount> { fees, tech } };
+                var type = new TransactionType { Name = "Fee", DebitAccounts = new List<TransactionAccount> { cash }, CreditAccounts = new List<TransactionAccount> { fees, tech } };
                 foreach (var day in new[] { 1, 15, 28 })
                     uow.Transactions.Add(new Transaction { Type = type, DebitUser = player, DebitAccount = cash, CreditAccount = fees, FinAmount = day, TransDate = new DateTime(2022, 2, day), PeriodDate = new DateTime(2022, 2, 1), CreatedDate = DateTime.UtcNow });
                 var usdt = new WalletType { Name = "USDT", Currency = "USDT" };
@@ -231,7 +234,7 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 Assert.Equal("Tech", uow.TransactionAccounts.GetAccounts(TransAccountType.Technical).Single().Name);
                 Assert.Equal("T1", uow.UserWallets.GetPoolWallets(true).Single().WalletId);
             }
-            using (var uow = new CRM.Domain.Persistence.UnitOfWork(new SchoolDBContext()))
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
                 Assert.Equal(new[] { "Fees", "Tech" }, uow.TransactionTypes.GetAll().Single().CreditAccounts.Select(a => a.Name).OrderBy(n => n));
         }
 
@@ -254,7 +257,7 @@ namespace DaldaFen.AldaRex.Tests.Domain
 
                 Assert.Equal("teamer", uow.TeamPlayers.Find(x => x.TeamId == team.Id).Single().Player.ScreenNames.Single().Name);
                 Assert.Equal("reports", uow.TeamPermissions.Find(x => x.TeamId == team.Id && x.EnableVsDisable).Single().Permission.Slug);
-                Assert.Equal(1.5m, uow.TeamReportTournaments.GetByTournaments(new System.Collections.Generic.List<Tournament> { played, other }).Single().HyperEvWonCustom);
+                Assert.Equal(1.5m, uow.TeamReportTournaments.GetByTournaments(new List<Tournament> { played, other }).Single().HyperEvWonCustom);
                 Assert.Equal("Week", uow.Teams.Get(team.Id).Reports.Single().Title);
             }
         }
@@ -284,7 +287,7 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 Assert.Equal(new DateTime(2022, 3, 5), uow.AdvCampaigns.Timestamp());
                 Assert.Equal(3, uow.AdvCampaigns.Count());
             }
-            using (var uow = new CRM.Domain.Persistence.UnitOfWork(new SchoolDBContext()))
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
                 Assert.Equal(new byte[] { 1, 2, 3 }, uow.AdvBanners.Find(b => b.Campaign.Name == "run").Single().Image);
         }
 
@@ -324,8 +327,8 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 uow.ScreenNames.Add(NewScreenName("cached"));
                 uow.Complete();
             }
-            CRM.Domain.DataCache.GlobalPoolContext.Initialize();
-            var cache = CRM.Domain.DataCache.GlobalPoolContext.DbCache;
+            GlobalPoolContext.Initialize();
+            var cache = GlobalPoolContext.DbCache;
             var c1 = cache.PoolPeriods.Single(p => p.Name == "C1");
             Assert.Equal("C1", cache.PoolPeriods.GetPeriod(c1.Id).Name);
             Assert.Equal("C2", cache.PoolPeriods.GetNextPeriod(c1.Id).Name);

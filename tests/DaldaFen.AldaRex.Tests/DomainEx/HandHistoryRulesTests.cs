@@ -18,18 +18,21 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
     [Collection("Db")]
     public class HandHistoryRulesTests
     {
+        private static string WinamaxZip()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+                foreach (var file in new[] { WmHands, WmSummary })
+                    zip.CreateEntryFromFile(file, Path.GetFileName(file));
+            return path;
+        }
+
         private static DataImportFacade.ParserHand Hand(string file, long handId)
         {
             using (Db.Fresh())
             {
                 var (errors, log, sb) = (new List<Exception>(), new DataImportLog(), new StringBuilder());
-                var path = file == "ps" ? PsHands : file == "wm" ? WmHands : IPokerSession;
-                if (file == "wm")
-                {
-                    path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
-                    using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
-                        zip.CreateEntryFromFile(WmHands, Path.GetFileName(WmHands));
-                }
+                var path = file == "ps" ? PsHands : file == "wm" ? WinamaxZip() : IPokerSession;
                 var hand = new DataImportFacade.ParserHand(HandHistoryImportStrategy.Create(path, null).ParseHandHistory(out _, ref errors, ref log, ref sb, false, null).Single(x => x.HandId == handId));
                 hand.Calculate(default);
                 return hand;
@@ -76,10 +79,7 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
         public void SummariesGiveTheHeroWinningsAndThePrizePool()
         {
             var errors = new List<Exception>();
-            var wmZip = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
-            using (var zip = ZipFile.Open(wmZip, ZipArchiveMode.Create))
-                foreach (var file in new[] { WmHands, WmSummary })
-                    zip.CreateEntryFromFile(file, Path.GetFileName(file));
+            var wmZip = WinamaxZip();
             var psZip = new CRM.Domain.Ex.HHImport.ArchiveHandlers.PokerStarsArchiveMultiFileHandler().Zip(new List<string> { PsHands, PsSummary });
 
             ((WinamaxHHArchiveImportStrategy)HandHistoryImportStrategy.Create(wmZip, null)).ParseHandHistory(out List<TournSummary> wm, ref errors);

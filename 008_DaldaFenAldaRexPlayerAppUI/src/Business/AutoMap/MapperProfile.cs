@@ -120,11 +120,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.AutoMap
                     // mapping of the same destination member runs later and overwrites them. Game
                     // type, limit and game are always fixed to no-limit hold'em here.
                     d.TableSize = s.TableSize;
-                    d.Type = TournamentTypeEnum.HoldEm;
+                    d.Type = TournamentTypeEnum.STT;
                     d.Speed = s.TableSpeed;
                     d.Flags = s.TournamentFlag;
                     d.PokerLimit = PokerLimitEnum.NoLimit;
-                    d.PokerGame = PokerGameEnum.NoLimitHoldEm;
+                    d.PokerGame = PokerGameEnum.Holdem;
                     d.Multiplier = s.Multiplier;
                     d.IsReliable = s.IsReliable;
                     d.LastHandNumber = s.LastHandNumber;

@@ -17,7 +17,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions
                 case Currency.USD:
                     return CurrencyEnum.USD;
                 case Currency.EURO:
-                    return CurrencyEnum.EURO;
+                    return CurrencyEnum.EUR;
                 case Currency.GBP:
                     return CurrencyEnum.GBP;
                 default:
@@ -36,7 +36,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions
                 case "USD":
                     return CurrencyEnum.USD;
                 case "EURO":
-                    return CurrencyEnum.EURO;
+                    return CurrencyEnum.EUR;
                 case "GBP":
                     return CurrencyEnum.GBP;
                 default:
@@ -50,7 +50,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions
             {
                 case CurrencyEnum.USD:
                     return Currency.USD;
-                case CurrencyEnum.EURO:
+                case CurrencyEnum.EUR:
                     return Currency.EURO;
                 case CurrencyEnum.GBP:
                     return Currency.GBP;
@@ -96,7 +96,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions
                 case SiteName.Winamax:
                     return PokerRoomEnum.Winamax;
                 case SiteName.GGPoker:
-                    return PokerRoomEnum.GGNetwork;
+                    return PokerRoomEnum.GGPoker;
                 case SiteName.IPoker:
                 case SiteName.IPokerFr:
                 case SiteName.IPokerIt:
@@ -109,7 +109,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions
 
         /// <summary>
         /// Matching is exact and case sensitive except for the two spellings of IPoker; the
-        /// GGNetwork entry only matches the text "GGPokerok".
+        /// GGPoker entry only matches the text "GGPokerok".
         /// </summary>
         public static PokerRoomEnum ToDomainPokerRoom(this string value)
         {
@@ -129,7 +129,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions
                 case "Winamax":
                     return PokerRoomEnum.Winamax;
                 case "GGPokerok":
-                    return PokerRoomEnum.GGNetwork;
+                    return PokerRoomEnum.GGPoker;
                 case "IPoker":
                 case "iPoker":
                     return PokerRoomEnum.IPoker;
@@ -148,7 +148,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Extensions
                     return SiteName.PokerStars;
                 case PokerRoomEnum.Winamax:
                     return SiteName.Winamax;
-                case PokerRoomEnum.GGNetwork:
+                case PokerRoomEnum.GGPoker:
                     return SiteName.GGPoker;
                 case PokerRoomEnum.IPoker:
                     return SiteName.IPoker;

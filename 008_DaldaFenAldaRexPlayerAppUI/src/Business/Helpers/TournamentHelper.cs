@@ -158,7 +158,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
             }
 
             // This default holds only until a branch below assigns its own verification.
-            tourn.HHCalcVerification = VerificationEnum.Valid;
+            tourn.HHCalcVerification = VerificationEnum.High;
 
             // The player lost exactly the starting stack. For example, with a stack of 500,
             // ChipNetWon is -500.
@@ -185,9 +185,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                                                            tourn.Buyin.TotalBuyin();
 
 
-                tourn.HHCalcVerification = (tourn.HandHistoryVer >= HandHistoryVersionEnum.V2
-                    ? VerificationEnum.Valid
-                    : VerificationEnum.Invalid);
+                tourn.HHCalcVerification = (tourn.HandHistoryVer >= ImportDataSource.PokerRoom
+                    ? VerificationEnum.High
+                    : VerificationEnum.Normal);
             }
             else if (tourn.Summary.ChipNetWon == tourn.StartingStackSize * (tourn.TableSize - 1))
             {
@@ -246,9 +246,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                                                                tourn.Buyin.TotalBuyin();
                 }
 
-                tourn.HHCalcVerification = (tourn.HandHistoryVer >= HandHistoryVersionEnum.V2
-                    ? VerificationEnum.Valid
-                    : VerificationEnum.Invalid);
+                tourn.HHCalcVerification = (tourn.HandHistoryVer >= ImportDataSource.PokerRoom
+                    ? VerificationEnum.High
+                    : VerificationEnum.Normal);
             }
             else if (tourn.IPokerSplit == IPokerSplit.Yes || tourn.IPokerSplit == IPokerSplit.Maybe)
             {
@@ -271,9 +271,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                 tourn.Summary.ReliableCalcSummary.NetWon = tourn.MoneyNetWonService -
                                                            tourn.Buyin.TotalBuyin();
 
-                tourn.HHCalcVerification = (tourn.HandHistoryVer >= HandHistoryVersionEnum.V2
-                    ? VerificationEnum.Valid
-                    : VerificationEnum.Invalid);
+                tourn.HHCalcVerification = (tourn.HandHistoryVer >= ImportDataSource.PokerRoom
+                    ? VerificationEnum.High
+                    : VerificationEnum.Normal);
             }
             else
             {
@@ -282,7 +282,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                 bool jackPot = contractCalc.TryCheckJackPot(tourn, pokerRoom, reservation);
 
                 // With fewer than two hands, chip EV and hyper EV are forced to zero and the
-                // tournament ends as NotVerified.
+                // tournament ends as Low.
                 if (tourn.HandsCount < 2)
                 {
                     // non ha senso mostrare il pool quando:
@@ -290,7 +290,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                     // - vittoria secca al tavolo n. 1 senza premio di pool
 
                     // controllo audit effettuato
-                    if (tourn.AuditVer >= AuditVersionEnum.V2)
+                    if (tourn.AuditVer >= ImportDataSource.PokerRoom)
                     {
                         tourn.Summary.AlgorithmMode = 4;
 
@@ -340,13 +340,13 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                             : 0;
                     }
 
-                    tourn.HHCalcVerification = VerificationEnum.NotVerified;
+                    tourn.HHCalcVerification = VerificationEnum.Low;
                 }
                 else
                 {
                     // The audit version takes precedence over the hand history version, so mode 7
-                    // is reached only when the audit is below V2.
-                    if (tourn.AuditVer >= AuditVersionEnum.V2)
+                    // is reached only when the audit is below PokerRoom.
+                    if (tourn.AuditVer >= ImportDataSource.PokerRoom)
                     {
                         // controllo hypertournament effettuato
                         tourn.Summary.AlgorithmMode = 6;
@@ -369,11 +369,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                         tourn.Summary.ReliableCalcSummary.NetWon = tourn.MoneyNetWonService -
                                                                    tourn.Buyin.TotalBuyin();
 
-                        tourn.HHCalcVerification = (tourn.HandHistoryVer >= HandHistoryVersionEnum.V2
-                            ? VerificationEnum.Valid
-                            : VerificationEnum.Invalid);
+                        tourn.HHCalcVerification = (tourn.HandHistoryVer >= ImportDataSource.PokerRoom
+                            ? VerificationEnum.High
+                            : VerificationEnum.Normal);
                     }
-                    else if (tourn.HandHistoryVer >= HandHistoryVersionEnum.V2)
+                    else if (tourn.HandHistoryVer >= ImportDataSource.PokerRoom)
                     {
                         tourn.Summary.AlgorithmMode = 7;
 
@@ -443,7 +443,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
 
                     // This runs after modes 6 to 9 and replaces the verification value assigned in
                     // the mode 6 branch.
-                    tourn.HHCalcVerification = VerificationEnum.Invalid;
+                    tourn.HHCalcVerification = VerificationEnum.Normal;
                 }
             }
 
@@ -470,14 +470,14 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                 return;
             }
 
-            if (pokerRoom == PokerRoomEnum.LeoVegas && tourn.Multiplier.HasValue)
+            if (pokerRoom == PokerRoomEnum.GGPoker && tourn.Multiplier.HasValue)
             {
                 return;
             }
 
             // For this room the existing multiplier is kept only when the tournament is, or may
             // be, a split. Without a split, it falls through to recalculation.
-            if (pokerRoom == PokerRoomEnum.ITdotPoker
+            if (pokerRoom == PokerRoomEnum.IPoker
                 && (tourn.IPokerSplit == IPokerSplit.Yes || tourn.IPokerSplit == IPokerSplit.Maybe))
             {
                 if (tourn.Multiplier.HasValue)

@@ -47,7 +47,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
             // Regular setups. Only this check and CheckJackPot remap; the Calculate methods hash
             // the reservation as passed.
             if (!_reservations.Contains(reservation)) {
-                reservation = PokerRoomReservationEnum.Regular;
+                reservation = PokerRoomReservationEnum.COM;
             }
             var key = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             // Mirrors GetSetupWrapper's lookup exactly (first key with Number >= key, then rake
@@ -100,12 +100,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
             // changes the tournament object.
             tourn.PoolFormula = setup.PoolFormula;
             if (setup.PoolFormula == null) {
-                // A Step room setup with StartingStackSize 0 falls back to the tournament's own
+                // A GGPoker setup with StartingStackSize 0 falls back to the tournament's own
                 // starting stack.
-                var stackSize = setup.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.Step ? tourn.StartingStackSize : setup.StartingStackSize;
+                var stackSize = setup.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGPoker ? tourn.StartingStackSize : setup.StartingStackSize;
                 return HyperEvCore(stackSize, setup.TableSize, buyin, chipEvWon, setup.TBA, setup.TBAadjusted) * setup.EvDeal;
             }
-            else if (setup.PoolFormula == PoolFormula.Percent) {
+            else if (setup.PoolFormula == PoolFormula.MultEV) {
                 decimal multiplier = (decimal)tourn.Multiplier.Value;
                 decimal currentParticipation = GetParticipation(tourn, setup);
                 // Treats chipEvWon as a change in a three-player stack. With stack 500 and
@@ -116,13 +116,13 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
                 return ((chipEvWon + tourn.StartingStackSize) / (3 * tourn.StartingStackSize) * setup.FirstPlaceCount[multiplier] * buyin * currentParticipation) +
                             ((1 - ((tourn.StartingStackSize + chipEvWon) / (3 * tourn.StartingStackSize))) * (setup.SecindPlaceCount[multiplier] * buyin + setup.ThirdPlaceCount[multiplier] * buyin) * currentParticipation / 2) - buyin;
             }
-            else if (setup.PoolFormula == PoolFormula.FlatRate) {
+            else if (setup.PoolFormula == PoolFormula.AverageEV) {
                 // Same three-way split, but using averaged stack and prize multipliers from SFt;
                 // the second and third share is whatever the pool holds beyond first place.
                 return ((setup.SFt.AvgStackSize + chipEvWon) / (3 * setup.SFt.AvgStackSize) * setup.SFt.AvgFirstPlaceMult * buyin) +
                             (1 - ((setup.SFt.AvgStackSize + chipEvWon) / (3 * setup.SFt.AvgStackSize))) * (setup.SFt.AvgPrizePoolMult * buyin - setup.SFt.AvgFirstPlaceMult * buyin) / 2 - buyin;
             }
-            else if (setup.PoolFormula == PoolFormula.HyperStaticx50) {
+            else if (setup.PoolFormula == PoolFormula.MultEV50) {
                 // Multipliers below 50 use per-multiplier tables; 50 and above use EVx50 averages.
                 if (tourn.Multiplier < 50) {
                     decimal multiplier = (decimal)tourn.Multiplier.Value;
@@ -144,7 +144,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
             var date = tourn.FirstHandDateTime;
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setup = GetSetupWrapper(hash, tourn.Number, rake, date);
-            var stackSize = setup.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.Step ? tourn.StartingStackSize : setup.StartingStackSize;
+            var stackSize = setup.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGPoker ? tourn.StartingStackSize : setup.StartingStackSize;
             return HyperEvCore(stackSize, setup.TableSize, buyin, chipEvWon, setup.TBAtopjack, setup.TBAadjustedTopjack) * setup.EvDeal;
         }
 
@@ -156,7 +156,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setup = GetSetupWrapper(hash, tourn.Number, rake, date);
             decimal participation = 0.0m;
-            if (tourn.TournamentFlag == TournamentFlagEnum.Shootout) {
+            if (tourn.TournamentFlag == TournamentFlagEnum.SpinAndGo) {
                 // The paid multiple of the buy-in picks the participation rate. Example: netWon
                 // 200 with buy-in 10 gives mult 20. Multipliers that are won use the won table;
                 // others fall back to the general lookup.
@@ -205,13 +205,13 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
                 return false;
             }
             if (!_reservations.Contains(reservation)) {
-                reservation = PokerRoomReservationEnum.Regular;
+                reservation = PokerRoomReservationEnum.COM;
             }
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setup = GetSetupWrapper(hash, tourn.Number, rake, date);
             decimal participation = 0.0m;
-            if (tourn.TournamentFlag == TournamentFlagEnum.Shootout) {
-                // For shootouts, a multiplier missing from WonParticipation leaves participation
+            if (tourn.TournamentFlag == TournamentFlagEnum.SpinAndGo) {
+                // For Spin&Go, a multiplier missing from WonParticipation leaves participation
                 // at 0, so the method returns false.
                 if (setup.Participation.WonParticipation.Keys.Contains(mult)) {
                     participation = setup.Participation.GetParticipation(mult, true);
@@ -235,8 +235,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
         }
 
         public override bool CanCalculateJackpotEvWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation) {
-            // Jackpot figures apply only to Winamax shootout tournaments.
-            if (pokerRoom != PokerRoomEnum.Winamax || !tourn.TournamentFlag.HasFlag(TournamentFlagEnum.Shootout))
+            // Jackpot figures apply only to Winamax Spin&Go tournaments.
+            if (pokerRoom != PokerRoomEnum.Winamax || !tourn.TournamentFlag.HasFlag(TournamentFlagEnum.SpinAndGo))
                 return false;
 
             if (!tourn.Summary.ChipEvWon.HasValue) {
@@ -247,7 +247,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
         }
 
         public override bool CanCalculateJackpotNetWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation) {
-            if (pokerRoom != PokerRoomEnum.Winamax || !tourn.TournamentFlag.HasFlag(TournamentFlagEnum.Shootout))
+            if (pokerRoom != PokerRoomEnum.Winamax || !tourn.TournamentFlag.HasFlag(TournamentFlagEnum.SpinAndGo))
                 return false;
 
             if (!tourn.Summary.ChipNetWon.HasValue) {

@@ -19,10 +19,10 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             {
                 Items = participation.Items.ToList()
             };
-            // Only for the jackpot rule on omaha t5p720p28: the first item's participation is
+            // Only for the jackpot rule on Winamax Spin&Go: the first item's participation is
             // taken out of the regular coefficients and kept aside in the jackpot properties for
             // separate handling. When its participation is already 0, nothing is moved.
-            if (rule == ProfitRuleEnum.Jackpot && desc.PokerRoom == PokerRoomEnum.omaha && desc.Flags.HasFlag(TournamentFlagEnum.t5p720p28)
+            if (rule == ProfitRuleEnum.Jackpot && desc.PokerRoom == PokerRoomEnum.Winamax && desc.Flags.HasFlag(TournamentFlagEnum.SpinAndGo)
                 && newParticipation.MultParticipation01 != 0)
             {
                 JackpotSetupItem01 = setup.Item01;
@@ -84,9 +84,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
                 {
                     decimal multiplier = (decimal)items[i].Multiplier();
                     // Add throws if two items with nonzero frequency share a multiplier.
-                    FirstPlaceCount.Add(multiplier, setup.Items[i].FirstPlaceBuyinsCount);
-                    SecindPlaceCount.Add(multiplier, setup.Items[i].SecondPlaceBuyinsCount);
-                    ThirdPlaceCount.Add(multiplier, setup.Items[i].ThirdPlaceBuyinsCount);
+                    FirstPlaceCount.Add(multiplier, (decimal)setup.Items[i].FirstPlaceBuyinsCount);
+                    SecindPlaceCount.Add(multiplier, (decimal)setup.Items[i].SecondPlaceBuyinsCount);
+                    ThirdPlaceCount.Add(multiplier, (decimal)setup.Items[i].ThirdPlaceBuyinsCount);
 
                     // Only multipliers of at least 2 count toward SFt, and only those of at least
                     // 50 count toward EVx50. Frequencies are summed unweighted by participation,
@@ -99,7 +99,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
                         int stackSize = GetStackSize(i);
 
                         decimal prizePoolMult = multiplier * (decimal)items[i].Frequency * participation.Items[i];
-                        decimal firstPlaceMult = items[i].FirstPlaceBuyinsCount * (decimal)items[i].Frequency * participation.Items[i];
+                        decimal firstPlaceMult = (decimal)items[i].FirstPlaceBuyinsCount * (decimal)items[i].Frequency * participation.Items[i];
                         decimal stackSizeMult = (decimal)items[i].Frequency * stackSize;
                         decimal freq = (decimal)items[i].Frequency;
 

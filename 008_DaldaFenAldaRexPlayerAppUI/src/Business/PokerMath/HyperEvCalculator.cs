@@ -55,9 +55,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             // ScreenName throws.
             string name = tournament.ScreenName.Trim().ToLower();
             string skin = (_skins.ContainsKey(name)) ? _skins[name] : string.Empty;
-            // For holdem the starting stack is left out of the key, so holdem tournaments that
+            // For GGPoker the starting stack is left out of the key, so GGPoker tournaments that
             // differ only in stack hash alike.
-            decimal ss = (pokerRoom == PokerRoomEnum.holdem) ? decimal.Zero : tournament.StartingStackSize;
+            decimal ss = (pokerRoom == PokerRoomEnum.GGPoker) ? decimal.Zero : tournament.StartingStackSize;
 
             return GetTournamentTypeHash(pokerRoom, pokerRoomReservation, skin, tournament.TournamentFlag, tournament.TableSpeed, ss, tournament.Buyin.Currency.ToDomainCurrency(), tournament.Buyin.TotalBuyin());
         }
@@ -109,7 +109,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             }
 
             // Only reservations that appear in some tournament description are honoured. The Try
-            // methods map every other reservation to none.
+            // methods map every other reservation to COM.
             _reservations = tournamentDescriptions.Select(x => x.Reservation).Distinct().ToList();
 
             switch (type)
@@ -125,7 +125,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         #endregion
         #region Try
         /// <summary>
-        /// All Try methods share one pattern. An unknown reservation becomes none, a failed Can
+        /// All Try methods share one pattern. An unknown reservation becomes COM, a failed Can
         /// check returns false, and any exception is swallowed and reported as false with result 0.
         /// They throw if CreateCalculator has not run, because the static reservation list is still
         /// null.
@@ -133,7 +133,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public bool TryCalculateMoneyNetWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation, out decimal result)
         {
             result = 0.0m;
-            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.none;
+            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.COM;
             try
             {
                 if (!CanCalculateMoneyNetWon(tourn, pokerRoom, reservation)) return false;
@@ -148,7 +148,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public bool TryRejectTopJack(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation, out decimal result)
         {
             result = 0.0m;
-            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.none;
+            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.COM;
             try
             {
                 if (!CanCalculateCore(tourn, pokerRoom, reservation)) return false;
@@ -163,7 +163,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public bool TryCalculateHyperEvWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation, out decimal result, decimal? chipEVWon)
         {
             result = 0.0m;
-            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.none;
+            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.COM;
             try
             {
                 // CanCalculateHyperEvWon receives the nullable chip EV. If it returns true while
@@ -180,7 +180,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public bool TryCalculateHyperEvWonWithTopJack(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation, out decimal result, decimal? chipEVWon)
         {
             result = 0.0m;
-            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.none;
+            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.COM;
             try
             {
                 if (!CanCalculateHyperEvWon(tourn, pokerRoom, reservation, chipEVWon)) return false;
@@ -195,7 +195,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public bool TryCalculateBuyins(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation, out decimal result)
         {
             result = 0.0m;
-            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.none;
+            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.COM;
             try
             {
                 if (!CanCalculateCore(tourn, pokerRoom, reservation)) return false;
@@ -210,7 +210,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public bool TryCalculateTBA(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation, out decimal result)
         {
             result = 0.0m;
-            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.none;
+            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.COM;
             try
             {
                 if (!CanCalculateCore(tourn, pokerRoom, reservation)) return false;
@@ -224,7 +224,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         }
         public bool TryCheckJackPot(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
         {
-            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.none;
+            if (!_reservations.Contains(reservation)) reservation = PokerRoomReservationEnum.COM;
             try
             {
                 if (!CanCalculateCore(tourn, pokerRoom, reservation)) return false;

@@ -12,11 +12,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             var result = 1.0M;
 
             //barbarian tournament participation calc
-            if (tourn.TournamentFlag != CRM.Domain.TournamentFlagEnum.Barbarian)
+            if (tourn.TournamentFlag != CRM.Domain.TournamentFlagEnum.SpinAndGo)
                 return result;
 
             //ipoker barbarian tournament participation calc
-            if (tourn.IPokerSplit == CRM.Domain.IPokerSplit.Split125)
+            if (tourn.IPokerSplit == CRM.Domain.IPokerSplit.Yes)
             {
                 if (participation.MultParticipation.Keys.Contains(tourn.Multiplier.Value))
                 {

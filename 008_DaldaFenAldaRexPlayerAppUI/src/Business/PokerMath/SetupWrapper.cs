@@ -36,14 +36,14 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
                 {
                     // Add throws on a repeated first-place count or multiplier. Lost counts keep
                     // only the first item's participation for a duplicate key.
-                    wonParticipation.Add(setup.Items[i].FirstPlaceBuyinsCount, participation.Items[i]);
-                    if (!lostParticipation.ContainsKey(setup.Items[i].SecondPlaceBuyinsCount))
+                    wonParticipation.Add((decimal)setup.Items[i].FirstPlaceBuyinsCount, participation.Items[i]);
+                    if (!lostParticipation.ContainsKey((decimal)setup.Items[i].SecondPlaceBuyinsCount))
                     {
-                        lostParticipation.Add(setup.Items[i].SecondPlaceBuyinsCount, participation.Items[i]);
+                        lostParticipation.Add((decimal)setup.Items[i].SecondPlaceBuyinsCount, participation.Items[i]);
                     }
-                    if (!lostParticipation.ContainsKey(setup.Items[i].ThirdPlaceBuyinsCount))
+                    if (!lostParticipation.ContainsKey((decimal)setup.Items[i].ThirdPlaceBuyinsCount))
                     {
-                        lostParticipation.Add(setup.Items[i].ThirdPlaceBuyinsCount, participation.Items[i]);
+                        lostParticipation.Add((decimal)setup.Items[i].ThirdPlaceBuyinsCount, participation.Items[i]);
                     }
                     multParticipation.Add(setup.Items[i].Multiplier(), participation.Items[i]);
                 }

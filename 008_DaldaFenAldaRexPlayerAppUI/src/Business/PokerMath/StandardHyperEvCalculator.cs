@@ -29,7 +29,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             // added twice per description.
             var iPokerSkins = screenNames.Where(x => x.PokerRoom == PokerRoomEnum.IPoker).Select(x =>
                 x.IPokerSkin?.ToString() ?? x.IPokerSkinOther?.Trim()).Distinct().ToList();
-            var ggNetworkBrands = screenNames.Where(x => x.PokerRoom == PokerRoomEnum.GGNetwork).Select(x => x.GGNetworkBrandName?.Trim()).Distinct().ToList();
+            var ggNetworkBrands = screenNames.Where(x => x.PokerRoom == PokerRoomEnum.GGPoker).Select(x => x.GGNetworkBrandName?.Trim()).Distinct().ToList();
             foreach (var desc in tournamentDescriptions)
             {
                 if (desc.PokerRoom == PokerRoomEnum.IPoker)
@@ -44,7 +44,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
                                 new TournNumberSetupWrapper(x, desc, x.DefaultParticipationList)).ToList());
                     }
                 }
-                else if (desc.PokerRoom == PokerRoomEnum.GGNetwork)
+                else if (desc.PokerRoom == PokerRoomEnum.GGPoker)
                 {
                     foreach (var i in ggNetworkBrands)
                     {
@@ -73,11 +73,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public override bool CanCalculateCore(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
         {
             var rake = tourn.Buyin.Rake;
-            // Reservations outside _reservations fall back to None so they share the default
+            // Reservations outside _reservations fall back to COM so they share the default
             // setup.
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.None;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -119,7 +119,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setupWrapper = GetSetupWrapper(hash, tourn.Number);
             var participation = 1.0M;
-            if (tourn.TournamentFlag == TournamentFlagEnum.Freeze)
+            if (tourn.TournamentFlag == TournamentFlagEnum.SpinAndGo)
             {
                 // Participation applies only when this exact multiplier is a key; e.g. 60 / 10 =
                 // 6, so a key of 6 must exist or participation stays 1.
@@ -144,7 +144,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setupWrapper = GetSetupWrapper(hash, tourn.Number);
             // A GGNetwork setup with a zero stack takes the stack from the tournament itself.
-            var stackSize = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGNetwork
+            var stackSize = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGPoker
                 ? tourn.StartingStackSize
                 : setupWrapper.StartingStackSize;
             return HyperEvCore(stackSize, setupWrapper.TableSize, buyin, chipEvWon, setupWrapper.TBA, setupWrapper.TBAadjusted) * setupWrapper.EvDeal;
@@ -154,7 +154,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             var buyin = tourn.Buyin.TotalBuyin();
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setupWrapper = GetSetupWrapper(hash, tourn.Number);
-            var stackSize = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGNetwork
+            var stackSize = setupWrapper.StartingStackSize == 0 && pokerRoom == PokerRoomEnum.GGPoker
                 ? tourn.StartingStackSize
                 : setupWrapper.StartingStackSize;
             return HyperEvCore(stackSize, setupWrapper.TableSize, buyin, chipEvWon, setupWrapper.TBAtopjack, setupWrapper.TBAadjustedTopjack) * setupWrapper.EvDeal;
@@ -165,10 +165,10 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             var moneyNetWon = (tourn.MoneyNetWon ?? -buyin) + buyin;
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setupWrapper = GetSetupWrapper(hash, tourn.Number);
-            // Unlike CalculateMoneyNetWon, a frozen tournament always gets a participation,
+            // Unlike CalculateMoneyNetWon, a Spin&Go tournament always gets a participation,
             // falling back to the lost table when the won table lacks the multiplier.
             var participation = 0.0M;
-            if (tourn.TournamentFlag == TournamentFlagEnum.Freeze)
+            if (tourn.TournamentFlag == TournamentFlagEnum.SpinAndGo)
             {
                 var multiplier = moneyNetWon / buyin;
                 if (setupWrapper.Participation.WonParticipation.Keys.Contains(multiplier))
@@ -193,7 +193,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             var buyin = tourn.Buyin.TotalBuyin();
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.None;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -206,7 +206,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             var buyin = tourn.Buyin.TotalBuyin();
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.None;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
 
@@ -233,15 +233,15 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
 
             if (!_reservations.Contains(reservation))
             {
-                reservation = PokerRoomReservationEnum.None;
+                reservation = PokerRoomReservationEnum.COM;
             }
 
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
             var setupWrapper = GetSetupWrapper(hash, tourn.Number);
             var participation = 0.0M;
-            // Frozen tournaments count only if the won table gives a non-zero participation for
+            // Spin&Go tournaments count only if the won table gives a non-zero participation for
             // this multiplier.
-            if (tourn.TournamentFlag == TournamentFlagEnum.Freeze)
+            if (tourn.TournamentFlag == TournamentFlagEnum.SpinAndGo)
             {
                 if (setupWrapper.Participation.WonParticipation.Keys.Contains(multiplier))
                 {
@@ -263,6 +263,30 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
         public TournNumberSetupWrapper GetSetupWrapper(int tournHash, long tournNumber)
         {
             return _setups[tournHash].FirstOrDefault(x => tournNumber >= x.FromTournNumber);
+        }
+
+        /// <summary>
+        /// Jackpot figures come only from a contract's jackpot participation, which these setups
+        /// do not carry.
+        /// </summary>
+        public override bool CanCalculateJackpotEvWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return false;
+        }
+
+        public override bool CanCalculateJackpotNetWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return false;
+        }
+
+        public override decimal? CalculateJackpotEvWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return null;
+        }
+
+        public override decimal? CalculateJackpotNetWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
+        {
+            return null;
         }
     }
 }

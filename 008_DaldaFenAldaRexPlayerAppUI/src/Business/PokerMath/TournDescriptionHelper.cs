@@ -56,7 +56,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             // registered once per skin or brand the player has screen names for; with none it is
             // not registered at all.
             var iPokerSkins = myscreenNames.Where(x => x.PokerRoom == PokerRoomEnum.IPoker).Select(x => x.IPokerSkin?.ToString() ?? x.IPokerSkinOther).Distinct().ToList();
-            var balls = myscreenNames.Where(x => x.PokerRoom == PokerRoomEnum.GGNetwork).Select(x => x.GGNetworkBrandName).Distinct().ToList();
+            var balls = myscreenNames.Where(x => x.PokerRoom == PokerRoomEnum.GGPoker).Select(x => x.GGNetworkBrandName).Distinct().ToList();
 
             foreach(var desc in descriptions.Where(x => x.IsActive))
             {
@@ -74,7 +74,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
                         _setups[hash].Add(desc);
                     }
                 }
-                else if (desc.PokerRoom == PokerRoomEnum.GGNetwork)
+                else if (desc.PokerRoom == PokerRoomEnum.GGPoker)
                 {
                     foreach (var ball in balls)
                     {

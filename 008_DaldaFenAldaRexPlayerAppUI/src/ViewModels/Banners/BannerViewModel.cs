@@ -156,17 +156,17 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Banners
                         }
 
                         // get banners
-                        var banners = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.Session);
+                        var banners = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.HT_Session);
                         // A null list leaves that screen's existing banners in place.
                         if (banners != null) _banners[ViewName.Session].SetBanners(banners);
 
-                        var banners2 = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.Verification);
+                        var banners2 = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.HT_Verification);
                         if (banners2 != null) _banners[ViewName.Verification].SetBanners(banners2);
 
-                        var banners3 = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.Converter);
+                        var banners3 = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.HT_Converter);
                         if (banners3 != null) _banners[ViewName.Converter].SetBanners(banners3);
 
-                        var banners4 = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.Settings);
+                        var banners4 = PlayerProfile.Instance.GetAdvBanners(adPlace: BannerPlace.HT_Settings);
                         if (banners4 != null) _banners[ViewName.Settings].SetBanners(banners4);
 
                         // Stored only after all four places are fetched, so a failure part way

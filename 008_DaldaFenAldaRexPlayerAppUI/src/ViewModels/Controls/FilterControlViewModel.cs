@@ -100,7 +100,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
                     Filter prevDisc = Filters.FirstOrDefault(x => (SiteName)x.Source == tournRoom)?.ChildFilters.FirstOrDefault(x => (TournamentFlagEnum)x.Source == roomDisc);
                     newRooms = newRooms || prevDisc == null;
                     string discName = null;
-                    if (roomDisc == TournamentFlagEnum.SitGoJackpot)
+                    if (roomDisc == TournamentFlagEnum.SpinAndGo)
                     {
                         discName = tournRoom == SiteName.PokerStars ? "Sit&Go Jackpot" : "Spin&Go";
                     }
@@ -376,7 +376,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
             this.IsIncludeRakeVisible =
                     Parent != null &&
                     (SiteName)(Parent?.Source) == SiteName.PokerStars &&
-                    (TournamentFlagEnum)Source == TournamentFlagEnum.SitGoJackpot &&
+                    (TournamentFlagEnum)Source == TournamentFlagEnum.SpinAndGo &&
                     ChildFilters.Any(k =>
                         k.ChildFilters.Any(x =>
                             (((Buyin)x.Source).TotalBuyin() == 100 ||
@@ -403,7 +403,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
             this.IsIncludeRakeVisible =
                 Parent != null &&
                 (SiteName)(Parent?.Source) == SiteName.PokerStars &&
-                (TournamentFlagEnum)Source == TournamentFlagEnum.SitGoJackpot &&
+                (TournamentFlagEnum)Source == TournamentFlagEnum.SpinAndGo &&
                 ChildFilters.Any(k =>
                     k.ChildFilters.Any(x =>
                         (((Buyin)x.Source).TotalBuyin() == 100 ||

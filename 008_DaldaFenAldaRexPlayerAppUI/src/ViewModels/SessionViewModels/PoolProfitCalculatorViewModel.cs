@@ -50,11 +50,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
             // selected.
             SelectedPeriod = PoolPeriods.Count > 1 ? PoolPeriods[1] : PoolPeriods.First();
 
-            Rooms = new List<PokerRoomEnum> { PokerRoomEnum.PokerStars, PokerRoomEnum.SportsBookPoker, PokerRoomEnum.UnDefined };
+            Rooms = new List<PokerRoomEnum> { PokerRoomEnum.PokerStars, PokerRoomEnum.PartyPoker, PokerRoomEnum.Winamax };
             _allStakes = DomainTournamentHelper.DomainTournamentDescriptions.ToList();
 
             Reservation = _allStakes.Select(x => x.Reservation).Distinct().ToList();
-            SelectedReservation = Reservation.First(x => x == PokerRoomReservationEnum.Regular);
+            SelectedReservation = Reservation.First(x => x == PokerRoomReservationEnum.COM);
             UseEuroCurrency = useEuroCurrency;
             UpdateRoom();
         }
@@ -160,12 +160,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                 // Converts the stake's EV into the display currency, and only when the stake
                 // currency differs from it. A euro stake shown in dollars is multiplied by
                 // EurRate, and a dollar stake shown in euro is divided by it.
-                HyperEV = (hyper ?? 0.0M) * TourneysCount * (SelectedStake.BuyinCurrency == CurrencyEnum.Euro && !UseEuroCurrency ? EurRate : SelectedStake.BuyinCurrency == CurrencyEnum.Dollar && UseEuroCurrency ? (1 / EurRate) : 1M);
+                HyperEV = (hyper ?? 0.0M) * TourneysCount * (SelectedStake.BuyinCurrency == CurrencyEnum.EUR && !UseEuroCurrency ? EurRate : SelectedStake.BuyinCurrency == CurrencyEnum.USD && UseEuroCurrency ? (1 / EurRate) : 1M);
 
-                BuyinsUSD = (SelectedStake.BuyinPrizePool(SelectedStake.MultipliersSetups.Last().FirstTournNumber) + SelectedStake.BuyinRake(SelectedStake.MultipliersSetups.Last().FirstTournNumber)) * TourneysCount * (SelectedStake.BuyinCurrency == CurrencyEnum.Euro ? EurRate : 1.0M);
+                BuyinsUSD = (SelectedStake.BuyinPrizePool(SelectedStake.MultipliersSetups.Last().FirstTournNumber) + SelectedStake.BuyinRake(SelectedStake.MultipliersSetups.Last().FirstTournNumber)) * TourneysCount * (SelectedStake.BuyinCurrency == CurrencyEnum.EUR ? EurRate : 1.0M);
                 // In stake mode, NetWon is entered in the stake's currency, not in the display
                 // currency.
-                NetWonUsd = NetWon * (SelectedStake.BuyinCurrency == CurrencyEnum.Euro ? EurRate : 1M);
+                NetWonUsd = NetWon * (SelectedStake.BuyinCurrency == CurrencyEnum.EUR ? EurRate : 1M);
             }
 
             // HyperEV is held in the display currency, so it is converted to dollars before it
@@ -193,7 +193,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
 
         public void UpdateRoom()
         {
-            if (SelectedRoom == PokerRoomEnum.UnDefined)
+            if (SelectedRoom == PokerRoomEnum.Winamax)
             {
                 EvToolTip = "EV without x1000, x10000 with multiplier's setting";
             }
@@ -210,9 +210,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
             // With no period selected (Custom), this matches only contracts whose PoolId equals
             // null.
             var tourns = PlayerProfile.Instance.GetCachedPlayerPoolContracts().Where(x => x.PoolId == SelectedPoolPeriod?.Id).SelectMany(x => x.Tournaments);
-            // Falls back to the player's own tournaments when the NetWon result is selected or
+            // Falls back to the player's own tournaments when the Session result is selected or
             // when the selected pool has no contract tournaments.
-            if (SelectedResult == ResultEnum.NetWon || tourns.Count() == 0)
+            if (SelectedResult == ResultEnum.Session || tourns.Count() == 0)
             {
                 TourneysCount = _tourns.Count;
                 // Average chip EV per tournament. An empty list yields 0 rather than dividing by
@@ -288,12 +288,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                     tourns.Sum(x => x.PoolContractDetails.EvDealMoneyNetWonCustom);
 
                 BuyinsUSD = IsSelectedPoolClosed ? 
-                    tourns.Sum(x => x.ClosedPoolContractDetails.Buyins * (x.Description.BuyinCurrency == CurrencyEnum.Euro ? EurRate : 1.0M)) :
-                    tourns.Sum(x => x.PoolContractDetails.Buyins * (x.Description.BuyinCurrency == CurrencyEnum.Euro ? EurRate : 1.0M));
+                    tourns.Sum(x => x.ClosedPoolContractDetails.Buyins * (x.Description.BuyinCurrency == CurrencyEnum.EUR ? EurRate : 1.0M)) :
+                    tourns.Sum(x => x.PoolContractDetails.Buyins * (x.Description.BuyinCurrency == CurrencyEnum.EUR ? EurRate : 1.0M));
 
                 NetWonUsd = IsSelectedPoolClosed ? 
-                    tourns.Sum(x => x.ClosedPoolContractDetails.EvDealMoneyNetWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.Euro ? EurRate : 1.0M)) :
-                    tourns.Sum(x => x.PoolContractDetails.EvDealMoneyNetWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.Euro ? EurRate : 1.0M));
+                    tourns.Sum(x => x.ClosedPoolContractDetails.EvDealMoneyNetWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.EUR ? EurRate : 1.0M)) :
+                    tourns.Sum(x => x.PoolContractDetails.EvDealMoneyNetWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.EUR ? EurRate : 1.0M));
             }
 
             // The figures set above are applied once at the end, because UpdateRoom can assign
@@ -306,14 +306,14 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
             if (SelectedRoom == null) return;
 
             // Only progressive stakes of the selected room are offered.
-            var stakes = _allStakes.Where(x => x.PokerRoom == SelectedRoom && x.Flags == TournamentFlagEnum.Progressive);
+            var stakes = _allStakes.Where(x => x.PokerRoom == SelectedRoom && x.Flags == TournamentFlagEnum.SpinAndGo);
 
             if (SelectedRoom == PokerRoomEnum.PokerStars)
             {
-                if (SelectedReservation == PokerRoomReservationEnum.Regular)
+                if (SelectedReservation == PokerRoomReservationEnum.COM)
                 {
-                    // For PokerStars Regular, only dollar stakes are listed.
-                    stakes = stakes.Where(x => x.Reservation == PokerRoomReservationEnum.Regular && x.BuyinCurrency == CurrencyEnum.Dollar);
+                    // For PokerStars COM, only dollar stakes are listed.
+                    stakes = stakes.Where(x => x.Reservation == PokerRoomReservationEnum.COM && x.BuyinCurrency == CurrencyEnum.USD);
                 }
                 else
                 {
@@ -349,8 +349,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
             if (SelectedStake != null)
             {
                 // Picking a stake switches the display currency to the stake's own currency.
-                if (SelectedStake.BuyinCurrency == CurrencyEnum.Euro) UseEuroCurrency = true;
-                if (SelectedStake.BuyinCurrency == CurrencyEnum.Dollar) UseEuroCurrency = false;
+                if (SelectedStake.BuyinCurrency == CurrencyEnum.EUR) UseEuroCurrency = true;
+                if (SelectedStake.BuyinCurrency == CurrencyEnum.USD) UseEuroCurrency = false;
             }
             Calculate();
         }

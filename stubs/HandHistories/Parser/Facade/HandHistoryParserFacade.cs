@@ -40,10 +40,10 @@ namespace HandHistories.Parser.Facade
                 return result;
             }
 
-            var firstLine = text.TrimStart('\uFEFF', ' ', '\r', '\n');
-            TextHandParser parser = firstLine.StartsWith("PokerStars") ? new PokerStarsTextParser()
-                : firstLine.StartsWith("Winamax Poker") ? new WinamaxTextParser()
-                : firstLine.StartsWith("Poker Hand #") ? (TextHandParser)new GGPokerTextParser()
+            var start = text.TrimStart('\uFEFF', ' ', '\r', '\n');
+            TextHandParser parser = start.StartsWith("PokerStars") ? new PokerStarsTextParser()
+                : start.StartsWith("Winamax Poker") ? new WinamaxTextParser()
+                : start.StartsWith("Poker Hand #") ? (TextHandParser)new GGPokerTextParser()
                 : throw new FormatException($"Unknown hand-history format: {Path.GetFileName(filePath)}");
             foreach (var handText in parser.SplitHands(text))
             {

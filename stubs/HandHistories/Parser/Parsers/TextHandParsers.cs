@@ -212,8 +212,9 @@ namespace HandHistories.Parser.Parsers
     }
 
     /// <summary>
-    /// "Poker Hand #SG1001: Tournament #2001, Spin & Gold #5 Hold'em No Limit - Level1(10/20) - 2024/03/01 12:00:00" (UTC).
-    /// GG hands carry no buy-in: it comes from the PokerCraft records.
+    /// "Poker Hand #SG1001: Tournament #2001, Spin & Gold #5 Hold'em No Limit - Level1(10/20) - 2024/03/01 12:00:00".
+    /// The time is kept as written (Eastern time: the GG import converts it). The hero is named "Hero"; GG hands
+    /// carry no buy-in: it comes from the PokerCraft records.
     /// </summary>
     public class GGPokerTextParser : TextHandParser
     {
@@ -231,7 +232,7 @@ namespace HandHistories.Parser.Parsers
             hand.HandId = long.Parse(m.Groups["hand"].Value);
             hand.TournamentId = long.Parse(m.Groups["tourn"].Value);
             hand.GameName = m.Groups["game"].Value;
-            hand.DateOfHandUtc = DateTime.SpecifyKind(ParseDate(m.Groups["date"].Value), DateTimeKind.Utc);
+            hand.DateOfHandUtc = ParseDate(m.Groups["date"].Value);
         }
     }
 }
