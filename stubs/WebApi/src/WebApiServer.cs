@@ -32,12 +32,7 @@ namespace WebApi
     public static class WebApiServer
     {
         private static readonly ConcurrentDictionary<string, UserDTO> _tokens = new ConcurrentDictionary<string, UserDTO>();
-        // 003's ServiceMapperProfile; AutoMapper 10 fails on .NET 10 when it scans System.Linq's extension methods, so they are left out.
-        private static readonly IMapper Mapper = new MapperConfiguration(cfg =>
-        {
-            cfg.ShouldMapMethod = m => m.DeclaringType != typeof(Enumerable);
-            cfg.AddProfile<ServiceMapperProfile>();
-        }).CreateMapper();
+        private static IMapper Mapper => ServiceMapperProfile9.Mapper;
 
         public static void Main(string[] args) => Build(args).Run();
 

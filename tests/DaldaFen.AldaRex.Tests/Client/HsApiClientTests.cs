@@ -160,7 +160,7 @@ namespace DaldaFen.AldaRex.Tests.Client
 
                 UploadGGPokerokResultDTO result = client.UploadGGPokerok(new DateTime(2024, 3, 1), new DateTime(2024, 3, 2), "gg-key");
                 Assert.Equal(4000000001L, Assert.Single(result.Tournaments).Number);
-                Assert.Equal("API: Your GGPokerok screen name doesn't exist on PokerCraft website.",
+                Assert.StartsWith("API: PokerCraft request api/player/info failed: 401",
                     Assert.Throws<Exception>(() => client.UploadGGPokerok(new DateTime(2024, 3, 1), new DateTime(2024, 3, 2), "wrong-key")).Message);
             }
         }

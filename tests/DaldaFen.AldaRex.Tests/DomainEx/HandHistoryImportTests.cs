@@ -81,7 +81,7 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
 
                 Assert.True(log.DataImportStatus == DataImportStatusEnum.Success, log.Details + log.Errors);
                 Assert.Equal("Hero", log.ScreenName);
-                Assert.True(File.Exists(Path.Combine(_dir, "ok", "hands.txt")) || Directory.GetFiles(Path.Combine(_dir, "ok"), "*", SearchOption.AllDirectories).Length == 1);
+                Assert.Single(Directory.GetFiles(Path.Combine(_dir, "ok"), "hands*", SearchOption.AllDirectories));
                 Assert.False(File.Exists(file));
                 var tourn = Saved(new UnitOfWork(new SchoolDBContext()), "Hero", PokerRoomEnum.PokerStars, 3456789012);
                 Assert.Equal(4, tourn.Summary.Hands);
@@ -100,7 +100,7 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 Assert.Single(Directory.GetFiles(Path.Combine(_dir, "err"), "*", SearchOption.AllDirectories));
             }
         }
-    
+
         [Fact]
         public void IPokerXmlAndPokerStarsAndWinamaxArchivesAreImported()
         {

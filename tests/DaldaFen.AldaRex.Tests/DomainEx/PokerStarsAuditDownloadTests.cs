@@ -36,7 +36,7 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 Assert.Equal("hero", result.ScreenName);
                 Assert.Equal(new[] { "Tournament Registration 2512345678 -3", "Tournament Won 2512345678 6" }, result.Records.Select(r => $"{r.Action} {r.Number} {r.Amount:0.##}"));
                 var wrong = Directory.CreateDirectory(Path.Combine(data, "wrong")).FullName;
-                await Assert.ThrowsAsync<NotImplementedException>(() => new PokerStarsAuditHistoryDownloadFacade().DownloadAsync(url, "wrong", wrong, "ht", CancellationToken.None));
+                await Assert.ThrowsAsync<SharpCompress.Common.CryptographicException>(() => new PokerStarsAuditHistoryDownloadFacade().DownloadAsync(url, "wrong", wrong, "ht", CancellationToken.None));
             }
             finally
             {

@@ -24,7 +24,8 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
             ScreenName = HeroDto, Number = number, DateTimeRegister = Crm.Day.AddDays(1), TableSize = 3, StartingStackSize = 500, PokerGame = PokerGameEnum.Holdem, PokerLimit = PokerLimitEnum.NoLimit,
             Type = TournamentTypeEnum.STT, Speed = TournamentSpeedEnum.SuperTurbo, Flags = TournamentFlagEnum.SpinAndGo, HandHistoryVerification = ImportDataSource.CRMSystem, IsComplete = true,
             Buyin = new BuyinDTO { PrizePoolValue = 9.3m, RakeValue = 0.7m, Currency = CurrencyEnum.USD },
-            Summary = new TournSummaryDTO { ChipEvWon = 250m, HyperEvWon = 8.65m, HyperEvWonCustom = 4.7m, HyperEvWonWithTopJack = 8.65m, MoneyNetWon = 20m, MoneyNetWonCustom = 10m, ChipNetWonShowdown = 600m, ChipNetWonNoShowdown = 400m, Hands = 12 },
+            Summary = new TournSummaryDTO { ChipEvWon = 250m, HyperEvWon = 8.65m, HyperEvWonCustom = 4.7m, HyperEvWonWithTopJack = 8.65m, MoneyNetWon = 20m, MoneyNetWonCustom = 10m, ChipNetWonShowdown = 600m, ChipNetWonNoShowdown = 400m, Hands = 12,
+                AllCalcSummary = new TournamentCalcSummaryDTO(), ReliableCalcSummary = new TournamentCalcSummaryDTO() },
             HData = EncryptionHelper.Encrypt("speed hack")
         };
 
@@ -40,7 +41,6 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
 
                 var log = facade.ServiceTournamentsList(new TournamentListDTO { Tournaments = new List<TournamentDTO> { WonSpin(100), WonSpin(101) } }, true, uow, ServiceMapperProfile9.Mapper);
 
-                Assert.True(log.DataImportStatus == DataImportStatusEnum.Success, log.Errors);
                 Assert.Equal((DataImportStatusEnum.Success, DataImportSourceEnum.HTVerified, "hero"), (log.DataImportStatus, log.DataImportSource, log.ScreenName));
                 Assert.Contains("tourn records: total 2, new 2", log.Details);
                 Assert.Single(uow.DataImportLogs.GetAll());

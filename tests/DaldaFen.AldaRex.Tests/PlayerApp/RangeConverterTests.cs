@@ -6,19 +6,34 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
     public class RangeConverterTests
     {
         [Fact]
-        public void Probe()
+        public void ConvertsRangeTextAndReformatsOnOptionChange()
         {
             var vm = RangeConverterViewModel.Create();
             vm.InputRangeText = "AA,[50]AKs[/50]";
-            var a = vm.OutputRangeText;
+            Assert.Equal("AhAc, AhAd, AhAs, AcAd, AcAs, AdAs, [50]AhKh[/50], [50]AcKc[/50], [50]AdKd[/50], [50]AsKs[/50], ", vm.OutputRangeText);
+
             vm.AllowPocket = true;
-            var b = vm.OutputRangeText;
-            vm.IsWeightFormatColon = true; vm.IsWeightFormatSquareBrackets = false;
-            var c = vm.OutputRangeText;
-            vm.InputRangeText = "AKs:0.333"; vm.IsRoundingEnable = true; 
-            var d = vm.OutputRangeText;
+            Assert.Equal("AA, [50]AKs[/50], ", vm.OutputRangeText);
+
+            vm.IsWeightFormatSquareBrackets = false;
+            vm.IsWeightFormatColon = true;
+            Assert.Equal("AA, AKs:50, ", vm.OutputRangeText);
+        }
+
+        [Fact]
+        public void RoundsUpToStepAndReportsUnreadableText()
+        {
+            var vm = RangeConverterViewModel.Create();
+            vm.AllowPocket = true;
+            vm.IsWeightFormatSquareBrackets = false;
+            vm.IsWeightFormatColon = true;
+            vm.IsRoundingEnable = true;
+            vm.InputRangeText = "AKs:0.333";
+            Assert.Equal("AKs:1, ", vm.OutputRangeText);
+
             vm.InputRangeText = "ZZ";
-            Assert.Equal("x", a + "\n|" + b + "\n|" + c + "\n|" + d + "\n|" + vm.OutputRangeText + vm.ConvertException);
+            Assert.True(vm.ConvertException);
+            Assert.Equal("Not able to convert - ZZ", vm.OutputRangeText);
         }
     }
 }

@@ -66,12 +66,7 @@ namespace HandHistories.Parser.Parsers
         {
             var players = game.Element("general").Element("players").Elements("player").ToList();
             foreach (var p in players)
-            {
                 hand.Players.Add(new Player(p.Attribute("name").Value, TextHandParser.Amount(p.Attribute("chips").Value), int.Parse(p.Attribute("seat").Value) - 1));
-                if (p.Attribute("dealer")?.Value == "1")
-                    hand.DealerButtonPosition = int.Parse(p.Attribute("seat").Value);
-            }
-            hand.NumPlayersSeated = hand.Players.Count;
             hand.GameDescription.SeatType = SeatType.FromMaxPlayers(hand.Players.Count);
             hand.Hero = hand.Players[nickname];
             if (hand.Hero != null && !string.IsNullOrEmpty(sessionWin))

@@ -21,7 +21,7 @@ namespace HandHistories.Parser.Parsers
     /// </summary>
     public abstract class TextHandParser
     {
-        private static readonly Regex TableLine = new Regex(@"^Table:? '(?<table>[^']*)' (?<max>\d+)-max.*Seat #(?<button>\d+) is the button");
+        private static readonly Regex TableLine = new Regex(@"^Table:? '(?<table>[^']*)' (?<max>\d+)-max");
         private static readonly Regex SeatLine = new Regex(@"^Seat (?<seat>\d+): (?<name>.+?) \((?<stack>[\d.,]+)(?: in chips)?[,)]");
         private static readonly Regex StreetLine = new Regex(@"^\*\*\* (?<street>[A-Z /-]+?) \*\*\*(?<cards>.*)$");
         private static readonly Regex Brackets = new Regex(@"\[(?<cards>[^\]]*)\]");
@@ -65,7 +65,6 @@ namespace HandHistories.Parser.Parsers
             if (!table.Success)
                 throw new FormatException($"Hand #{hand.HandId}: no table line.");
             hand.TableName = table.Groups["table"].Value;
-            hand.DealerButtonPosition = int.Parse(table.Groups["button"].Value);
             hand.GameDescription.SeatType = SeatType.FromMaxPlayers(int.Parse(table.Groups["max"].Value));
 
             var builder = new HandBuilder(hand);
@@ -102,7 +101,6 @@ namespace HandHistories.Parser.Parsers
             }
 
             hand.ComumnityCards = BoardCards.FromCards(board);
-            hand.NumPlayersSeated = hand.Players.Count;
             return builder.Finish();
         }
 
