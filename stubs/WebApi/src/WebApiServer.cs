@@ -216,7 +216,7 @@ namespace WebApi
                 int count = uow.AdvCampaigns.Count();
                 return Json(new AdvStateModel { TimeStamp = count == 0 ? default(DateTime) : uow.AdvCampaigns.Timestamp(), Count = count });
             }));
-            // Running campaigns for the place, or the default ones when none runs there.
+            // Running campaigns for the place, or the default ones when none runs there; WhomToShowJson is not applied.
             app.MapGet("/banners/GetAdvBanners", (int webUserID, BannerPlace place, SizeOfBanner size) => Db(uow =>
             {
                 List<AdvCampaign> campaigns = uow.AdvCampaigns.GetRunningCampaigns().Where(x => x.WhereToShow.HasFlag(place)).ToList();
@@ -237,6 +237,7 @@ namespace WebApi
             if (System.Configuration.ConfigurationManager.ConnectionStrings["AldaRexDBConnection"] != null)
                 return;
             DbConfiguration.SetConfiguration(new SqlServerOnSqliteConfiguration());
+            // ConfigurationManager's collection is read-only once loaded: it is opened to take the one entry.
             typeof(System.Configuration.ConfigurationElementCollection).GetField("_readOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(System.Configuration.ConfigurationManager.ConnectionStrings, false);
             System.Configuration.ConfigurationManager.ConnectionStrings.Add(new System.Configuration.ConnectionStringSettings("AldaRexDBConnection", connectionString, SqlServerOnSqliteConfiguration.ProviderName));
         }

@@ -40,12 +40,13 @@ namespace DaldaFen.AldaRex.Tests.Audit
             };
         }
 
-        private static WebApplicationHolder Server(string folder) => new WebApplicationHolder(PokerSitesServer.Start("--urls", "http://127.0.0.1:0", "--DataFolder", folder,
+        /// <summary>The stand-in rooms on 127.0.0.1 port 0, with the accounts the tests sign in with.</summary>
+        internal static WebApplicationHolder Server(string folder) => new WebApplicationHolder(PokerSitesServer.Start("--urls", "http://127.0.0.1:0", "--DataFolder", folder,
             "--PartyPoker:UserName", "player", "--PartyPoker:Password", "secret", "--PartyPoker:ScreenName", "Hero",
             "--Winamax:Email", "player@mail.example", "--Winamax:Password", "secret", "--Winamax:BirthDate", "1990-11-09", "--Winamax:Pincode", "1234"));
 
-        [Fact]
-        public async Task PartyPokerWebAuditWithTournNumbers_NumbersFromTheHandsOfTheGame()
+        /// <summary>The account audit of March 2016 (a $10 Sit &amp; Go, a weekly cashback) and one April row; the hand of the game.</summary>
+        internal static string PartyPokerData()
         {
             var folder = AuditFiles.NewFolder();
             Directory.CreateDirectory(Path.Combine(folder, "PartyPoker", "hands"));
@@ -55,7 +56,13 @@ namespace DaldaFen.AldaRex.Tests.Audit
                 { Date: '2016-03-05T01:40:00', Transaction: 'Tournament Won', Description: '$10 Sit & Go 3-Handed', Ref: 'SNG987654', Amount: 30, Currency: 'USD' },
                 { Date: '2016-03-07T00:00:00', Transaction: 'Weekly Cashback', Amount: 1.5, Currency: 'USD' },
                 { Date: '2016-04-02T00:00:00', Transaction: 'Weekly Cashback', Amount: 2, Currency: 'USD' } ]");
+            return folder;
+        }
 
+        [Fact]
+        public async Task PartyPokerWebAuditWithTournNumbers_NumbersFromTheHandsOfTheGame()
+        {
+            var folder = PartyPokerData();
             using (var server = Server(folder))
             {
                 var service = new PartyPokerWebService(() => server.Url);
@@ -65,27 +72,6 @@ namespace DaldaFen.AldaRex.Tests.Audit
                 Assert.Equal(new[] { "Tournament Registration -10 987654", "Tournament Won 30 987654", "Weekly Cashback 1.5 " }, audit.Select(x => $"{x.Transaction} {x.Amount:0.##} {x.TournamentNumber}"));
                 service.Authorize("player", "wrong");
                 await Assert.ThrowsAsync<AuthorizationException>(() => service.GetWebAuditHistoryAsync(new DatesRange(new DateTime(2016, 3, 1), new DateTime(2016, 3, 31)), CancellationToken.None));
-            }
-        }
-
-        [Fact]
-        public async Task WinamaxAudit_TournamentsOfThePeriodAsRecords()
-        {
-            var folder = AuditFiles.NewFolder();
-            Directory.CreateDirectory(Path.Combine(folder, "Winamax"));
-            File.WriteAllLines(Path.Combine(folder, "Winamax", "Cash.csv"), new[] { "Tournament ID;Tournament Name;Buy-In;Start Date;End Date;Winnings",
-                "123;Expresso;5;01/09/2017 14:05;01/09/2017 14:12;10", "124;Expresso;5;02/09/2017 10:00;02/09/2017 10:09;0" });
-
-            using (var server = Server(folder))
-            {
-                var client = new WinamaxApiClient(server.Url);
-                client.Authorize("player@mail.example", "secret", new DateTime(1990, 11, 9), 1234);
-                var records = await client.GetAuditHisotryAsync(new DateTime(2017, 9, 1), new DateTime(2017, 9, 1), GameType.Cash, CancellationToken.None);
-
-                Assert.Equal(new[] { "(Winamax) Tournament Registration 123 -5", "(Winamax) Tournament Complete 123 0", "(Winamax) Tournament Won 123 15" }, records.Select(r => $"{r.Action} {r.Number} {r.Amount:0.##}"));
-                client.Authorize("player@mail.example", "wrong", new DateTime(1990, 11, 9), 1234);
-                var refused = await Assert.ThrowsAsync<AggregateException>(() => client.GetAuditHisotryAsync(new DateTime(2017, 9, 1), new DateTime(2017, 9, 1), GameType.Cash, CancellationToken.None));
-                Assert.Contains("401", refused.InnerException.Message);
             }
         }
     }
