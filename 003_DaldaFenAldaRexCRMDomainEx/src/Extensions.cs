@@ -38,6 +38,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
       {
         case AuditPokerRoom.GGPokerOk: return PokerRoomEnum.GGPoker;
         case AuditPokerRoom.PokerStars: return PokerRoomEnum.PokerStars;
+        case AuditPokerRoom.PartyPoker: return PokerRoomEnum.PartyPoker;
         case AuditPokerRoom.Winamax: return PokerRoomEnum.Winamax;
         // Rooms without a case here, including values added to AuditPokerRoom later, throw rather
         // than map to a default room.

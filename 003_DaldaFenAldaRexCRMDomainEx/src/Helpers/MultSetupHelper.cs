@@ -81,7 +81,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                         if (i != 0 && orderedMultSetups[i - 1].LastTournDateTime != orderedMultSetups[i].FirstTournDateTime)
                         {
                             if (logger != null)
-                                logger($"Updated last tourn date for setup {orderedMultSetups[i].Id}: {orderedMultSetups[i - 1].LastTournDateTime?.ToString() ?? defDateStr} => {orderedMultSetups[i].FirstTournDateTime?.ToString() ?? defDateStr}", true);
+                                logger($"Updated last tourn date for setup {orderedMultSetups[i - 1].Id}: {orderedMultSetups[i - 1].LastTournDateTime?.ToString() ?? defDateStr} => {orderedMultSetups[i].FirstTournDateTime?.ToString() ?? defDateStr}", true);
                             orderedMultSetups[i - 1].LastTournDateTime = orderedMultSetups[i].FirstTournDateTime;
                         }
                     }

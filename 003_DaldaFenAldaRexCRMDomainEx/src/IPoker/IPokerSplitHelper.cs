@@ -35,7 +35,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.IPoker
                         {
                             TournamentMultipliersSetup targetMultiplierSetup = null;
                             // Picks, among the setups whose FirstTournNumber is at or below
-                            // tournNumber, the one with the smallest FirstTournNumber. If every
+                            // tournNumber, the one with the largest FirstTournNumber. If every
                             // setup starts after tournNumber, none is chosen and the result is
                             // None.
                             foreach (var multipliersSetup in desc.MultipliersSetups)
@@ -46,7 +46,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.IPoker
                                     {
                                         targetMultiplierSetup = multipliersSetup;
                                     }
-                                    else if (targetMultiplierSetup.FirstTournNumber >
+                                    else if (targetMultiplierSetup.FirstTournNumber <
                                              multipliersSetup.FirstTournNumber)
                                     {
                                         targetMultiplierSetup = multipliersSetup;
@@ -173,7 +173,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.IPoker
                                     {
                                         targetMultiplierSetup = multipliersSetup;
                                     }
-                                    else if (targetMultiplierSetup.FirstTournNumber >
+                                    else if (targetMultiplierSetup.FirstTournNumber <
                                              multipliersSetup.FirstTournNumber)
                                     {
                                         targetMultiplierSetup = multipliersSetup;

@@ -158,7 +158,7 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 var carried = uow.TournamentParticipationSetups.GetSetups(stakeId, secondSetup).Single();
                 Assert.Equal((0.5m, 1m), (carried.ParticipationList.MultParticipation01, carried.ParticipationList.MultParticipation02));
             }
-            Assert.True(messages.Contains($"Updated last tourn date for setup {firstSetup}: null => {Crm.Day.AddDays(10)}"), string.Join("|", messages));
+            Assert.Contains($"Updated last tourn date for setup {firstSetup}: null => {Crm.Day.AddDays(10)}", messages);
         }
     }
 }
