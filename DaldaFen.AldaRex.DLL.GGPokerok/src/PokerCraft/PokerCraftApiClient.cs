@@ -17,7 +17,7 @@ namespace DaldaFen.AldaRex.DLL.GGPokerok.PokerCraft
         /// <summary>
         /// Used when the constructor gets no base URL.
         /// </summary>
-        public static string DefaultBaseUrl { get; set; } = "http://127.0.0.1:5080/";
+        public static string DefaultBaseUrl { get; set; } = "http://127.0.0.1:5090/";
 
         private static readonly HttpClient http = new HttpClient();
 

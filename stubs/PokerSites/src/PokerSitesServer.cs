@@ -66,8 +66,9 @@ namespace PokerSites
             });
             app.MapGet("/hands/{round:long}", async (HttpContext c, long round) =>
             {
+                if (!SignedIn(c, sessions)) { c.Response.StatusCode = 401; return; }
                 JObject hand = Hands(data).FirstOrDefault(h => (long)h["RoundReference"]["RoundNumber"] == round);
-                if (!SignedIn(c, sessions) || hand == null) { c.Response.StatusCode = SignedIn(c, sessions) ? 404 : 401; return; }
+                if (hand == null) { c.Response.StatusCode = 404; return; }
                 await Gzip(c, hand);
             });
             app.MapGet("/audits", (HttpContext c, DateTime from, DateTime to) =>

@@ -78,6 +78,46 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 Assert.Equal((1, 50m, 11m), uow.ContractTournDescriptions.Get(bobStake).PoolContractDetails.AllResults is var bobResults ? (bobResults.GamesCount, bobResults.ChipEvWon, bobResults.EvWinnings) : default);
         }
 
+        private static ContractTournDescription FixedFee(ContractTournDescription stake, decimal amount, CurrencyEnum currency)
+        {
+            var contract = (PokerPoolContract)stake.Contract;
+            contract.PoolFeeStrategy = PaymentStrategy.Fixed;
+            contract.PoolFeeStrategyFixed.FeeAmount = amount;
+            contract.PoolFeeStrategyFixed.FeeCurrency = currency;
+            return stake;
+        }
+
+        [Fact]
+        public void PostpaidFeeComesFromThisPoolsContractAndPrepaidFromTheNextOnes()
+        {
+            int poolId, aliceStake, bobStake, carolStake;
+            using (var uow = Crm.Fresh())
+            {
+                var description = Crm.SpinDescription();
+                Crm.Pool(uow, "February");
+                uow.Complete();
+                var march = Crm.Pool(uow);
+                uow.Complete();
+                var april = Crm.Pool(uow, "April");
+                var (alice, bob, carol) = (Crm.Hero(uow, "alice"), Crm.Hero(uow, "bob"), Crm.Hero(uow, "carol"));
+                var a = FixedFee(Crm.Stake(uow, march, alice, description), 50m, CurrencyEnum.EUR);
+                var b = FixedFee(Crm.Stake(uow, march, bob, description, feeMode: PoolFeeMode.Prepaid), 50m, CurrencyEnum.USD);
+                FixedFee(Crm.Stake(uow, april, bob, description, feeMode: PoolFeeMode.Prepaid), 70m, CurrencyEnum.USD);
+                var c = FixedFee(Crm.Stake(uow, march, carol, description, feeMode: PoolFeeMode.Prepaid), 50m, CurrencyEnum.USD);
+                uow.Complete();
+                (poolId, aliceStake, bobStake, carolStake) = (march.Id, a.Id, b.Id, c.Id);
+            }
+
+            var helper = new PoolReportHelper();
+            List<PokerPoolContract> contracts;
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
+                contracts = uow.PokerPoolContracts.GetPoolContracts(poolId, true, true).ToList();
+            helper.CalculatePool(poolId, helper.GetCtdAllTourns(contracts), helper.GetAuditCoverage(), false, CancellationToken.None);
+
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
+                Assert.Equal(new decimal?[] { 55m, 70m, null }, new[] { aliceStake, bobStake, carolStake }.Select(x => uow.ContractTournDescriptions.Get(x).PoolContractDetails.PoolFeeUsd));
+        }
+
         [Fact]
         public void PoolHousekeepingFindsLeavingPlayersKeepsLogsAndStoresTheStructure()
         {

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using DaldaFen.AldaRex.CRM.Domain;
+using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
+using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport;
+using DaldaFen.AldaRex.DLL.CalroVel;
+using DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath;
+using DaldaFen.AldaRex.PlayerApp.UI.ViewModels;
+using DaldaFen.AldaRex.Tests.Domain;
+using DaldaFen.AldaRex.Tests.DomainEx;
+using HandHistories.Objects.Hand;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DaldaFen.AldaRex.Tests.PlayerApp
+{
+    [Collection("Db")]
+    public class TournamentDetailTests
+    {
+        private static List<HandDetailViewModel> PokerStarsHands()
+        {
+            List<HandHistory> parsed;
+            using (Db.Fresh())
+            {
+                var (errors, log, sb) = (new List<System.Exception>(), new DataImportLog(), new StringBuilder());
+                parsed = HandHistoryImportStrategy.Create(HandHistoryImportTests.PsHands, null).ParseHandHistory(out _, ref errors, ref log, ref sb, false, null);
+            }
+            var hands = parsed.Select(x => HandDetailViewModel.Create(x, true)).ToList();
+            hands.ForEach(x => x.CalculateCore(PokerTrackerEnum.HoldemManager));
+            return hands;
+        }
+
+        [Fact]
+        public void SumsHandsIntoTournamentAndReportsTamperedValues()
+        {
+            SettingsViewModel.DefaultCalculator = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Default, new List<ScreenNameDTO>(), new List<PoolContractDTO>(), new List<TournamentDescriptionDTO>());
+            SettingsViewModel.ContractCalculator = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Contract, new List<ScreenNameDTO>(), new List<PoolContractDTO>(), new List<TournamentDescriptionDTO>());
+            List<HandDetailViewModel> hands = PokerStarsHands();
+
+            TournamentDetailViewModel tourn = TournamentDetailViewModel.Create(hands, ImportDataSource.Client, ImportDataSource.None, true);
+
+            Assert.Equal(3456789012, tourn.Number);
+            Assert.Equal("Hero", tourn.ScreenName);
+            Assert.Equal(4, tourn.HandsCount);
+            Assert.Equal(500, tourn.StartingStackSize);
+            Assert.Equal(hands.Sum(x => x.ChipNetWon), tourn.Summary.ChipNetWon);
+            Assert.Equal(hands.Sum(x => x.ChipEvSchool), tourn.Summary.ChipEvWon);
+            Assert.True(tourn.IsComplete);
+            // No description of this tournament is known, so no HyperEV.
+            Assert.Null(tourn.Summary.HyperEvWon);
+            Assert.True(tourn.IsCalcError);
+            Assert.Null(tourn.BuildHackMessage());
+
+            // A value written past the view model, as memory editing would.
+            typeof(HandDetailViewModel).GetField("<ChipNetWon>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hands[1], 9999m);
+            tourn.SetOutsideHackData("editor");
+            JObject message = JObject.Parse(tourn.BuildHackMessage());
+
+            Assert.Equal("editor", (string)message["OutsideHackData"]);
+            Assert.Equal(hands[1].HandId, (long)message["HandHacksData"][0]["HandId"]);
+            Assert.Equal("ChipNetWon", (string)message["HandHacksData"][0]["HandHacks"][0]["PropertyName"]);
+            Assert.Equal(JTokenType.Null, message["TournamentHackData"].Type);
+        }
+
+        [Fact]
+        public void HyperEvOfTournamentFollowsItsMultiplierTable()
+        {
+            // $5 PokerStars spin, 500 chips, 3-max: the winner always takes 4 buy-ins.
+            TournamentDescriptionDTO spin = new TournamentDescriptionDTO
+            {
+                Name = "Spin 5", TableSize = 3, IsActive = true, StartingStackSize = 500, PokerRoom = PokerRoomEnum.PokerStars,
+                Flags = TournamentFlagEnum.SpinAndGo, BuyinTotalValue = 5, BuyinCurrency = CurrencyEnum.USD,
+                MultipliersSetups = new List<TournamentMultipliersSetupDTO>
+                {
+                    new TournamentMultipliersSetupDTO
+                    {
+                        BuyinRake = 0.20m, FirstTournNumber = 1,
+                        Items = new List<TournamentMultipliersItemDTO> { new TournamentMultipliersItemDTO { FirstPlaceBuyinsCount = 4, Frequency = 1 } },
+                        DefaultParticipationList = new MultipliersParticipationListDTO { Items = new List<decimal> { 1 } }
+                    }
+                }
+            };
+            List<ScreenNameDTO> screenNames = new List<ScreenNameDTO> { new ScreenNameDTO { Name = "Hero", PokerRoom = PokerRoomEnum.PokerStars, IsActive = true } };
+            SettingsViewModel.DefaultCalculator = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Default, screenNames, new List<PoolContractDTO>(), new List<TournamentDescriptionDTO> { spin });
+            SettingsViewModel.ContractCalculator = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Contract, screenNames, new List<PoolContractDTO>(), new List<TournamentDescriptionDTO> { spin });
+
+            TournamentDetailViewModel tourn = TournamentDetailViewModel.Create(PokerStarsHands(), ImportDataSource.Client, ImportDataSource.None, false);
+
+            // The chip share of the table times the 4 buy-ins paid, less the buy-in.
+            decimal chipEv = tourn.Summary.ChipEvWon.Value;
+            Assert.Equal(Math.Round((500 + chipEv) / 1500 * 4 * 5 - 5, 6), Math.Round(tourn.Summary.HyperEvWon.Value, 6));
+            Assert.Equal(5, tourn.Summary.Buyins);
+            // No pool contract: no contract EV.
+            Assert.Null(tourn.Summary.CustomEV);
+        }
+    }
+}
