@@ -30,7 +30,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
         {
             return hand.GameDescription.SeatType.MaxPlayers == 3
                 && hand.GameDescription.GameType == GameType.NoLimitHoldem
-                && hand.GameDescription.PokerFormat == PokerFormat.SitAndGo
+                && hand.GameDescription.PokerFormat == PokerFormat.MultiTable
                 && IsSpinAndGoBuyin(hand);
         }
 
@@ -60,7 +60,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
         {
             return hand.GameDescription.SeatType.MaxPlayers == 2
                    && hand.GameDescription.GameType == GameType.NoLimitHoldem
-                   && hand.GameDescription.PokerFormat == PokerFormat.SitAndGo
+                   && hand.GameDescription.PokerFormat == PokerFormat.MultiTable
                    && (IsHeadsUpTurboBuyin(hand) || IsHeadsUpHyperTurboBuyin(hand) || IsHeadsUpRegularBuyin(hand));
         }
 

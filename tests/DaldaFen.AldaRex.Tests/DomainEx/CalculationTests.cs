@@ -97,6 +97,47 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
         }
 
         [Fact]
+        public void WinamaxJackpotRuleSetsTheFirstMultiplierApartAsJackpotEvAndNet()
+        {
+            using (var uow = Crm.Fresh())
+            {
+                var description = Crm.SpinDescription(PokerRoomEnum.Winamax, CurrencyEnum.EUR);
+                description.MultipliersSetups.Clear();
+                description.MultipliersSetups.Add(new TournamentMultipliersSetup { BuyinRake = 0.7m, FirstTournNumber = 1,
+                    Item01 = new TournamentMultipliersItem { FirstPlaceBuyinsCount = 800, SecondPlaceBuyinsCount = 100, ThirdPlaceBuyinsCount = 100, Frequency = 1 },
+                    Item02 = new TournamentMultipliersItem { FirstPlaceBuyinsCount = 2, Frequency = 79 },
+                    Item03 = new TournamentMultipliersItem { FirstPlaceBuyinsCount = 4, Frequency = 20 } });
+                var hero = Crm.Hero(uow, "hero", PokerRoomEnum.Winamax);
+                var pool = Crm.Pool(uow);
+                pool.Settings.ProfitRule = ProfitRuleEnum.Jackpot;
+                Crm.Stake(uow, pool, hero, description, part01: 0.5m);
+                uow.Complete();
+                var standard = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Default, hero.PlayerId);
+                var contract = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Contract, hero.PlayerId, pool.Id);
+                Tournament Expresso(decimal net, double? multiplier)
+                {
+                    var t = Crm.Spin(hero, 100, net, 1000m, 250m);
+                    t.Buyin.Currency = CurrencyEnum.EUR;
+                    t.Multiplier = multiplier;
+                    return t;
+                }
+
+                // Half of the x1000 share (1 in 100 games) valued at the chip EV; the x1000 leaves the TBA (2.38).
+                var won = Expresso(20m, 2);
+                Assert.True(contract.CanCalculateJackpotEvWon(won, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM));
+                Assert.Equal(22.45m, contract.CalculateJackpotEvWon(won, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM).Value, 10);
+                Assert.Equal(0m, contract.CalculateJackpotNetWon(won, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM));
+                Assert.True(contract.TryCalculateHyperEvWon(won, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM, out var hyperEv));
+                Assert.Equal(1.9m, hyperEv, 10);
+                Assert.Equal(4000m, contract.CalculateJackpotNetWon(Expresso(8000m, 1000), PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM));
+
+                TournamentHelper.UpdateTournData(won, standard, contract, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM, true);
+                Assert.Equal((22.45m, 0m), (decimal.Round(won.Summary.WinamaxJackpotEvWon.Value, 10), won.Summary.WinamaxJackpotNetWon.Value));
+                Assert.False(standard.CanCalculateJackpotEvWon(won, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM));
+            }
+        }
+
+        [Fact]
         public void UpdateTournDataFillsTheSummaryOfAWonSpinAndFindsItsMultiplier()
         {
             using (var uow = Crm.Fresh())

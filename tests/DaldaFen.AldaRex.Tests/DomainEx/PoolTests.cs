@@ -73,9 +73,19 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 Assert.Equal(30m, pool.Result.AllResults.Buyin);
             }
 
-            helper.CalculateContract(bobContract, tournaments, helper.GetAuditCoverage(), false, CancellationToken.None);
+            // Bob plays on; his contract alone is recalculated.
             using (var uow = new UnitOfWork(new SchoolDBContext()))
-                Assert.Equal((1, 50m, 11m), uow.ContractTournDescriptions.Get(bobStake).PoolContractDetails.AllResults is var bobResults ? (bobResults.GamesCount, bobResults.ChipEvWon, bobResults.EvWinnings) : default);
+            {
+                uow.Tournaments.Add(Played(uow.ScreenNames.FindScreenName("bob", PokerRoomEnum.PokerStars), 103, 30m, 2m));
+                uow.Complete();
+            }
+            helper.CalculateContract(bobContract, helper.GetCtdAllTourns(contracts), helper.GetAuditCoverage(), false, CancellationToken.None);
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
+            {
+                var bob = uow.ContractTournDescriptions.Get(bobStake).PoolContractDetails.AllResults;
+                Assert.Equal((2, 80m, 23m), (bob.GamesCount, bob.ChipEvWon, bob.EvWinnings));
+                Assert.Equal(2, uow.ContractTournDescriptions.Get(aliceStake).PoolContractDetails.AllResults.GamesCount);
+            }
         }
 
         private static ContractTournDescription FixedFee(ContractTournDescription stake, decimal amount, CurrencyEnum currency)
