@@ -104,7 +104,15 @@ namespace DaldaFen.AldaRex.CRM.Domain
         "NL Hold'em Sit&Go Buy-In: 0.23/0.02",
         "NL Hold'em Sit&Go Buy-In: 0,23/0,02",
       }
-        .ForEach(name => db.AuditGameDescriptions.Add(new AuditGameDescription { Name = name }));
+        .ForEach(name =>
+        {
+          // The prize pool and rake are read from the name, as the audit import does for names it
+          // has not seen.
+          var values = name.Substring(name.IndexOf(':') + 1).Replace(',', '.').Split('/');
+          db.AuditGameDescriptions.Add(new AuditGameDescription { Name = name,
+            BuyinPrizePoolValue = decimal.Parse(values[0], System.Globalization.CultureInfo.InvariantCulture),
+            BuyinRakeValue = decimal.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture) });
+        });
 
       // Tournament names use three spellings: a bracketed "[#?SpinGo#]" form, "Spin & Go" in USD
       // and "Spin and Go" in EUR. Every row carries the SpinAndGo flag. Only the 0.25 stake is

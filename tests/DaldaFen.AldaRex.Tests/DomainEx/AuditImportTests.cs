@@ -91,8 +91,8 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
             {
                 "Transaction History for hero",
                 "Date/Time,Action,Table Name / Player / Tournament #,Game,Account Currency,Amount,Accrued StarsCoin,T Money,Total Accrued StarsCoin After this Transaction",
-                "2019/01/05 10:00 PM,Tournament Registration,2512345678 $3 NLHE Spin & Go,NL Hold'em Sit&Go Buy-In: 2.79/0.21,USD,-3.00,0.45,0.00,100.45",
-                "2019/01/05 10:06 PM,Tournament Won,2512345678 $3 NLHE Spin & Go,NL Hold'em Sit&Go Buy-In: 2.79/0.21,USD,6.00,0.00,0.00,100.45",
+                "2019/01/05 10:00 PM,Tournament Registration,2512345678 $3 NLHE Spin & Go,NL Hold'em Sit&Go Buy-In: 2.76/0.24,USD,-3.00,0.45,0.00,100.45",
+                "2019/01/05 10:06 PM,Tournament Won,2512345678 $3 NLHE Spin & Go,NL Hold'em Sit&Go Buy-In: 2.76/0.24,USD,6.00,0.00,0.00,100.45",
                 "2019/01/05 11:00 PM,Cashout,,,USD,-50.00,0.00,0.00,100.45"
             });
 

@@ -1,13 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using DaldaFen.AldaRex.CRM.Domain;
+using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
+using DaldaFen.AldaRex.PlayerApp.UI.Business;
+using DaldaFen.AldaRex.PlayerApp.UI.Helpers;
 using DaldaFen.AldaRex.PlayerApp.UI;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Authorization;
+using DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels.Common;
+using HandHistories.Objects.GameDescription;
 using DaldaFen.AldaRex.Tests.Domain;
 using Microsoft.AspNetCore.Builder;
 using WebApi;
@@ -102,6 +108,54 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
                 Assert.Equal("tick", log.ShortLogMessage);
                 Assert.Equal(_player.Id, log.PlayerId);
             }
+        }
+
+        private class PoolTourn : TournamentBase
+        {
+            public PoolTourn(decimal buyin, decimal hyperEv, decimal netWon)
+            {
+                Buyin = Buyin.FromBuyinRake(buyin - 30, 30, Currency.USD);
+                Summary.ReliableCalcSummary.HyperEV = hyperEv;
+                Summary.ReliableCalcSummary.NetWon = netWon;
+            }
+        }
+
+        [Fact]
+        public void PoolProfitOfSessionTournamentsIsTheirShareOfThePool()
+        {
+            DateTime today = DateTime.Today;
+            for (int i = 5; i >= 0; i--)
+            {
+                PoolPeriod pool = new PoolPeriod { Name = "pool " + i, PokerStarsBeginDate = today.AddDays(-10 - 20 * i), PokerStarsEndDate = today.AddDays(10 - 20 * i).AddMilliseconds(-1) };
+                if (i == 0)
+                {
+                    pool.Result.ReliableResults.EvWinnings = 10000;
+                    pool.Result.ReliableResults.Profit = 9000;
+                    pool.Result.ReliableResults.Buyin = 1500;
+                    pool.Settings.NetWonAddOn = 300;
+                    pool.Settings.Scam = 200;
+                    pool.Settings.ExchangeRateEURUSD = 1.1;
+                }
+                _uow.PoolPeriods.Add(pool);
+                _uow.Complete();
+            }
+            SignIn();
+            DomainTournamentHelper.DomainTournamentDescriptions = new List<TournamentDescriptionDTO> { new TournamentDescriptionDTO { Reservation = PokerRoomReservationEnum.COM } };
+
+            PoolProfitCalculatorViewModel calculator = PoolProfitCalculatorViewModel.Create(new List<TournamentBase> { new PoolTourn(450, 60, 30), new PoolTourn(450, 40, 10) }, false);
+
+            Assert.Equal(new[] { "Custom", "pool 0", "pool 1", "pool 2", "pool 3", "pool 4", "pool 5" }, calculator.PoolPeriods);
+            Assert.Equal("pool 0", calculator.SelectedPeriod);
+            Assert.Equal(2, calculator.TourneysCount);
+            Assert.Equal(100, calculator.HyperEV);
+            Assert.Equal(900, calculator.BuyinsUSD);
+            // (100 + 900) / 10000 * (9000 + 1500 + 300 + 200) - 900
+            Assert.Equal(200, calculator.Profit);
+            Assert.Equal(160, calculator.Transaction);
+
+            // Shown in euro at the pool's rate.
+            calculator.UseEuroCurrency = true;
+            Assert.Equal(Math.Round(200 / 1.1m, 6), Math.Round(calculator.Profit, 6));
         }
     }
 }
