@@ -74,7 +74,15 @@ namespace WebApi
                 {
                     WebUser webUser = uow.WebUsers.FirstOrDefault(x => x.Username == login.Username && x.CrmUserId != null);
                     if (webUser == null)
-                        return Results.BadRequest("User " + login.Username + " has no CRM player.");
+                    {
+                        // The configured user gets its player on first sign-in, so a new database can be used at once.
+                        Player player = new Player { Username = login.Username };
+                        uow.Players.Add(player);
+                        uow.Complete();
+                        webUser = new WebUser { Username = login.Username, Email = login.Username + "@localhost", Password = "-", Salt = "-", Sex = "m", CrmUserId = player.Id };
+                        uow.WebUsers.Add(webUser);
+                        uow.Complete();
+                    }
                     string token = Guid.NewGuid().ToString("N");
                     _tokens[token] = new UserDTO { UserWebID = webUser.Id, UserCrmID = webUser.CrmUserId.Value, Token = token };
                     return Json(new UserDTO { UserWebID = webUser.Id, UserCrmID = webUser.CrmUserId.Value, Token = EncryptionHelper.Encrypt(token, null) });
