@@ -6,6 +6,8 @@ using Xunit;
 
 namespace DaldaFen.AldaRex.Tests.Audit
 {
+    // The PartyPoker text creator keeps the hand in static fields: no two conversions at once.
+    [Collection("Db")]
     public class PartyPokerWebHandHistoryTests
     {
         private static Events Event(string type, int? seat = null, decimal? amount = null, string card = null, int? potId = null)

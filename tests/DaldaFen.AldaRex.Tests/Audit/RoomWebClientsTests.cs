@@ -13,6 +13,8 @@ using Xunit;
 
 namespace DaldaFen.AldaRex.Tests.Audit
 {
+    // The PartyPoker text creator keeps the hand in static fields: no two conversions at once.
+    [Collection("Db")]
     public class RoomWebClientsTests
     {
         /// <summary>Hero shoves from the button in the $10 Sit &amp; Go the site calls SNG987654 (number only in the table name).</summary>
