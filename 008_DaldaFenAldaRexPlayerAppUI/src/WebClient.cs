@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.ServiceModel;
 using System.Threading.Tasks;
 using DaldaFen.AldaRex.PlayerApp.UI.Helpers;
 
@@ -33,13 +32,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
             byte[] data = Convert.FromBase64String(base64Data);
             string fileName = $"{login}_{DateTime.UtcNow:yyyyMMdd_HHmmss}.zip";
 
-            var binding = new BasicHttpBinding
-            {
-                TransferMode = TransferMode.Streamed,
-                MaxReceivedMessageSize = int.MaxValue,
-                SendTimeout = TimeSpan.FromMinutes(10)
-            };
-            var client = new HyperTrackerServiceDataClient(binding, new EndpointAddress(AppSettings.Instance.DataServiceUrl));
+            var client = new HyperTrackerServiceDataClient();
+            client.Endpoint.Binding.SendTimeout = TimeSpan.FromMinutes(10);
             if (_useCredentials)
             {
                 client.ClientCredentials.UserName.UserName = SimpleCredentialProvider.GetInstance().Username;
