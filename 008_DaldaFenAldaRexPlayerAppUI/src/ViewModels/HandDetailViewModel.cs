@@ -37,7 +37,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 			TableSpeed = DomainTournamentHelper.GetSpeed(handHistory);
 			// All chips at the table shared by the seats: the starting stack of a full table.
 			StackSize = handHistory.Players.Sum(x => x.StartingStack) / TableSize;
-			TournamentFlag = GetTournamentFlag();
+			// By table size, as the tournament of the hand is flagged, so both are filtered alike.
+			TournamentFlag = TournamentDetailViewModel.GetTournamentFlag(TableSize);
 			Buyin = handHistory.GameDescription.Buyin;
 			DateOfHandUtc = handHistory.DateOfHandUtc;
 			// Imported hands come from files until MarkAsFromSite says otherwise.
@@ -102,18 +103,6 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 		void UpdateDifference()
 		{
 			ChipEvDifference = ChipEvSchool - ChipEvOtherAlgorithm;
-		}
-
-		/// <summary>
-		/// By table size, as the tournament of the hand is flagged, so both are filtered alike.
-		/// </summary>
-		TournamentFlagEnum GetTournamentFlag()
-		{
-			if (TableSize == 2)
-				return TournamentFlagEnum.HeadsUp;
-			else if ((TableSize == 3) || (TableSize == 4))
-				return TournamentFlagEnum.SpinAndGo;
-			return TournamentFlagEnum.None;
 		}
 	}
 }

@@ -92,7 +92,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 			TableSpeed = hands[0].TableSpeed;
 			StartingStackSize = hands[0].StackSize;
 
-			TournamentFlag = GetTournamentFlag();
+			TournamentFlag = GetTournamentFlag(TableSize);
 
 			UpdateDescription();
 
@@ -364,12 +364,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 			return false;
 		}
 
-		TournamentFlagEnum GetTournamentFlag()
+		internal static TournamentFlagEnum GetTournamentFlag(int tableSize)
 		{ 
 			// Any size other than 2 to 4 is None, including 0 when TableSize was never set.
-			if (TableSize == 2)
+			if (tableSize == 2)
 				return TournamentFlagEnum.HeadsUp;
-			else if ((TableSize == 3) || (TableSize == 4))
+			else if ((tableSize == 3) || (tableSize == 4))
 				return TournamentFlagEnum.SpinAndGo;
 			return TournamentFlagEnum.None; 
 		}
