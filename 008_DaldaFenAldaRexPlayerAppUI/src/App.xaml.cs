@@ -33,9 +33,28 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
 			MainWindow.Show();
 		}
 
+		/// <summary>
+		/// The action log gets the startup now and the shutdown when AppGlobal shuts the application
+		/// down; a failed shutdown entry is only logged, so the shutdown goes on.
+		/// </summary>
 		private async Task OnSuccessLogin()
 		{
-			await Task.Run(() => SettingsViewModel.UpdateCalculators());
+			await Task.Run(() =>
+			{
+				SettingsViewModel.UpdateCalculators();
+				PlayerProfile.Instance.SendActionLog(PlayerProfile.Instance.OnApplicationStartup(ClientVersion.Version));
+			});
+			AppGlobal.AppShutdown += (s, e) =>
+			{
+				try
+				{
+					PlayerProfile.Instance.SendActionLog(PlayerProfile.Instance.OnApplicationShutdown());
+				}
+				catch (System.Exception ex)
+				{
+					AppGlobal.Loggers.BaseLogger.Error(ex, "[App.AppShutdown] Failed to send the shutdown log.");
+				}
+			};
 			MainWindow.DataContext = MainViewModel.Create();
 		}
 	}

@@ -7,6 +7,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
     using System.Threading.Tasks;
 
     using DevExpress.Mvvm;
+    using DevExpress.Mvvm.DataAnnotations;
     using DevExpress.Mvvm.POCO;
     using DevExpress.Xpf.Grid;
 
@@ -17,13 +18,14 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
     using Business;
     using Business.Extensions;
     using Controls;
+    using DLL.Tools.Helpers;
 
     using CRM = DaldaFen.AldaRex.CRM.Domain;
     using DTOs = DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 
     /// <summary>
-    /// Hand history verification: imports PokerStars hand histories, calculates hands and
-    /// tournaments, compares with PT4, filters and sums them, exports.
+    /// Hand history verification: imports PokerStars and Winamax hand histories, calculates hands
+    /// and tournaments, compares with PT4, filters and sums them, exports.
     /// </summary>
     public partial class HandHistoryViewModel {
 
@@ -48,6 +50,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
             DatesRangeEditorViewModel.DatesRangeChangedEvent += OnDatesRangeChanged;
             PokerStarsVerificationControlViewModel = PokerStarsVerificationControlViewModel.Create();
             PokerStarsVerificationControlViewModel.PSVerificationChangedEvent += OnPSVerificationChanged;
+            WinamaxVerificationControlViewModel = WinamaxVerificationControlViewModel.Create();
+            WinamaxVerificationControlViewModel.WXVerificationChangedEvent += OnWXVerificationChanged;
             TournExportViewModel = HandHistoryExportViewModel.Create(HandHistoryExportSource.TournamentGrid);
             HandExportViewModel = HandHistoryExportViewModel.Create(HandHistoryExportSource.HandGrid);
             Dates = new DatesRange(DateTime.Today, DateTime.Today.IncludeThisDate());
@@ -66,6 +70,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
         public FilterControlViewModel FilterControlViewModel { get; protected set; }
         public DatesRangeEditorViewModel DatesRangeEditorViewModel { get; protected set; }
         public PokerStarsVerificationControlViewModel PokerStarsVerificationControlViewModel { get; protected set; }
+        public WinamaxVerificationControlViewModel WinamaxVerificationControlViewModel { get; protected set; }
         public HandHistoryExportViewModel TournExportViewModel { get; protected set; }
         public HandHistoryExportViewModel HandExportViewModel { get; protected set; }
 
@@ -74,10 +79,15 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
         public virtual DatesRange Dates { get; set; }
         public virtual Dictionary<SiteName, Dictionary<CRM.TournamentFlagEnum, Dictionary<decimal, List<Buyin>>>> SelectedFilters { get; set; }
 
+        [BindableProperty(OnPropertyChangedMethodName = nameof(OnFilterChanged))]
         public virtual decimal ChipEvDifferenceFilter { get; set; }
+        [BindableProperty(OnPropertyChangedMethodName = nameof(OnFilterChanged))]
         public virtual HandStateFilterEnum HandStateFilter { get; set; }
+        [BindableProperty(OnPropertyChangedMethodName = nameof(OnFilterChanged))]
         public virtual TournamentStateFilterEnum TournamentStateFilter { get; set; }
+        [BindableProperty(OnPropertyChangedMethodName = nameof(OnFilterChanged))]
         public virtual long? HandNumberSearchFilter { get; set; }
+        [BindableProperty(OnPropertyChangedMethodName = nameof(OnFilterChanged))]
         public virtual long? TournamentNumberSearchFilter { get; set; }
 
         public virtual bool IsTournsCompareWithPT4 { get; set; }
@@ -179,30 +189,59 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
         #endregion
 
         async void OnPSVerificationChanged(object sender, PokerStarsVerificationEventArgs e) {
-            if (e.Source != ImportHandHistorySource.File)
-                return;
+            await ImportVerifiedHandHistory(e.Path, e.Source, e.SendToServer, files => ImportPokerStarsHandHistoryCore(files, CRM.ImportDataSource.Client, CRM.ImportDataSource.None, _token));
+        }
 
+        async void OnWXVerificationChanged(object sender, WinamaxVerificationEventArgs e) {
+            await ImportVerifiedHandHistory(e.Path, e.Source, e.SendToServer, files => ImportWinamaxHandHistoryCore(files, e.Password));
+        }
+
+        /// <summary>
+        /// A link is first downloaded into the temporary folder under its own file name and
+        /// imported as that file; its hands are then marked as coming from the site. With "Send HH
+        /// to server" on, the calculated tournaments go to the server.
+        /// </summary>
+        async Task ImportVerifiedHandHistory(List<string> path, ImportHandHistorySource source, bool sendToServer, Func<List<string>, List<ValueTuple<string, string>>> import) {
             ResetAllData();
             IsBusy = true;
             BusyTitle = "Importing Hands History...";
             _tokenSource = new CancellationTokenSource();
             _token = _tokenSource.Token;
             List<ValueTuple<string, string>> errors;
+            var files = source == ImportHandHistorySource.File ? path : path.Select(x => Path.Combine(AppGlobal.TEMPORARY_FOLDER_PATH, Path.GetFileName(new Uri(x).LocalPath))).ToList();
             try {
-                errors = await Task.Run(() => ImportPokerStarsHandHistoryCore(e.Path, CRM.ImportDataSource.Client, CRM.ImportDataSource.None, _token), _token);
+                errors = await Task.Run(() => {
+                    if (source == ImportHandHistorySource.Link) {
+                        using (var webClient = new RyadelWebClient(300000))
+                            webClient.DownloadFile(path[0], files[0]);
+                    }
+                    return import(files);
+                }, _token);
+                if (source == ImportHandHistorySource.Link) {
+                    MarkImportedHandHistoryAsFromSite();
+                }
             } catch (Exception ex) {
-                _logger.Error(ex, Tag(nameof(OnPSVerificationChanged)) + " Failed to import.");
+                _logger.Error(ex, Tag(nameof(ImportVerifiedHandHistory)) + " Failed to import.");
                 MessageBoxService.ShowMessage(ex.Message, "Error", MessageButton.OK);
                 return;
             } finally {
                 IsBusy = false;
                 _tokenSource.Dispose();
+                if (source == ImportHandHistorySource.Link && File.Exists(files[0])) { File.Delete(files[0]); }
             }
 
             if (errors.Count > 0) {
                 MessageBoxService.ShowMessage(String.Join("\n", errors.Select(x => Path.GetFileName(x.Item1) + ": " + x.Item2)), "Hand History Import");
             }
             await Calculate(CRM.ImportDataSource.Client, CRM.ImportDataSource.None);
+            if (sendToServer) {
+                try {
+                    await Task.Run(() => PlayerProfile.Instance.SendTournaments(_localTournaments));
+                } catch (Exception ex) {
+                    _logger.Error(ex, Tag(nameof(ImportVerifiedHandHistory)) + " Failed to send the tournaments.");
+                    MessageBoxService.ShowMessage(ex.Message, "Error", MessageButton.OK);
+                }
+            }
         }
 
         void OnFiltersChanged(object sender, FiltersChangedArgs e) {
@@ -213,6 +252,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
 
         void OnDatesRangeChanged(object sender, DatesRangeChangedArgs e) {
             Dates = e.DatesRange;
+            if (_pool != null) {
+                UpdateDisplayData();
+            }
+        }
+
+        protected void OnFilterChanged() {
             if (_pool != null) {
                 UpdateDisplayData();
             }

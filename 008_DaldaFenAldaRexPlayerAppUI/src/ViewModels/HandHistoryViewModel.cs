@@ -70,6 +70,30 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
         }
 
         /// <summary>
+        /// Parses each Winamax archive with its password, then imports all their hands at once.
+        /// As for PokerStars, a file that fails is only recorded in the returned errors.
+        /// </summary>
+        private List<ValueTuple<string, string>> ImportWinamaxHandHistoryCore(IEnumerable<string> files, string password) {
+            var hands = new List<HandHistory>();
+            var errors = new List<ValueTuple<string, string>>();
+            foreach (var file in files) {
+                try {
+                    var content = new StringBuilder();
+                    var logger = new CRM.DataImportLog();
+                    var errs = new List<Exception>();
+                    List<long?> tournsWithNoSummary;
+                    hands.AddRange(CRM.Ex.HHImport.HandHistoryImportStrategy.Create(file, password).ParseHandHistory(out tournsWithNoSummary, ref errs, ref logger, ref content, false, null));
+                    if (errs.Count > 0) { throw new Exception(String.Join(" ", errs.Select(e => e.Message))); }
+                }
+                catch (Exception e) {
+                    errors.Add((file, e.Message));
+                }
+            }
+            ImportHandHistoryCore(hands, CRM.ImportDataSource.Client, CRM.ImportDataSource.None);
+            return errors;
+        }
+
+        /// <summary>
         /// Returns the parsed hands, the tournament summaries, and a list of (file path, error
         /// message) pairs. A file that fails is recorded in that list instead of stopping the whole
         /// import.

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
+using DaldaFen.AldaRex.PlayerApp.UI.Business.AutoMap;
 using DaldaFen.AldaRex.WebAPI.Client;
 using DaldaFen.AldaRex.WebAPI.Models.Banners;
 
@@ -99,6 +101,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
         public void SendAuditDownloadUrl(string url, string password) => _client.SendAuditDownloadUrl(url, password);
 
         public void SendAuditRecords(AuditRecordMapListDTO records) => _client.SendAuditRecordsList(records);
+
+        /// <summary>
+        /// The verified tournaments with their checksum reports (HData), outside the live session.
+        /// </summary>
+        public void SendTournaments(List<TournamentDetailViewModel> tournaments) => _client.SendTournamentsList(new TournamentListDTO { Tournaments = tournaments.Select(x => x.ToService()).ToList() });
 
         public void SendActionLog(LogDTO log) => _client.SendActionLog(log);
 

@@ -152,7 +152,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
                     PlayerProfile.Instance.SendAuditRecords(dataToSend);
                     // Clearing the records after a successful send makes a repeated Send return
                     // early instead of submitting the same batch again. If SendAuditRecords
-                    // throws, the records stay in place for a retry.
+                    // throws, the records stay in place for a retry. The rakeback of the records
+                    // is kept first, for CalculateRakeBack after the send.
+                    CalculateRakeBack();
                     _serviceRecords = null;
                 });
             }

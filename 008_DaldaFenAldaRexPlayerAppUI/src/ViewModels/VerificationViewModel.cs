@@ -26,7 +26,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
         protected VerificationViewModel()
         {
             HandHistory = HandHistoryViewModel.Create();
-            WinamaxVerification = WinamaxVerificationControlViewModel.Create();
+            WinamaxVerification = HandHistory.WinamaxVerificationControlViewModel;
             AuditHistory = AuditHistoryViewModel.Create();
             WinamaxAuditHistory = WinamaxAuditHistoryViewModel.Create();
         }
@@ -62,6 +62,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
             var vm = PartyPokerDownloadAuditViewModel.Create();
             vm.DownloadClicked = () => RunPartyPoker(nameof(DownloadPartyPokerAudit), async (sender, service) =>
             {
+                service.Authorize(vm.Username, vm.Password);
                 PartyPokerWebAuditHistory = await sender.DownloadWebAuditHistory(service, vm.DateRange.BeginDate, vm.DateRange.EndDate, vm.RetrieveTournamentNumbers, CancellationToken.None);
             });
             DialogService.ShowDialog(MessageButton.OK, "PartyPoker", vm);

@@ -81,6 +81,13 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
             Assert.Equal(2, messages.Messages.Count);
             Assert.True(first.IsVisible);
             Assert.Equal(again.DateTime, first.DateTime);
+
+            // "Don't show again" switches the type off: a new notice of it is not shown.
+            first.DontShowAgain = true;
+            messages.MarkAsRemoved(first);
+            messages.AddMessage(Message.Create("third", MessageTypeEnum.NoData));
+            Assert.Equal(2, messages.Messages.Count);
+            AppSettings.Instance.VisibleNotificationTypes.Add((int)MessageTypeEnum.NoData);
         }
 
         [Fact]

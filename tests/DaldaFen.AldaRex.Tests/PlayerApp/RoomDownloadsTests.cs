@@ -42,8 +42,9 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
                     var service = new PartyPoker.PartyPokerWebService(() => AppSettings.Instance.PartyPokerMirrorUrl);
 
                     await sender.Download(service, "player", "secret", new DateTime(2016, 3, 1), new DateTime(2016, 3, 31), CancellationToken.None);
-                    Assert.Equal(1.5m, TempPartyPokerAuditHistorySender.CalculateRakeBack());
                     await sender.Send();
+                    // The records are cleared by the send; the hand-history totals still get their rakeback.
+                    Assert.Equal(1.5m, TempPartyPokerAuditHistorySender.CalculateRakeBack());
 
                     var saved = new UnitOfWork(new SchoolDBContext()).AuditRecords.GetAll().OrderBy(x => x.DateTime).ToList();
                     Assert.Equal(new[] { "(PartyPoker) Tournament Registration 987654 -10", "(PartyPoker) Tournament Won 987654 30", "(PartyPoker) Weekly Cashback  1.5" },

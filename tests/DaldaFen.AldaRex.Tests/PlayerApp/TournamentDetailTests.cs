@@ -6,13 +6,16 @@ using System.Text;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport;
+using DaldaFen.AldaRex.CRM.Domain.Persistence;
 using DaldaFen.AldaRex.DLL.CalroVel;
+using DaldaFen.AldaRex.PlayerApp.UI;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels;
 using DaldaFen.AldaRex.Tests.Domain;
 using DaldaFen.AldaRex.Tests.DomainEx;
 using HandHistories.Objects.Hand;
 using Newtonsoft.Json.Linq;
+using WebApi;
 using Xunit;
 
 namespace DaldaFen.AldaRex.Tests.PlayerApp
@@ -63,6 +66,37 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
             Assert.Equal(hands[1].HandId, (long)message["HandHacksData"][0]["HandId"]);
             Assert.Equal("ChipNetWon", (string)message["HandHacksData"][0]["HandHacks"][0]["PropertyName"]);
             Assert.Equal(JTokenType.Null, message["TournamentHackData"].Type);
+        }
+
+        [Fact]
+        public void VerifiedTournamentReachesTheServerWithItsChecksumReport()
+        {
+            SettingsViewModel.DefaultCalculator = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Default, new List<ScreenNameDTO>(), new List<PoolContractDTO>(), new List<TournamentDescriptionDTO>());
+            SettingsViewModel.ContractCalculator = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Contract, new List<ScreenNameDTO>(), new List<PoolContractDTO>(), new List<TournamentDescriptionDTO>());
+            TournamentDetailViewModel tourn = TournamentDetailViewModel.Create(PokerStarsHands(), ImportDataSource.Client, ImportDataSource.None, true);
+            tourn.SetOutsideHackData("editor");
+            using (var uow = Db.Fresh())
+            {
+                Crm.Hero(uow, "Hero").IsActive = true;
+                uow.Complete();
+                var api = WebApiServer.Start("--urls=http://127.0.0.1:0", "--ApiUser:Username=hero", "--ApiUser:Password=pw");
+                try
+                {
+                    AppSettings.Instance.ApiUrl = api.Urls.First();
+                    PlayerProfile.Instance.Login("hero", "pw");
+
+                    PlayerProfile.Instance.SendTournaments(new List<TournamentDetailViewModel> { tourn });
+
+                    Tournament saved = Assert.Single(new UnitOfWork(new SchoolDBContext()).Tournaments.GetAll());
+                    Assert.Equal(3456789012, saved.Number);
+                    Assert.True(saved.Hacked);
+                    Assert.Equal("editor", (string)JObject.Parse(saved.HackData)["OutsideHackData"]);
+                }
+                finally
+                {
+                    api.StopAsync().Wait();
+                }
+            }
         }
 
         [Fact]

@@ -26,10 +26,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels._Common
 
         /// <summary>
         /// A duplicate is not added again. Its DateTime moves forward to the later of the two, and
-        /// it becomes visible again.
+        /// it becomes visible again. A type switched off in the settings is not shown.
         /// </summary>
         public void AddMessage(Message message)
         {
+            if (!AppSettings.Instance.VisibleNotificationTypes.Contains((int)message.Type)) { return; }
+
             if (!Messages.Contains(message))
             {
                 message.IsVisible = true;
