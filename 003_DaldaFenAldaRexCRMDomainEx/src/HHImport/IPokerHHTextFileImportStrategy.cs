@@ -7,6 +7,7 @@ using HandHistories.Parser.Facade;
 
 using System;
 using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers;
+using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 
 namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
 {
@@ -25,8 +26,12 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
                 {
                     HandHistoryResult parseRes = HandHistoryParserFacade.GetNewInstance.ParseHandHistory(_sourceFilePath);
                     // Hands with missing data are removed before the hero lookup, so the screen
-                    // name comes from a usable hand.
-                    parseRes.Hands = IPokerImportStrategyHelper.FilterMissedDataHands(parseRes.Hands, ref sb);
+                    // name comes from a usable hand. Without the CRM filter no database is read:
+                    // the DTO form runs with no screen names or descriptions.
+                    var tournsWithNoBuyin = new List<long?>();
+                    parseRes.Hands = crmDbFilter
+                        ? IPokerImportStrategyHelper.FilterMissedDataHands(parseRes.Hands, ref sb)
+                        : IPokerImportStrategyHelper.FilterMissedDataHands(parseRes.Hands, new List<ScreenNameDTO>(), new List<TournamentDescriptionDTO>(), ref tournsWithNoBuyin, ref sb);
                     // The hero name is taken from the first hand that has one. The default name is
                     // used only when no hand has a hero, and then it is forced onto every hand.
                     string screenName = parseRes.Hands.FirstOrDefault(x => x.Hero?.PlayerName != null)?.Hero.PlayerName;

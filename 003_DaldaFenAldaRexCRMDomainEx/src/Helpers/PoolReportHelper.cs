@@ -181,15 +181,13 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                         paymentProperties = GetUserContractProperties(nextPool.Id, contract.UserId, currentRates, unitOfWork);
                     }
                     currentPoolPaymentProperties = GetUserContractProperties(pool.Id, contract.UserId, currentRates, unitOfWork);
-                    // The previous pool is used without a null check here, unlike in the pool-wide
-                    // calculation.
-                    previousPoolPaymentProperties = GetUserContractProperties(previousPool.Id, contract.UserId, correctionRates, unitOfWork);
+                    previousPoolPaymentProperties = previousPool != null ? GetUserContractProperties(previousPool.Id, contract.UserId, correctionRates, unitOfWork) : null;
                 }
                 else if (contract.PoolFeeMode == PoolFeeMode.Postpaid)
                 {
                     paymentProperties = GetUserContractProperties(pool.Id, contract.UserId, currentRates, unitOfWork);
                     currentPoolPaymentProperties = paymentProperties;
-                    previousPoolPaymentProperties = GetUserContractProperties(previousPool.Id, contract.UserId, correctionRates, unitOfWork);
+                    previousPoolPaymentProperties = previousPool != null ? GetUserContractProperties(previousPool.Id, contract.UserId, correctionRates, unitOfWork) : null;
                 }
                 else
                 {

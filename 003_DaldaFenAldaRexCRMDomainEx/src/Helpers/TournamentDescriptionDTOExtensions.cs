@@ -92,9 +92,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                 return false;
 
             // Starting stack is estimated as the sum of player stacks divided by max seats. Six
-            // players holding 1500 each on a 6-max table gives 1500. William Hill hands skip this
-            // check.
-            if (!(hh.GameDescription.Site == HandHistories.Objects.GameDescription.SiteName.William_Hill || (hh.Players.Sum(y => y.StartingStack) / hh.GameDescription.SeatType.MaxPlayers).Equals(des.StartingStackSize)))
+            // players holding 1500 each on a 6-max table gives 1500. GGPoker hands skip this
+            // check: GGPoker descriptions hold stack 0 and take the tournament's own.
+            if (!(hh.GameDescription.Site == HandHistories.Objects.GameDescription.SiteName.GGPoker || (hh.Players.Sum(y => y.StartingStack) / hh.GameDescription.SeatType.MaxPlayers).Equals(des.StartingStackSize)))
                 return false;
 
             if (des.PokerLimit == hh.GameDescription.GameType.ToDomainLimit() && des.PokerGame == hh.GameDescription.GameType.ToDomainGame())

@@ -162,7 +162,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
             if (hh.GameDescription?.Buyin == null)
                 return false;
 
-            if (!(hh.GameDescription.Site == HandHistories.Objects.GameDescription.SiteName.William_Hill || (hh.Players.Sum(y => y.StartingStack) / hh.GameDescription.SeatType.MaxPlayers).Equals(des.StartingStackSize)))
+            if (!(hh.GameDescription.Site == HandHistories.Objects.GameDescription.SiteName.GGPoker || (hh.Players.Sum(y => y.StartingStack) / hh.GameDescription.SeatType.MaxPlayers).Equals(des.StartingStackSize)))
                 return false;
 
             if (des.PokerLimit == hh.GameDescription.GameType.ToDomainLimit() && des.PokerGame == hh.GameDescription.GameType.ToDomainGame())

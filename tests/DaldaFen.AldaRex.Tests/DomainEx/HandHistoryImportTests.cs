@@ -128,6 +128,22 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
         }
 
         [Fact]
+        public void CoveringAllInCalledForLessGetsItsExcessBackBeforeTheBoard()
+        {
+            using (var uow = Db.Fresh())
+            {
+                Register(uow, "Hero", PokerRoomEnum.IPoker, CurrencyEnum.USD, 5m, 0.35m);
+                // Olaf limps, Hero (530) shoves 525 in all, Olaf calls all in for 475: 50 go back to Hero before the flop.
+                var file = Copy(IPokerSession);
+                File.WriteAllText(file, File.ReadAllText(file).Replace("<action no=\"7\" player=\"Olaf\" type=\"7\" sum=\"460\" />", "<action no=\"7\" player=\"Olaf\" type=\"3\" sum=\"15\" /><action no=\"8\" player=\"Hero\" type=\"7\" sum=\"495\" />")
+                    .Replace("<action no=\"8\" player=\"Hero\" type=\"3\" sum=\"445\" />", "<action no=\"9\" player=\"Olaf\" type=\"7\" sum=\"445\" />"));
+
+                Assert.Equal(DataImportStatusEnum.Success, Import(file).DataImportStatus);
+                Assert.Equal(515m, Saved(new UnitOfWork(new SchoolDBContext()), "Hero", PokerRoomEnum.IPoker, 550001).Summary.ChipNetWon);
+            }
+        }
+
+        [Fact]
         public void PlayerAppParsesFilesWithoutTheDatabaseFilter()
         {
             using (Db.Fresh())
@@ -149,16 +165,34 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 Assert.Equal(20m, hands[0].Hero.Winnings.Amount);
                 Assert.Equal(20m, summaries.Single().Players["Hero"].Winnings.Amount);
 
-                // A PokerStars text file without a hero takes the player's default screen name; iPoker XML is read too.
+                // A PokerStars text file without a hero takes the player's default screen name.
                 var text = Copy(PsHands, "nohero.txt");
                 File.WriteAllText(text, File.ReadAllText(text).Replace("Dealt to Hero [Ah Kd]", "").Replace("Dealt to Hero [7c 2d]", "").Replace("Dealt to Hero [As Ac]", "").Replace("Dealt to Hero [9s 8s]", ""));
                 var textHands = HandHistoryImportStrategy.Create(text, null).ParseHandHistory(out noSummary, ref errors, ref log, ref sb, false, "Kat 77");
                 Assert.All(textHands, x => Assert.Equal("Kat 77", x.Hero.PlayerName));
-                var xmlHands = HandHistoryImportStrategy.Create(IPokerSession, null).ParseHandHistory(out noSummary, ref errors, ref log, ref sb, false, null);
-                Assert.Empty(errors);
-                Assert.Equal(new long[] { 66000001, 66000002 }, xmlHands.Select(x => x.HandId));
-                Assert.Equal(new decimal?[] { null, 10m }, xmlHands.Select(x => x.Hero.Winnings?.Amount));
             }
+        }
+
+        [Fact]
+        public void PlayerAppParsesIPokerXmlWithoutADatabase()
+        {
+            var (errors, log, sb) = (new List<Exception>(), new DataImportLog(), new StringBuilder());
+            // The player app has no CRM database: for the parse, the connection points at a folder without one.
+            var dataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
+            AppDomain.CurrentDomain.SetData("DataDirectory", Path.Combine(_dir, "no-database"));
+            List<HandHistories.Objects.Hand.HandHistory> hands;
+            try
+            {
+                hands = HandHistoryImportStrategy.Create(IPokerSession, null).ParseHandHistory(out List<long?> noSummary, ref errors, ref log, ref sb, false, null);
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.SetData("DataDirectory", dataDirectory);
+            }
+
+            Assert.Empty(errors);
+            Assert.Equal(new long[] { 66000001, 66000002 }, hands.Select(x => x.HandId));
+            Assert.Equal(new decimal?[] { null, 10m }, hands.Select(x => x.Hero.Winnings?.Amount));
         }
 }
 }

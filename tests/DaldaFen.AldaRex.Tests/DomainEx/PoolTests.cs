@@ -88,6 +88,33 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
             }
         }
 
+        [Fact]
+        public void FirstPoolsContractIsCalculatedWithoutAPreviousPool()
+        {
+            int poolId, stakeId, contractId;
+            using (var uow = Crm.Fresh())
+            {
+                var pool = Crm.Pool(uow);
+                var bob = Crm.Hero(uow, "bob");
+                var stake = Crm.Stake(uow, pool, bob, Crm.SpinDescription());
+                uow.Tournaments.Add(Played(bob, 100, 50m, 1m));
+                uow.Complete();
+                (poolId, stakeId, contractId) = (pool.Id, stake.Id, stake.ContractId);
+            }
+
+            var helper = new PoolReportHelper();
+            List<PokerPoolContract> contracts;
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
+                contracts = uow.PokerPoolContracts.GetPoolContracts(poolId, true, true).ToList();
+            helper.CalculateContract(contractId, helper.GetCtdAllTourns(contracts), helper.GetAuditCoverage(), false, CancellationToken.None);
+
+            using (var uow = new UnitOfWork(new SchoolDBContext()))
+            {
+                var bob = uow.ContractTournDescriptions.Get(stakeId).PoolContractDetails.AllResults;
+                Assert.Equal((1, 50m), (bob.GamesCount, bob.ChipEvWon));
+            }
+        }
+
         private static ContractTournDescription FixedFee(ContractTournDescription stake, decimal amount, CurrencyEnum currency)
         {
             var contract = (PokerPoolContract)stake.Contract;

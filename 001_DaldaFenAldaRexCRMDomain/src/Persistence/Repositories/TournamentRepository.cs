@@ -33,7 +33,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Persistence.Repositories
             query = asNotTracking ? query.AsNoTracking() : query;
             query = includeScreenName ? query.Include(x => x.ScreenName) : query;
 
-            return query.SingleOrDefault();
+            return query.SingleOrDefault(x => x.Id == tournId);
         }
 
         public IEnumerable<long> GetScreenNameTournaments(int screenId)

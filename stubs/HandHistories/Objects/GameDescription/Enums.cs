@@ -19,7 +19,6 @@ namespace HandHistories.Objects.GameDescription
         Winamax_Fr,
         PokerTournev2,
         GGPoker,
-        William_Hill,
         IPoker,
         IPokerFr,
         IPokerIt,

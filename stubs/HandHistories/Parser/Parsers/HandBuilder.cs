@@ -29,7 +29,10 @@ namespace HandHistories.Parser.Parsers
         public void SetStreet(Street street)
         {
             if (street >= Street.Flop && street <= Street.River)
+            {
+                ReturnExcess();
                 _committed.Clear();
+            }
             Street = street;
         }
 
@@ -75,11 +78,17 @@ namespace HandHistories.Parser.Parsers
             Add(new WinningsAction(player, potNumber == 0 ? HandActionType.WINS : HandActionType.WINS_SIDE_POT, amount, potNumber, Hand.HandActions.Count));
         }
 
-        /// <summary>
-        /// Where the site writes no "returned" line, the part of the last round's top bet that nobody
-        /// matched goes back to its player, ahead of the winnings.
-        /// </summary>
         public HandHistory Finish()
+        {
+            ReturnExcess();
+            return Hand;
+        }
+
+        /// <summary>
+        /// Where the site writes no "returned" line, the part of a round's top bet that nobody matched goes
+        /// back to its player when the round ends, ahead of the winnings.
+        /// </summary>
+        private void ReturnExcess()
         {
             var ordered = _committed.OrderByDescending(x => x.Value).ToList();
             if (!_returnSeen && ordered.Count > 0)
@@ -92,7 +101,6 @@ namespace HandHistories.Parser.Parsers
                     if (at < 0) Hand.HandActions.Add(action); else Hand.HandActions.Insert(at, action);
                 }
             }
-            return Hand;
         }
 
         private decimal Committed(string player)
