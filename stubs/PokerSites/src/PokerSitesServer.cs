@@ -75,7 +75,7 @@ namespace PokerSites
             {
                 if (!SignedIn(c, sessions))
                     return Results.Unauthorized();
-                JArray rows = JArray.Parse(File.ReadAllText(Path.Combine(data, "PartyPoker", "audits.json")));
+                JArray rows = JArray.Parse(Text(Path.Combine(data, "PartyPoker", "audits.json"), "[]"));
                 return Results.Content(new JArray(rows.Where(x => (DateTime)x["Date"] >= from && (DateTime)x["Date"] <= to)).ToString(), "application/json");
             });
 
@@ -95,7 +95,8 @@ namespace PokerSites
             {
                 if (!sessions.ContainsKey(c.Request.Headers.Authorization.ToString().Replace("Bearer ", "")))
                     return Results.Unauthorized();
-                string[] lines = File.ReadAllLines(Path.Combine(data, "Winamax", type + ".csv"));
+                string path = Path.Combine(data, "Winamax", type + ".csv");
+                string[] lines = File.Exists(path) ? File.ReadAllLines(path) : new string[0];
                 var days = lines.Skip(1).Where(x =>
                 {
                     DateTime start = DateTime.ParseExact(x.Split(';')[3], "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture).Date;
@@ -120,12 +121,13 @@ namespace PokerSites
             });
 
             // GG PokerCraft: the API key as bearer token; player info, Spin & Gold sessions by FromTime, hand-history archives.
-            app.MapGet("/api/player/info", (HttpContext c) => ApiKey(c, config) ? Results.Text(File.ReadAllText(Path.Combine(data, "PokerCraft", "player.json")), "application/json") : Results.Unauthorized());
+            app.MapGet("/api/player/info", (HttpContext c) => !ApiKey(c, config) ? Results.Unauthorized()
+                : Text(Path.Combine(data, "PokerCraft", "player.json"), null) is string player ? Results.Text(player, "application/json") : Results.NotFound());
             app.MapGet("/api/tournaments/spin-and-go", (HttpContext c, long fromTime, long toTime) =>
             {
                 if (!ApiKey(c, config))
                     return Results.Unauthorized();
-                JArray all = JArray.Parse(File.ReadAllText(Path.Combine(data, "PokerCraft", "tournaments.json")));
+                JArray all = JArray.Parse(Text(Path.Combine(data, "PokerCraft", "tournaments.json"), "[]"));
                 return Results.Text(new JObject { ["Tournaments"] = new JArray(all.Where(x => (long)x["FromTime"] >= fromTime && (long)x["FromTime"] <= toTime)) }.ToString(), "application/json");
             });
             app.MapPost("/api/hand-histories/download-urls", async (HttpContext c) =>
@@ -133,7 +135,7 @@ namespace PokerSites
                 if (!ApiKey(c, config))
                     return Results.Unauthorized();
                 JObject body = JObject.Parse(await new StreamReader(c.Request.Body).ReadToEndAsync());
-                string[] files = Directory.GetFiles(Path.Combine(data, "PokerCraft", "HandHistories"), "*.txt");
+                string[] files = Files(Path.Combine(data, "PokerCraft", "HandHistories"), "*.txt");
                 var urls = body["TourneyIds"].Select(id => files.Where(f => File.ReadAllText(f).Contains("Tournament #" + id + ",")).ToList())
                     .Where(x => x.Count > 0)
                     .Select(x =>
@@ -155,7 +157,12 @@ namespace PokerSites
         }
 
         private static JObject[] Hands(string data) =>
-            Directory.GetFiles(Path.Combine(data, "PartyPoker", "hands"), "*.json").Select(f => JObject.Parse(File.ReadAllText(f))).ToArray();
+            Files(Path.Combine(data, "PartyPoker", "hands"), "*.json").Select(f => JObject.Parse(File.ReadAllText(f))).ToArray();
+
+        /// <summary>A file missing from the data folder (or no data folder at all) is answered as nothing found.</summary>
+        private static string Text(string path, string none) => File.Exists(path) ? File.ReadAllText(path) : none;
+
+        private static string[] Files(string folder, string pattern) => Directory.Exists(folder) ? Directory.GetFiles(folder, pattern) : new string[0];
 
         private static bool SignedIn(HttpContext c, ConcurrentDictionary<string, string> sessions) =>
             c.Request.Cookies.TryGetValue("SSOKey", out string key) && sessions.ContainsKey(key);

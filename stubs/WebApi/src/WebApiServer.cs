@@ -1,4 +1,4 @@
-// Stands in for the product's web API: the /ht/ and /banners/ routes HsApiClient calls, answered by the project's own code.
+// Stands in for the product's web API: the /ht/ and /banners/ routes HsApiClient calls, answered by the project's own code, and its log upload data service.
 using AutoMapper;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.Core;
@@ -6,9 +6,11 @@ using DaldaFen.AldaRex.CRM.Domain.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Ex;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Ex.Security;
+using DaldaFen.AldaRex.CRM.Domain.Extensions;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
 using DaldaFen.AldaRex.DLL.GGPokerok.PokerCraft;
 using DaldaFen.AldaRex.DLL.GGPokerok.PokerCraft.Models;
+using DaldaFen.AldaRex.DLL.Tools.Download;
 using DaldaFen.AldaRex.WebAPI.Models.Banners;
 using DaldaFen.AldaRex.WebAPI.Models.HyperTracker;
 using Microsoft.AspNetCore.Builder;
@@ -25,7 +27,9 @@ using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Xml;
 
 namespace WebApi
 {
@@ -82,6 +86,19 @@ namespace WebApi
                         webUser = new WebUser { Username = login.Username, Email = login.Username + "@localhost", Password = "-", Salt = "-", Sex = "m", CrmUserId = player.Id };
                         uow.WebUsers.Add(webUser);
                         uow.Complete();
+                        // A new database also gets the pool periods the app reads, unless one reaches the current period: the current
+                        // one and the five before it, oldest first, each from the 26th (Eastern time) to the end of the 25th of the
+                        // next month, back to back.
+                        DateTime now = DateTime.UtcNow.UtcToEasternTime();
+                        DateTime current = new DateTime(now.Year, now.Month, 26).AddMonths(now.Day > 25 ? 0 : -1);
+                        if (!uow.PoolPeriods.Any(x => x.PokerStarsEndDate >= current))
+                            for (int i = -5; i <= 0; i++)
+                            {
+                                DateTime begin = current.AddMonths(i), end = current.AddMonths(i + 1).AddMilliseconds(-1);
+                                uow.PoolPeriods.Add(new PoolPeriod { Name = begin.ToString("yyyy-MM-dd"), PokerStarsBeginDate = begin, PokerStarsEndDate = end,
+                                    PartyPokerBeginDate = begin, PartyPokerEndDate = end, WinamaxBeginDate = begin, WinamaxEndDate = end });
+                                uow.Complete();
+                            }
                     }
                     string token = Guid.NewGuid().ToString("N");
                     _tokens[token] = new UserDTO { UserWebID = webUser.Id, UserCrmID = webUser.CrmUserId.Value, Token = token };
@@ -108,18 +125,24 @@ namespace WebApi
                 return Json(new WebUserDTO { Username = webUser.Username, Email = webUser.Email });
             }));
             ht.MapGet("/GetPoolPeriod", (int targetPoolIndex) => Db(uow => Json(Mapper.Map<PoolPeriodDTO>(PoolByIndex(uow, targetPoolIndex)))));
-            // PoolID 0 or less is taken as a pool index, as the player app passes GetPlayerPoolContracts(0) for the current pool.
+            // PoolID 0 or less is taken as a pool index, as the player app passes GetPlayerPoolContracts(0) for the current pool;
+            // with no such pool, id 0 finds no contract.
             ht.MapGet("/GetPlayerPoolContracts", (int userCrmID, int poolID) => Db(uow =>
             {
-                int poolId = poolID > 0 ? poolID : PoolByIndex(uow, poolID).Id;
+                int poolId = poolID > 0 ? poolID : PoolByIndex(uow, poolID)?.Id ?? 0;
                 return Json(uow.PokerPoolContracts.GetPlayerContracts(userCrmID, poolId, poolId, true, true).Select(x => Mapper.Map<PoolContractDTO>(x)).ToList());
             }));
             ht.MapGet("/GetTournDescriptions", () => Db(uow =>
                 Json(uow.TournDescriptions.GetTournamentDescriptions(null, true, true).Select(x => Mapper.Map<TournamentDescriptionDTO>(x)).ToList())));
+            // Tournaments of the active screen names; with none, the refusal the app shows as its notice.
             ht.MapGet("/GetPlayerTournaments", (int userCrmID, DateTime fromDate, DateTime toDate) => Db(uow =>
-                Json(uow.ScreenNames.GetPlayerScreenNames(userCrmID, true)
-                    .SelectMany(s => uow.Tournaments.GetScreenNameTournaments(s.Id, true, false, fromDate, toDate, true))
-                    .Select(x => Mapper.Map<TournamentDTO>(x)).ToList())));
+            {
+                List<ScreenName> active = uow.ScreenNames.GetPlayerScreenNames(userCrmID, true).Where(x => x.IsActive).ToList();
+                if (active.Count == 0)
+                    return Results.BadRequest("No active screen name: activate your screen name to see your tournaments.");
+                return Json(active.SelectMany(s => uow.Tournaments.GetScreenNameTournaments(s.Id, true, false, fromDate, toDate, true))
+                    .Select(x => Mapper.Map<TournamentDTO>(x)).ToList());
+            }));
             foreach (string room in new[] { "Winamax", "IPoker", "PartyPoker", "PokerStars" })
                 ht.MapGet("/Get" + room + "Data", () => Json(new SiteDataDTO
                 {
@@ -138,31 +161,45 @@ namespace WebApi
                 AuditRecordMapListDTO list = await Body<AuditRecordMapListDTO>(r);
                 return Db(uow => Imported(new DataImportFacade().ServiceAuditRecordsList(list, uow, Mapper)));
             });
-            // The request is recorded in the import log; the audit itself is fetched later from the room.
+            // The audit the link names is fetched with the player's password and imported, which writes its import log row; a
+            // failed download (a wrong password above all) gets a log row of its own, and either failure goes back as the error.
             ht.MapPost("/SendAuditDownloadUrl", async (HttpRequest r) =>
             {
                 AuditDownloadUrlModel model = await Body<AuditDownloadUrlModel>(r);
                 string user = _tokens[r.Headers.Authorization.ToString().Substring(7)].UserCrmID.ToString();
-                return Db(uow =>
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), config["AuditDownload:DirectoryPath"], Guid.NewGuid().ToString("N"))).FullName;
+                string path;
+                try
                 {
-                    DataImportLog log = new DataImportLog
+                    path = await new PokerStarsAuditHistoryDownloadFacade().DownloadAsync(model.Url, model.Password, folder, user, CancellationToken.None);
+                }
+                catch (Exception err)
+                {
+                    return Db(uow =>
                     {
-                        DateTime = DateTime.UtcNow,
-                        DataImportType = DataImportTypeEnum.AuditHistoryFile,
-                        DataImportSource = DataImportSourceEnum.HTVerified,
-                        FileName = model.Url,
-                        Details = "Audit download requested by player " + user
-                    };
-                    uow.DataImportLogs.Add(log);
-                    uow.Complete();
-                    return Json(log.Id);
-                });
+                        DataImportLog log = new DataImportLog
+                        {
+                            DateTime = DateTime.UtcNow,
+                            DataImportType = DataImportTypeEnum.AuditHistoryFile,
+                            DataImportSource = DataImportSourceEnum.HTVerified,
+                            DataImportStatus = DataImportStatusEnum.Error,
+                            FileName = model.Url,
+                            Details = "Audit download of player " + user + " failed: " + err.GetBaseException().Message
+                        };
+                        uow.DataImportLogs.Add(log);
+                        uow.Complete();
+                        return Results.BadRequest(log.Details);
+                    });
+                }
+                return Imported(new DataImportFacade().AuditHistoryFile(path, Path.Combine(folder, "done"), Path.Combine(folder, "failed"), DataImportSourceEnum.HTVerified, CancellationToken.None));
             });
             ht.MapPost("/CreateScreenName", async (HttpRequest r) =>
             {
                 CreateScreenNameModel model = await Body<CreateScreenNameModel>(r);
                 return Db(uow =>
                 {
+                    if (uow.ScreenNames.Exists(model.ScreenName, model.PokerRoom))
+                        return Results.BadRequest("Screen name " + model.ScreenName + " already exists in " + model.PokerRoom + ".");
                     ScreenName screenName = new ScreenName { PlayerId = model.UserCrmID, Name = model.ScreenName, PokerRoom = model.PokerRoom, PokerRoomReservation = model.Reservation, IsActive = model.IsActive };
                     uow.ScreenNames.Add(screenName);
                     uow.Complete();
@@ -174,7 +211,10 @@ namespace WebApi
                 ChangeScreenNameReservationModel model = await Body<ChangeScreenNameReservationModel>(r);
                 return Db(uow =>
                 {
-                    uow.ScreenNames.Get(model.ScreenNameID).PokerRoomReservation = model.Reservation;
+                    ScreenName screenName = uow.ScreenNames.Get(model.ScreenNameID);
+                    if (screenName == null)
+                        return Results.BadRequest("Screen name " + model.ScreenNameID + " not found.");
+                    screenName.PokerRoomReservation = model.Reservation;
                     return Json(uow.Complete());
                 });
             });
@@ -216,6 +256,29 @@ namespace WebApi
             {
                 StreamLogListDTO list = await Body<StreamLogListDTO>(r);
                 return Db(uow => { new DataImportFacade().SaveHyperTrackerStreamLogs(list, uow, Mapper); return Json(list.Logs.Count); });
+            });
+
+            // The data service the player app sends its logs to (HyperTrackerServiceDataClient.UploadFile, SOAP 1.1, text encoding,
+            // streamed): the FileName header names the file, the body's FileByteStream holds it in base64; it is kept in the folder
+            // of LogUpload:DirectoryPath, and the reply is an empty envelope.
+            app.MapPost("/HyperTrackerServiceData.svc", async (HttpRequest r) =>
+            {
+                string folder = Directory.CreateDirectory(Path.Combine(app.Environment.ContentRootPath, config["LogUpload:DirectoryPath"])).FullName;
+                string fileName = null;
+                using (XmlReader xml = XmlReader.Create(r.Body, new XmlReaderSettings { Async = true }))
+                    while (!xml.EOF)
+                        if (xml.NodeType == XmlNodeType.Element && xml.LocalName == "FileName")
+                            fileName = Path.GetFileName(await xml.ReadElementContentAsStringAsync());
+                        else if (xml.NodeType == XmlNodeType.Element && xml.LocalName == "FileByteStream")
+                            using (FileStream file = File.Create(Path.Combine(folder, fileName)))
+                            {
+                                byte[] buffer = new byte[65536];
+                                for (int read; (read = await xml.ReadElementContentAsBase64Async(buffer, 0, buffer.Length)) > 0;)
+                                    await file.WriteAsync(buffer, 0, read);
+                            }
+                        else
+                            await xml.ReadAsync();
+                return Results.Text("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body/></s:Envelope>", "text/xml; charset=utf-8");
             });
 
             // With no campaign at all there is no time stamp to give (Timestamp() throws), so the default one goes out.

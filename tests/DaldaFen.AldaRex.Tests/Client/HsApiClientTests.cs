@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
+using DaldaFen.AldaRex.CRM.Domain.Extensions;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
+using DaldaFen.AldaRex.PlayerApp.UI;
+using DaldaFen.AldaRex.Tests.Audit;
 using DaldaFen.AldaRex.Tests.Domain;
 using DaldaFen.AldaRex.Tests.DomainEx;
 using DaldaFen.AldaRex.WebAPI.Client;
@@ -63,6 +68,19 @@ namespace DaldaFen.AldaRex.Tests.Client
         }
 
         [Fact]
+        public void SignsInOnANewDatabaseWithItsPoolPeriods()
+        {
+            HsApiClient client = Client("--ApiUser:Username=newbie");
+            client.Authenticate("newbie", "pw");
+
+            Assert.Empty(client.GetPlayerPoolContracts(0));
+            PoolPeriodDTO current = client.GetPoolPeriod(0);
+            Assert.InRange(DateTime.UtcNow.UtcToEasternTime(), current.PokerStarsBeginDate, current.PokerStarsEndDate);
+            Assert.Equal(current.PokerStarsBeginDate.AddMonths(-5), client.GetPoolPeriod(-5).PokerStarsBeginDate);
+            Assert.Empty(client.GetPlayerPoolContracts(-6));
+        }
+
+        [Fact]
         public void ReadsPlayerAndWebUser()
         {
             HsApiClient client = SignedIn();
@@ -108,7 +126,7 @@ namespace DaldaFen.AldaRex.Tests.Client
         }
 
         [Fact]
-        public void UploadsTournamentsAuditRecordsAndAuditUrl()
+        public void UploadsTournamentsAndAuditRecords()
         {
             DateTime day = DateTime.Today.AddDays(-1);
             ScreenNameDTO stars = new ScreenNameDTO { Name = "HeroStars", PokerRoom = PokerRoomEnum.PokerStars };
@@ -123,13 +141,32 @@ namespace DaldaFen.AldaRex.Tests.Client
             {
                 new AuditRecordMapDTO { DateTime = day.AddHours(1), Action = "Tournament Won", Amount = 10, Number = 42, Game = "NL Hold'em", AccountCurrency = "USD" }
             } });
-            client.SendAuditDownloadUrl("http://127.0.0.1/audit.zip", "secret");
 
             Assert.Equal(42, Assert.Single(client.GetPlayerTournaments(day.AddDays(-1), day.AddDays(1))).Number);
             using (UnitOfWork uow = new UnitOfWork(new SchoolDBContext()))
-            {
                 Assert.Equal(10, Assert.Single(uow.AuditRecords.GetAll()).Amount);
-                Assert.Contains(uow.DataImportLogs.GetAll(), x => x.FileName == "http://127.0.0.1/audit.zip");
+        }
+
+        [Fact]
+        public void AuditDownloadUrlBringsTheAuditIn()
+        {
+            string data = AuditFiles.NewFolder();
+            Directory.CreateDirectory(Path.Combine(data, "PokerStars"));
+            File.WriteAllLines(Path.Combine(data, "PokerStars", "HeroStars.csv"), new[]
+            {
+                "Transaction History for HeroStars",
+                "Date/Time,Action,Table Name / Player / Tournament #,Game,Account Currency,Amount,Accrued StarsCoin,T Money,Total Accrued StarsCoin After this Transaction",
+                "2019/01/05 10:00 PM,Tournament Registration,2512345678 $3 Spin & Go,NL Hold'em,USD,-3.00,0.45,0.00,100.45",
+                "2019/01/06 09:00 AM,Tournament Won,2512345678,NL Hold'em,USD,6.00,0.00,0.00,100.45"
+            });
+            using (WebApplicationHolder sites = new WebApplicationHolder(PokerSitesServer.Start("--urls", "http://127.0.0.1:0", "--DataFolder", data, "--PokerStars:Password", "secret")))
+                SignedIn().SendAuditDownloadUrl(sites.Url + "/audit/HeroStars", "secret");
+
+            using (UnitOfWork uow = new UnitOfWork(new SchoolDBContext()))
+            {
+                Assert.Equal(new[] { -3m, 6m }, uow.AuditRecords.GetAll().OrderBy(x => x.DateTime).Select(x => x.Amount));
+                DataImportLog log = Assert.Single(uow.DataImportLogs.GetAll());
+                Assert.Equal((DataImportStatusEnum.Success, "HeroStars"), (log.DataImportStatus, log.ScreenName));
             }
         }
 
@@ -183,6 +220,22 @@ namespace DaldaFen.AldaRex.Tests.Client
                 Assert.Equal("started", Assert.Single(uow.HyperTrackerLogs.GetAll()).LogDescription);
                 Assert.Equal("tick", Assert.Single(uow.HyperTrackerStreamLogs.GetAll()).ShortLogMessage);
             }
+        }
+
+        [Fact]
+        public async Task SendLogsStoresTheArchiveInTheDataServiceFolder()
+        {
+            string folder = AuditFiles.NewFolder();
+            Client("--LogUpload:DirectoryPath=" + folder);
+            AppSettings.Instance.DataServiceUrl = _server.Urls.First() + "/HyperTrackerServiceData.svc";
+            byte[] archive = new byte[200000];
+            new Random(1).NextBytes(archive);
+
+            await new WebClient(false).SendLogFiles(Convert.ToBase64String(archive), "hero");
+
+            string file = Assert.Single(Directory.GetFiles(folder));
+            Assert.StartsWith("hero_", Path.GetFileName(file));
+            Assert.Equal(archive, File.ReadAllBytes(file));
         }
 
         [Fact]
