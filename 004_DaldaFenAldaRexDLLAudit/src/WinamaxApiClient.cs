@@ -17,11 +17,6 @@ namespace DaldaFen.AldaRex.DLL.Audit
     /// </summary>
     public class WinamaxApiClient
     {
-        /// <summary>
-        /// Used when the constructor gets no base URL.
-        /// </summary>
-        public static string DefaultBaseUrl { get; set; } = "http://127.0.0.1:5090/";
-
         private static readonly HttpClient http = new HttpClient();
 
         private readonly Uri _baseUri;
@@ -30,9 +25,9 @@ namespace DaldaFen.AldaRex.DLL.Audit
         private DateTime _birthDate;
         private int _pincode;
 
-        public WinamaxApiClient(string baseUrl = null)
+        public WinamaxApiClient(string baseUrl)
         {
-            _baseUri = new Uri((baseUrl ?? DefaultBaseUrl).TrimEnd('/') + "/");
+            _baseUri = new Uri(baseUrl.TrimEnd('/') + "/");
         }
 
         /// <summary>

@@ -42,11 +42,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
         private static string _defaultCheckForUpdateUrl = Environment.Is64BitProcess ? "https://tracker-updates.example/soft/HyperTracker_Update_x64.xml" : "https://tracker-updates.example/soft/HyperTracker_Update_x32.xml";
 
         /// <summary>
-        /// Local addresses of the web API and of the WCF data service, used until the settings
-        /// file names others.
+        /// Local addresses of the web API, of the WCF data service and of the Winamax account API,
+        /// used until the settings file names others.
         /// </summary>
         private static string _defaultApiUrl = "http://127.0.0.1:5080";
-        private static string _defaultDataServiceUrl = "http://127.0.0.1:5081/HyperTrackerServiceData.svc";
+        private static string _defaultDataServiceUrl = "http://127.0.0.1:5080/HyperTrackerServiceData.svc";
+        private static string _defaultWinamaxApiUrl = "http://127.0.0.1:5090";
 
         static string _filePath = Path.Combine(AppGlobal.SETTINGS_FOLDER_PATH, "HyperTrackerSettings.xml");
 
@@ -368,6 +369,15 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
         }
 
         /// <summary>
+        /// Base address of the Winamax account API (WinamaxApiClient).
+        /// </summary>
+        public string WinamaxApiUrl
+        {
+            get { return GetProperty(() => WinamaxApiUrl); }
+            set { SetProperty(() => WinamaxApiUrl, value); }
+        }
+
+        /// <summary>
         /// A plain auto-property, so changes here raise no property-change notification, unlike the
         /// others.
         /// </summary>
@@ -480,6 +490,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
             if (string.IsNullOrWhiteSpace(DataServiceUrl))
             {
                 DataServiceUrl = _defaultDataServiceUrl;
+            }
+
+            if (string.IsNullOrWhiteSpace(WinamaxApiUrl))
+            {
+                WinamaxApiUrl = _defaultWinamaxApiUrl;
             }
 
             if (!SendToServerPSHH.HasValue)

@@ -59,7 +59,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
             {
                 Errors = new List<AggregateException>();
 
-                var client = new WinamaxApiClient();
+                var client = new WinamaxApiClient(AppSettings.Instance.WinamaxApiUrl);
                 client.Authorize(Email, Password, BirthDate, Pincode);
 
                 AuditHistory = await client.GetAuditHisotryAsync(PeriodBeginDate, PeriodEndDate, GameType.Cash, _token);

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using DaldaFen.AldaRex.CRM.Domain;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
-using DaldaFen.AldaRex.DLL.Audit;
 using PartyPoker = DaldaFen.AldaRex.DLL.Audit.PartyPoker;
 using DaldaFen.AldaRex.PlayerApp.UI;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels;
@@ -67,7 +66,7 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
 
             using (var sites = RoomWebClientsTests.Server(folder))
             {
-                WinamaxApiClient.DefaultBaseUrl = sites.Url;
+                AppSettings.Instance.WinamaxApiUrl = sites.Url;
                 var viewModel = WinamaxAuditHistoryViewModel.Create();
                 viewModel.Password = "secret";
                 viewModel.Pincode = 1234;
