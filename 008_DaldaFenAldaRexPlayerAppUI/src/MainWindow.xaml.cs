@@ -84,5 +84,10 @@ namespace DaldaFen.AldaRex.PlayerApp.UI
 			this.Width = AppSettings.Instance.WindowWidth.Value;
 			this.Height = AppSettings.Instance.WindowHeight.Value;
 		}
+
+		private void Exit_Click(object sender, RoutedEventArgs e)
+		{
+			AppGlobal.ShutdownApplication();
+		}
 	}
 }
