@@ -42,7 +42,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Authorization
 
         public void OpenWebUrl(string url)
         {
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Banners
 
         public void BannerClick()
         {
-            if (Banner != null && IsValidURL(Banner.Url)) System.Diagnostics.Process.Start(Banner.Url);
+            if (Banner != null && IsValidURL(Banner.Url)) System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Banner.Url) { UseShellExecute = true });
         }
 
         public void BannerMouseEnter()

@@ -68,7 +68,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels._Common
 
         public void OpenWebUrl(string url)
         {
-            Process.Start(url);
+            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
         }
 
     }
