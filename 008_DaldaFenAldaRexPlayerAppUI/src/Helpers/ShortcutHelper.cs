@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using IWshRuntimeLibrary;
 
 namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
@@ -14,16 +13,16 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
             try
             {
                 WshShell wshShell = new WshShell();
-                Assembly currentAssembly = Assembly.GetEntryAssembly();
+                string processPath = Environment.ProcessPath;
 
                 string startupFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
 
                 // Always writes the same file name, HyperTracker.lnk, so calling this again
                 // replaces the shortcut instead of adding a second one.
                 IWshShortcut shortcut = (IWshShortcut)wshShell.CreateShortcut(startupFolderPath + "\\" + "HyperTracker" + ".lnk");
-                shortcut.WorkingDirectory = Path.GetDirectoryName(currentAssembly.Location);
+                shortcut.WorkingDirectory = Path.GetDirectoryName(processPath);
                 shortcut.Description = "AldaRex - HyperTracker";
-                shortcut.TargetPath = currentAssembly.Location;
+                shortcut.TargetPath = processPath;
                 shortcut.Save();
             }
             catch (Exception)

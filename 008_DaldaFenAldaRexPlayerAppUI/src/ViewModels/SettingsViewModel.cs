@@ -24,7 +24,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 
         public void CreateStartupShortcut() => ShortcutHelper.CreateStartupFolderShortcut();
 
-        public void DeleteStartupShortcut() => ShortcutHelper.DeleteStartupFolderShortcuts(System.IO.Path.GetFileName(System.Reflection.Assembly.GetEntryAssembly().Location));
+        public void DeleteStartupShortcut() => ShortcutHelper.DeleteStartupFolderShortcuts(System.IO.Path.GetFileName(System.Environment.ProcessPath));
 
         public static HyperEvCalculator DefaultCalculator { get; set; }
 
