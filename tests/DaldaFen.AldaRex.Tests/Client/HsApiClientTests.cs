@@ -150,15 +150,7 @@ namespace DaldaFen.AldaRex.Tests.Client
         [Fact]
         public void AuditDownloadUrlBringsTheAuditIn()
         {
-            string data = AuditFiles.NewFolder();
-            Directory.CreateDirectory(Path.Combine(data, "PokerStars"));
-            File.WriteAllLines(Path.Combine(data, "PokerStars", "HeroStars.csv"), new[]
-            {
-                "Transaction History for HeroStars",
-                "Date/Time,Action,Table Name / Player / Tournament #,Game,Account Currency,Amount,Accrued StarsCoin,T Money,Total Accrued StarsCoin After this Transaction",
-                "2019/01/05 10:00 PM,Tournament Registration,2512345678 $3 Spin & Go,NL Hold'em,USD,-3.00,0.45,0.00,100.45",
-                "2019/01/06 09:00 AM,Tournament Won,2512345678,NL Hold'em,USD,6.00,0.00,0.00,100.45"
-            });
+            string data = PokerStarsAuditDownloadTests.Data("HeroStars");
             using (WebApplicationHolder sites = new WebApplicationHolder(PokerSitesServer.Start("--urls", "http://127.0.0.1:0", "--DataFolder", data, "--PokerStars:Password", "secret")))
                 SignedIn().SendAuditDownloadUrl(sites.Url + "/audit/HeroStars", "secret");
 
