@@ -167,7 +167,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
 
             if (des.PokerLimit == hh.GameDescription.GameType.ToDomainLimit() && des.PokerGame == hh.GameDescription.GameType.ToDomainGame())
                 if (des.TableSize == hh.GameDescription.SeatType.MaxPlayers)
-                    if (des.Flags == (hh.GameDescription.SeatType.MaxPlayers == 3 ? TournamentFlagEnum.SpinAndGo : TournamentFlagEnum.None))
+                    if (des.Flags == (hh.GameDescription.SeatType.MaxPlayers == 3 ? TournamentFlagEnum.SpinAndGo : TournamentFlagEnum.HeadsUp))
                         if (des.Type == hh.GameDescription.PokerFormat.ToDomain())
                             if (des.BuyinCurrency == hh.GameDescription.Buyin.Currency.ToDomain())
                                 if (des.BuyinRake(hh.TournamentId.Value).Equals(hh.GameDescription.Buyin.Rake))

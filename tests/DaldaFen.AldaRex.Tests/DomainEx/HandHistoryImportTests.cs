@@ -102,6 +102,26 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
         }
 
         [Fact]
+        public void HeadsUpHandsMatchTheirHeadsUpDescription()
+        {
+            using (var uow = Db.Fresh())
+            {
+                uow.ScreenNames.Add(new ScreenName { Name = "Hero", PokerRoom = PokerRoomEnum.PokerStars, Player = new Player { Username = "Hero-HU" } });
+                var description = new TournamentDescription { Name = "HU Hyper 2-max", TableSize = 2, StartingStackSize = 750, PokerRoom = PokerRoomEnum.PokerStars, PokerGame = PokerGameEnum.Holdem,
+                    PokerLimit = PokerLimitEnum.NoLimit, Type = TournamentTypeEnum.STT, Speed = TournamentSpeedEnum.SuperTurbo, Flags = TournamentFlagEnum.HeadsUp, BuyinTotalValue = 10m, BuyinCurrency = CurrencyEnum.USD };
+                description.MultipliersSetups.Add(new TournamentMultipliersSetup { BuyinRake = 0.40m, FirstTournNumber = 1 });
+                uow.TournDescriptions.Add(description);
+                uow.Complete();
+
+                var log = Import(Copy(Path.Combine(Data(), "PokerStars", "HH20240302 T3456789099 No Limit Holdem.txt")));
+
+                Assert.True(log.DataImportStatus == DataImportStatusEnum.Success, log.Details + log.Errors);
+                var tourn = Saved(new UnitOfWork(new SchoolDBContext()), "Hero", PokerRoomEnum.PokerStars, 3456789099);
+                Assert.Equal((TournamentFlagEnum.HeadsUp, TournamentSpeedEnum.SuperTurbo, 2, 750m), (tourn.Flags, tourn.Speed, tourn.Summary.Hands, tourn.Summary.ChipNetWon));
+            }
+        }
+
+        [Fact]
         public void IPokerXmlAndPokerStarsAndWinamaxArchivesAreImported()
         {
             using (var uow = Db.Fresh())
