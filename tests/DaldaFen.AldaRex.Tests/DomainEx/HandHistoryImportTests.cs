@@ -104,9 +104,9 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
         [Fact]
         public void HeadsUpHandsMatchTheirHeadsUpDescription()
         {
-            using (var uow = Db.Fresh())
+            using (var uow = Crm.Fresh())
             {
-                uow.ScreenNames.Add(new ScreenName { Name = "Hero", PokerRoom = PokerRoomEnum.PokerStars, Player = new Player { Username = "Hero-HU" } });
+                Crm.Hero(uow, "Hero");
                 var description = new TournamentDescription { Name = "HU Hyper 2-max", TableSize = 2, StartingStackSize = 750, PokerRoom = PokerRoomEnum.PokerStars, PokerGame = PokerGameEnum.Holdem,
                     PokerLimit = PokerLimitEnum.NoLimit, Type = TournamentTypeEnum.STT, Speed = TournamentSpeedEnum.SuperTurbo, Flags = TournamentFlagEnum.HeadsUp, BuyinTotalValue = 10m, BuyinCurrency = CurrencyEnum.USD };
                 description.MultipliersSetups.Add(new TournamentMultipliersSetup { BuyinRake = 0.40m, FirstTournNumber = 1 });
