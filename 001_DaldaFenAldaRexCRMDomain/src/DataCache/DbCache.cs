@@ -25,7 +25,18 @@ namespace DaldaFen.AldaRex.CRM.Domain.DataCache
             UpdateCache();
             // Due time zero means the timer also reloads immediately, so the data is fetched twice
             // at start.
-            _timer = new Timer((object state) => UpdateCache(), null, TimeSpan.Zero, TimeSpan.FromSeconds(refreshRateInSec));
+            _timer = new Timer((object state) =>
+            {
+                try
+                {
+                    UpdateCache();
+                }
+                catch (Exception ex)
+                {
+                    // Keeps the previous snapshot; the next tick tries again.
+                    System.Diagnostics.Trace.TraceError(ex.ToString());
+                }
+            }, null, TimeSpan.Zero, TimeSpan.FromSeconds(refreshRateInSec));
         }
 
         public IReadOnlyList<Player> Players { get => _players; }
