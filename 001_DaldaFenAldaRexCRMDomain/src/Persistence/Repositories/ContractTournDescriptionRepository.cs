@@ -66,9 +66,10 @@ namespace DaldaFen.AldaRex.CRM.Domain.Persistence.Repositories
         {
             var query = SchoolDBContext.PokerPoolContracts
                 .Where(x => x.PoolId == poolId)
-                .SelectMany(x => x.Tournaments.Select(ctd => new {Tournament = ctd, ctd.Description}));
+                .SelectMany(x => x.Tournaments)
+                .Include(ctd => ctd.Description);
             var lst = asNotTracking ? query.AsNoTracking().ToList() : query.ToList();
-            return ContractTournDescriptionHelper.GetOverlapedDescriptions(lst.Select(x => x.Tournament).ToList());
+            return ContractTournDescriptionHelper.GetOverlapedDescriptions(lst);
         }
     }
 }
