@@ -53,14 +53,14 @@ namespace DaldaFen.AldaRex.CRM.Domain.Persistence.Repositories
         {
             var dic = new Dictionary<DateTime, List<Tournament>>();
 
-            // Min and Max throw on an empty list, and Value throws if every register date is null.
+            // A list with no register date at all yields no weeks.
+            if (!list.Any(x => x.DateTimeRegister.HasValue)) return dic;
             DateTime minDate = list.Min(x => x.DateTimeRegister).Value;
             DateTime maxDate = list.Max(x => x.DateTimeRegister).Value;
 
             var dates = new List<DateTime>();
-            // The loop stops before maxDate, so tournaments registered exactly at a week start
-            // equal to maxDate fall into no week.
-            for (DateTime d = minDate.FirstDayOfWeek(firstDayOfWeek); d < maxDate; d = d.AddDays(7))
+            // The loop includes a week starting exactly at maxDate.
+            for (DateTime d = minDate.FirstDayOfWeek(firstDayOfWeek); d <= maxDate; d = d.AddDays(7))
                 dates.Add(d);
 
             foreach (var date in dates)
