@@ -234,6 +234,7 @@ namespace DaldaFen.AldaRex.CRM.Domain
                 LastTournId = contract.LastTournId,
 
                 PoolId = contract.PoolId,
+                Guarantee = contract.Guarantee,
                 DeferredHyperEv = contract.DeferredHyperEv,
                 DeferredMoneyNet = contract.DeferredMoneyNet,
                 DeferredRakeBack = contract.DeferredRakeBack,
@@ -249,6 +250,9 @@ namespace DaldaFen.AldaRex.CRM.Domain
                 StakingPlan = contract.StakingPlan,
 
                 SchoolStakingShare = contract.SchoolStakingShare,
+
+                EvRaceBeginDate = contract.EvRaceBeginDate,
+                EvRaceFirstTournId = contract.EvRaceFirstTournId,
 
                 AuditFineUsd = contract.AuditFineUsd,
                 PromotionsUsd = contract.PromotionsUsd,
@@ -587,6 +591,7 @@ namespace DaldaFen.AldaRex.CRM.Domain
                 ClosedPoolContractDetails = ctd.ClosedPoolContractDetails,
                 ParticipationList = ctd.ParticipationList,
                 Involvement = ctd.Involvement,
+                EvRace = ctd.EvRace,
                
                 EvWinnigs = ctd.EvWinnigs,
                 NetWon = ctd.NetWon,
