@@ -34,7 +34,7 @@ namespace DaldaFen.AldaRex.CRM.Domain
             Property(p => p.MoneyNetWonUpdateCounter).HasColumnName("net_won_update_counter").IsOptional();
             Property(p => p.DateTimeRegister).HasColumnName("register_date").IsOptional();
             Property(p => p.DateTimeComplete).HasColumnName("complete_date").IsOptional();
-            Property(p => p.DateTimeComplete).HasColumnName("unregister_date").IsOptional();
+            Property(p => p.DateTimeUnRegister).HasColumnName("unregister_date").IsOptional();
             Property(p => p.TableSize).HasColumnName("table_size");
             Property(p => p.PokerGame).HasColumnName("poker_game");
             Property(p => p.PokerLimit).HasColumnName("poker_limit");
