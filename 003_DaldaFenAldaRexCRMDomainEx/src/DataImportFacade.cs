@@ -39,7 +39,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         /// <summary>
         /// Order matters here. New descriptions must be committed before records are converted,
         /// because conversion looks them up by name. The coverage end comes from the newest record,
-        /// not from toDate, and Max throws on an empty list.
+        /// or from toDate when there are no records.
         /// </summary>
         private List<AuditRecord> SaveAuditHistoryCore(string scrName, PokerRoomEnum pokerRoom,
             List<AuditRecordMap> auditRecordMaps, DateTime fromDate, DateTime toDate, LanguageEnum lang, 
@@ -58,7 +58,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
             message = message + Environment.NewLine;
             message = message + (saveTournamentsInjected?.Invoke(scrName, pokerRoom, records) ?? string.Empty);
 
-            this.UpdateAuditHistoryCoverage(scrNameId, fromDate, records.Max(x => x.DateTime), unitOfWork);
+            this.UpdateAuditHistoryCoverage(scrNameId, fromDate, records.Count == 0 ? toDate : records.Max(x => x.DateTime), unitOfWork);
 
             return records;
         }
@@ -255,6 +255,11 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
         {
             List<AuditRecord> result = new List<AuditRecord>();
             List<AuditRecord> matched = new List<AuditRecord>();
+            if (records.Count == 0)
+            {
+                message = $"audit: total {records.Count}, new {result.Count}";
+                return result;
+            }
             DateTime dbSearchFrom = records.Min(x => x.DateTime).Date;
             DateTime dbSearchTo = records.Max(x => x.DateTime).Date.AddDays(1);
             List<AuditRecord> dbRecords = unitOfWork.AuditRecords.GetRecordsAsNoTracking(scrNameId, dbSearchFrom, dbSearchTo).ToList();
@@ -941,10 +946,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 }
                 if (source.DateTimeUnRegister != null)
                 {
-                    // The unregister time is only moved later, and only when one is already
-                    // stored. When no unregister time is stored, it stays null, but the tournament
-                    // is still marked reliable.
-                    if (dest.DateTimeUnRegister != null && source.DateTimeUnRegister > dest.DateTimeUnRegister)
+                    // The unregister time is stored when none is stored yet, and otherwise is
+                    // only moved later. The tournament is then marked reliable.
+                    if (dest.DateTimeUnRegister == null || source.DateTimeUnRegister > dest.DateTimeUnRegister)
                     {
                         dest.DateTimeUnRegister = source.DateTimeUnRegister;
                     }

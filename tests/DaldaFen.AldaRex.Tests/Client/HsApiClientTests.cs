@@ -141,10 +141,15 @@ namespace DaldaFen.AldaRex.Tests.Client
             {
                 new AuditRecordMapDTO { DateTime = day.AddHours(1), Action = "Tournament Won", Amount = 10, Number = 42, Game = "NL Hold'em", AccountCurrency = "USD" }
             } });
+            // A period with no records is covered to its end.
+            client.SendAuditRecordsList(new AuditRecordMapListDTO { ScreenName = stars, FromDate = day.AddHours(2), ToDate = day.AddHours(3), Records = new List<AuditRecordMapDTO>() });
 
             Assert.Equal(42, Assert.Single(client.GetPlayerTournaments(day.AddDays(-1), day.AddDays(1))).Number);
             using (UnitOfWork uow = new UnitOfWork(new SchoolDBContext()))
+            {
                 Assert.Equal(10, Assert.Single(uow.AuditRecords.GetAll()).Amount);
+                Assert.Equal(day.AddHours(3), uow.AuditDateRanges.GetScreenNameRanges(_player.ScreenNames.Single().Id).Max(x => x.EndDate));
+            }
         }
 
         [Fact]
