@@ -152,13 +152,14 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
                 AvgStackSize = tournStackTotal / tournamentCountTotal
             };
 
-            // Throws DivideByZeroException when no active item has a multiplier of 50 or more.
-            EVx50 = new AVG
-            {
-                AvgFirstPlaceMult = aboveMult50FirstPlaceMultTotal / aboveMult50TournamentCountTotal,
-                AvgPrizePoolMult = aboveMult50PrizePoolMultTotal / aboveMult50TournamentCountTotal,
-                AvgStackSize = aboveMult50TournStackTotal / aboveMult50TournamentCountTotal
-            };
+            // Left at its default when no active item has a multiplier of 50 or more.
+            if (aboveMult50TournamentCountTotal != 0)
+                EVx50 = new AVG
+                {
+                    AvgFirstPlaceMult = aboveMult50FirstPlaceMultTotal / aboveMult50TournamentCountTotal,
+                    AvgPrizePoolMult = aboveMult50PrizePoolMultTotal / aboveMult50TournamentCountTotal,
+                    AvgStackSize = aboveMult50TournStackTotal / aboveMult50TournamentCountTotal
+                };
         }
 
         public struct AVG

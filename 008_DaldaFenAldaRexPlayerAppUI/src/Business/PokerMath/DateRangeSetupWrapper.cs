@@ -120,19 +120,20 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath
             }
 
             // If no item qualifies, sumFreq is 0 and decimal division throws
-            // DivideByZeroException. EVx50 does the same when no multiplier reaches 50.
+            // DivideByZeroException. EVx50 is left at its default when no multiplier reaches 50.
             SFt = new AVG()
             {
                 AvgFirstPlaceMult = sumFirstPlaceMult / sumFreq,
                 AvgPrizePoolMult = sumPrizePoolMult / sumFreq,
                 AvgStackSize = sumStackSize / sumFreq
             };
-            EVx50 = new AVG()
-            {
-                AvgFirstPlaceMult = sumFirstPlaceMultx50 / sumFreqx50,
-                AvgPrizePoolMult = sumPrizePoolMultx50 / sumFreqx50,
-                AvgStackSize = sumStackSizex50 / sumFreqx50
-            };
+            if (sumFreqx50 != 0)
+                EVx50 = new AVG()
+                {
+                    AvgFirstPlaceMult = sumFirstPlaceMultx50 / sumFreqx50,
+                    AvgPrizePoolMult = sumPrizePoolMultx50 / sumFreqx50,
+                    AvgStackSize = sumStackSizex50 / sumFreqx50
+                };
         }
         /// <summary>
         /// Index 0 maps to 1000, 1 and 2 to 800, 3 to 5 to 500, and 6 and 7 to 300.
