@@ -35,9 +35,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.GGPokerok
 
         public Winnings Winnings
         {
-            // Reads the winnings from the earliest hand, while SetWinnings writes them to the
-            // latest one.
-            get { return Hands.MinBy(x => x.DateOfHandUtc).Hero.Winnings; }
+            // Reads the winnings from the latest hand, where SetWinnings writes them.
+            get { return Hands.MaxBy(x => x.DateOfHandUtc).Hero.Winnings; }
         }
 
         public DateTime LastHandDate
