@@ -15,7 +15,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers
         public static string Merge(List<string> archives)
         {
             var workDirInArchives = new List<string>();
-            var filesInOrder = new Dictionary<string, List<int>>();
+            var filesInOrder = new Dictionary<string, List<long>>();
 
             if (archives.Count < 2)
             {
@@ -51,14 +51,14 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers
                             {
                                 if (!filesInOrder.ContainsKey(filePath))
                                 {
-                                    filesInOrder.Add(filePath, new List<int>());
+                                    filesInOrder.Add(filePath, new List<long>());
                                 }
 
-                                // For example "Hand #1234:" gives 1234; int.Parse throws if the
-                                // text is not a number or exceeds Int32.
+                                // For example "Hand #1234:" gives 1234; long.Parse throws if the
+                                // text is not a number or exceeds Int64.
                                 var handNumberString = line.Substring("Hand #".Length).TrimEnd(' ', ':');
 
-                                filesInOrder[filePath].Add(int.Parse(handNumberString));
+                                filesInOrder[filePath].Add(long.Parse(handNumberString));
                             }
                         }
                         
@@ -72,7 +72,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport.ArchiveHandlers
 
                         // Each file is reduced to its lowest and highest hand number; only these
                         // are used for ordering and the gap check.
-                        filesInOrder[filePath] = new List<int> {minHandNumber, maxHandNumber};
+                        filesInOrder[filePath] = new List<long> {minHandNumber, maxHandNumber};
                     }
                 }
             }
