@@ -135,7 +135,7 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport {
 							}
 						}
 
-						if (buyin == null && possibleDescriptions.Count > 1) {
+						if (buyin == null && possibleDescriptions.Count > 1 && possibleDescriptions[0].MultipliersSetups.Any()) {
 							var description = possibleDescriptions[0];
 							var multiplierSetup = description.MultipliersSetups.MaxBy(x => x.FirstTournNumber);
 							buyin = Buyin.FromBuyinRake(description.BuyinTotalValue - multiplierSetup.BuyinRake, multiplierSetup.BuyinRake, description.BuyinCurrency.FromDomain(), false, 0, false);
