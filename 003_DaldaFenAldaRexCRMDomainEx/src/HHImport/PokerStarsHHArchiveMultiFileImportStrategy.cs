@@ -101,10 +101,11 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
                             {
                                 remainsTournaments.Remove(summary.TournId);
                                 // Winnings go only on the hero of the first hand of each
-                                // tournament. They stay null when the hero's name is not among the
-                                // summary players.
-                                var hero = tourn.First().Hero;
-                                hero.Winnings = summary.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
+                                // tournament that names a hero. They stay null when the hero's
+                                // name is not among the summary players.
+                                var hero = tourn.FirstOrDefault(h => h.Hero != null)?.Hero;
+                                if (hero != null)
+                                    hero.Winnings = summary.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
                             }
                         }
                         if (tournsWithNoSummary.Count > 0)
@@ -210,8 +211,9 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
                             else
                             {
                                 remainsTournaments.Remove(summary.TournId);
-                                var hero = tourn.First().Hero;
-                                hero.Winnings = summary.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
+                                var hero = tourn.FirstOrDefault(h => h.Hero != null)?.Hero;
+                                if (hero != null)
+                                    hero.Winnings = summary.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
                             }
                         }
                     }
