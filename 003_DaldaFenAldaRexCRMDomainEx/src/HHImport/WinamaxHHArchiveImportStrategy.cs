@@ -109,10 +109,13 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
                             tournWithNoHH.Remove(ts.TournId);
                             
                             // Winnings are set only on the hero of the first hand of each
-                            // tournament, and become null when the hero's name is missing from the
-                            // summary's players.
-                            var hero = tourn.First().Hero;
-                            hero.Winnings = ts.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
+                            // tournament that names a hero, and become null when the hero's
+                            // name is missing from the summary's players.
+                            var hero = tourn.FirstOrDefault(x => x.Hero != null)?.Hero;
+                            if (hero != null)
+                            {
+                                hero.Winnings = ts.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
+                            }
 
                             // A zero total buy-in, as in a freeroll, is skipped to avoid dividing
                             // by zero; those hands keep their default multiplier.
@@ -235,8 +238,11 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.HHImport
                             }
                             tournWithNoHH.Remove(ts.TournId);
 
-                            var hero = tourn.First().Hero;
-                            hero.Winnings = ts.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
+                            var hero = tourn.FirstOrDefault(x => x.Hero != null)?.Hero;
+                            if (hero != null)
+                            {
+                                hero.Winnings = ts.Players.FirstOrDefault(p => p.PlayerName == hero.PlayerName)?.Winnings;
+                            }
                         }
                     }
                     catch (OperationCanceledException)
