@@ -85,9 +85,8 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex.Helpers
                             orderedMultSetups[i - 1].LastTournDateTime = orderedMultSetups[i].FirstTournDateTime;
                         }
                     }
-                    // With no setups, Count - 1 is -1 and indexing throws; the general catch then
-                    // handles it.
-                    if (orderedMultSetups[orderedMultSetups.Count - 1].LastTournDateTime != null)
+                    // With no setups there is no newest setup to clear, so this step is skipped.
+                    if (orderedMultSetups.Count > 0 && orderedMultSetups[orderedMultSetups.Count - 1].LastTournDateTime != null)
                     {
                         if (logger != null)
                             logger($"Updated last tourn date for setup {orderedMultSetups[orderedMultSetups.Count - 1].Id}: {orderedMultSetups[orderedMultSetups.Count - 1].LastTournDateTime?.ToString() ?? defDateStr} => {defDateStr}", true);

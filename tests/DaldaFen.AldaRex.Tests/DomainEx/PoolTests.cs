@@ -217,6 +217,10 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 uow.Tournaments.AddRange(new[] { Played(hero, 5, 0m, 0m, Crm.Day.AddDays(1)), Played(hero, 1000, 0m, 0m, Crm.Day.AddDays(10)), Played(hero, 1001, 0m, 0m, Crm.Day.AddDays(11)) });
                 uow.Complete();
                 description.MultipliersSetups.Add(Crm.Setup(0.7m, 1000, 3, 4));
+                // A description with no setups yet is passed over.
+                var bare = Crm.SpinDescription(PokerRoomEnum.Winamax);
+                bare.MultipliersSetups.Clear();
+                uow.TournDescriptions.Add(bare);
                 uow.Complete();
                 (descriptionId, stakeId) = (description.Id, stake.Id);
                 (firstSetup, secondSetup) = (description.MultipliersSetups.Single(x => x.FirstTournNumber == 1).Id, description.MultipliersSetups.Single(x => x.FirstTournNumber == 1000).Id);
