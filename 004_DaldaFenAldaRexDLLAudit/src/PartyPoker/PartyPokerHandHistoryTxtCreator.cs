@@ -740,9 +740,9 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
 
             if (uncalledBetAction != null)
             {
-                // Max throws when there are no side pots; the uncalled bet is shown as the pot one
-                // above the highest side pot Id.
-                int sidePotId = pots.Where(x => IsTwoStringsEquals(x.PotType, "SIDE_POT")).Max(x => x.Id);
+                // With no side pots the highest Id is taken as 0. The uncalled bet is shown as the
+                // pot one above the highest side pot Id.
+                int sidePotId = pots.Where(x => IsTwoStringsEquals(x.PotType, "SIDE_POT")).Select(x => x.Id).DefaultIfEmpty(0).Max();
                 string uncalledBetWonStringToAmount = ((int)uncalledBetAction.Amount).ToString("N0", CultureInfo.CreateSpecificCulture(@"en-US"));
                 HandHistory = HandHistory + uncalledBetAction.PlayerName + " wins " + uncalledBetWonStringToAmount + " chips from the side pot " + (sidePotId + 1) + " .";
                 AddNewLine();

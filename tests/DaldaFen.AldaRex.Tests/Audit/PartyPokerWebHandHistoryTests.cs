@@ -88,6 +88,23 @@ namespace DaldaFen.AldaRex.Tests.Audit
                 Assert.Contains(line, text);
         }
 
+        /// <summary>Villain2 covers the hero and shoves over him; they split the main pot and Villain2 takes back the uncalled 500.</summary>
+        [Fact]
+        public void ConvertToHandHistory_SplitPotWithAnUncalledBetShowsEachWinnersChips()
+        {
+            var web = SitAndGoHand();
+            web.RoundPlayersList.RoundPlayers[2].StartMoney = 100000;
+            var events = web.RoundEventsList.EventsList.Events;
+            events[6] = Event("ALL_IN_RAISE", 2, 98000);
+            events[events.Length - 1] = Event("WIN_HIGH", 0, 50500, potId: 0);
+            web.RoundEventsList.EventsList.Events = events.Append(Event("WIN_HIGH", 2, 50500, potId: 0)).ToArray();
+
+            var text = web.ConvertToHandHistory(new ScreenName("hero", null)).FullHandHistoryText;
+            Assert.Contains("Hero wins 505 chips from the main pot .", text);
+            Assert.Contains("Villain2 wins 505 chips from the main pot .", text);
+            Assert.Contains("Villain2 wins 500 chips from the side pot 1 .", text);
+        }
+
         [Fact]
         public void ConvertToHandHistory_ScreenNameNotInHand_ThrowsHeroNotFound()
         {
