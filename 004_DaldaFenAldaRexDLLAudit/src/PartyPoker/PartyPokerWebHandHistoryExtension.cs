@@ -79,9 +79,8 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
                 .RoundPlayers
                 .OrderBy(x => x.Seat);
 
-            // The walk starts at DealerSeat but uses it as an index into the seat-ordered list.
-            // This only lines up when seats are numbered 0..count-1 with no gaps.
-            var i = hand.DealerSeat;
+            // The walk starts at the dealer's position in the seat-ordered list.
+            var i = seatsOrdered.ToList().FindIndex(x => x.Seat == hand.DealerSeat);
             var counter = 0;
             // The loop ends only when every player has an index, and each pass writes one. If the
             // index walk never reaches a player with no value, it never stops.
@@ -255,9 +254,9 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
                             // 0.99. With decimal's default rounding, an exact .5 goes to the even
                             // whole number.
                             remainder = Math.Round(remainder);
-                            // The seat that takes the remainder comes from all seated players, not
-                            // only the winners. The dealer is left out, and so is the last
-                            // non-winner found in seat list order.
+                            // The seat that takes the remainder comes from the winners of this pot.
+                            // The dealer is left out, and so is the last non-winner found in seat
+                            // list order.
                             var potOddsAgainst = hand.RoundPlayersList.RoundPlayers.ToList();
                             var dealer = potOddsAgainst.FirstOrDefault(x => x.Seat == hand.DealerSeat);
                             if (dealer != null)
@@ -287,6 +286,8 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
                             {
                                 potOddsAgainst.Remove(playerWithPotOdds);
                             }
+
+                            potOddsAgainst = potOddsAgainst.Where(x => potEvents.Any(w => w.Seat == x.Seat)).ToList();
 
                             // If exactly one player is left after the removals, that player's seat
                             // takes the remainder. Otherwise the seat nearest the dealer's left,
