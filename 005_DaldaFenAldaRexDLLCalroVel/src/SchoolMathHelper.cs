@@ -21,7 +21,7 @@ namespace DaldaFen.AldaRex.DLL.CalroVel
         {
             // The site name is mapped to the domain room so both overloads share one factor table.
             PokerRoomEnum pokerRoom = DomainMapper.ConvertToPokerRoomEmun(siteName);
-            var buyIn = buyin.TotalBuyin();
+            var buyIn = DomainMapper.GetDomainTournamentBuyin(buyin).TotalValue;
 
             // The factor comes from the hand-history buy-in, which is converted to the domain
             // buy-in before the lookup.
