@@ -105,9 +105,9 @@ namespace DaldaFen.AldaRex.WebAPI.Client
 
             int tries = 0;
             // A 401 leads to a fresh login and resend, up to 10 times with 2 seconds between
-            // tries. AuthenticateCore itself goes through this method, so a 401 on Login nests
-            // another round of these retries.
-            while (tries < 10 && response.StatusCode == HttpStatusCode.Unauthorized)
+            // tries. AuthenticateCore itself goes through this method, so a 401 on Login is not
+            // answered with another login.
+            while (tries < 10 && response.StatusCode == HttpStatusCode.Unauthorized && request.Resource != @"Login")
             {
                 tries++;
                 Thread.Sleep(2000);
