@@ -18,6 +18,10 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
             vm.IsWeightFormatSquareBrackets = false;
             vm.IsWeightFormatColon = true;
             Assert.Equal("AA, AKs:50, ", vm.OutputRangeText);
+
+            vm.AllowPocketsRange = true;
+            vm.InputRangeText = "AQo,AJo";
+            Assert.Equal("AQo-AJo, ", vm.OutputRangeText);
         }
 
         [Fact]

@@ -1140,8 +1140,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.RangeConverter
                     decimal? rangeWeight = null;
                     for (int n = j + 1; n < 13; n++)
                     {
-                        weight = range.Pockets[j, n].Hands.First().Weight;
-                        isPocketMatching = range.Pockets[j, n].Hands.All(h => h.IsEnabled && h.Weight == weight);
+                        weight = range.Pockets[n, j].Hands.First().Weight;
+                        isPocketMatching = range.Pockets[n, j].Hands.All(h => h.IsEnabled && h.Weight == weight);
                         if (isPocketMatching)
                         {
                             if (!isRangeOpen)
@@ -1172,7 +1172,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.RangeConverter
                             {
                                 for (int m = startIndex; m <= endIndex; m++)
                                 {
-                                    range.Pockets[j, m].Hands.ForEach(h => h.IsEnabled = false);
+                                    range.Pockets[m, j].Hands.ForEach(h => h.IsEnabled = false);
                                 }
 
                                 string highRankText = GetRankText((RANK)j);
@@ -1181,8 +1181,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.RangeConverter
                                 RangeTextItem item = new RangeTextItem
                                 {
                                     Weight = rangeWeight.Value,
-                                    Text = highRankText + startRankText + "s" + "-" + highRankText + endRankText + "s",
-                                    Type = RangeTextItemType.PocketRangeSameSuit
+                                    Text = highRankText + startRankText + "o" + "-" + highRankText + endRankText + "o",
+                                    Type = RangeTextItemType.PocketSuitRangeOther
                                 };
                                 handsPockets.Add(item);
                             }
