@@ -109,6 +109,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
                         discName = "HU";
                     }
                     DisciplinesFilter newDisc = DisciplinesFilter.Create(roomDisc, discName, prevDisc == null || prevDisc.IsChecked);
+                    newDisc.IncludeRake = (prevDisc as DisciplinesFilter)?.IncludeRake ?? false;
                     newRoom.Add(newDisc);
                     var newRoomKind = tourns.Where(x => x.PokerRoom == tournRoom && x.TournamentFlag == roomDisc).Select(x => x.StartingStackSize).Distinct();
                     foreach (var tournKind in newRoomKind)
