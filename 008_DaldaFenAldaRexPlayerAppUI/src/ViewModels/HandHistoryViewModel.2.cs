@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using DevExpress.Mvvm;
@@ -234,10 +235,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
                 "Go to \"Settings\" tab - click Send Logs.";
 
             // lets show unsuccessful message
+            var delayCts = new CancellationTokenSource();
             Task.Run(async () => {
-                // This runs apart from the awaited upload and is never cancelled, so after three
-                // hours the error box shows even when the upload already succeeded.
-                await Task.Delay(TimeSpan.FromHours(3));
+                // This runs apart from the awaited upload and is cancelled once the upload
+                // finishes, so the error box shows only if the upload is still running after
+                // three hours.
+                await Task.Delay(TimeSpan.FromHours(3), delayCts.Token);
                 MessageBoxService.ShowMessage(errorMessage, "Ouch, error!");
             });
 
@@ -290,6 +293,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
                 } catch (Exception ex) {
                     _logger.Error(ex, Tag("SendLogsToServer") + " Failed to delete file.");
                 }
+                delayCts.Cancel();
                 IsBusy = false;
             }
         }
