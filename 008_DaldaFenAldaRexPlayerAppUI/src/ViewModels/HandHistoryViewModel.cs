@@ -156,7 +156,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels {
                         // Tournament summaries are read only from the multi-file archive strategy.
                         // The other formats contribute hands only.
                         if (strategy is CRM.Ex.HHImport.PokerStarsHHArchiveMultiFileImportStrategy) {
-                            (strategy as CRM.Ex.HHImport.PokerStarsHHArchiveMultiFileImportStrategy).ParseHandHistory(out tournsummaries, ref errs);
+                            List<TournSummary> fileSummaries;
+                            (strategy as CRM.Ex.HHImport.PokerStarsHHArchiveMultiFileImportStrategy).ParseHandHistory(out fileSummaries, ref errs);
+                            tournsummaries.AddRange(fileSummaries);
                         }
 
                         // Parser errors collected in errs are joined into one exception, so they
