@@ -319,6 +319,10 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
             decimal curbucket = 0.0M;
             decimal bucket = 0.0M;
             decimal dif = 0.0M;
+            if (step <= 0.0M)
+            {
+                return value;
+            }
             while (true)
             {
                 // Only on the first pass: a value at or below one step never rounds down to zero,
