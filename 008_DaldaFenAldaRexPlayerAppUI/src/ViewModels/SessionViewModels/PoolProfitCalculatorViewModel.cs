@@ -281,8 +281,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                     tourns.Sum(x => x.PoolContractDetails.ChipEvWon);
                 ChipEV = TourneysCount != 0 ? chipEvWon / TourneysCount : 0.0M;
                 HyperEV = IsSelectedPoolClosed ?
-                    tourns.Sum(x => x.ClosedPoolContractDetails.EvDealHyperEvWonCustom) :
-                    tourns.Sum(x => x.PoolContractDetails.EvDealHyperEvWonCustom);
+                    tourns.Sum(x => x.ClosedPoolContractDetails.EvDealHyperEvWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.EUR && !UseEuroCurrency ? EurRate : x.Description.BuyinCurrency == CurrencyEnum.USD && UseEuroCurrency ? (1 / EurRate) : 1M)) :
+                    tourns.Sum(x => x.PoolContractDetails.EvDealHyperEvWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.EUR && !UseEuroCurrency ? EurRate : x.Description.BuyinCurrency == CurrencyEnum.USD && UseEuroCurrency ? (1 / EurRate) : 1M));
                 NetWon = IsSelectedPoolClosed ? 
                     tourns.Sum(x => x.ClosedPoolContractDetails.EvDealMoneyNetWonCustom) :
                     tourns.Sum(x => x.PoolContractDetails.EvDealMoneyNetWonCustom);
