@@ -139,7 +139,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 		public override long? LastHandNumber
 		{
 			// The last hand is found by hand id here, while UpdateDescription orders by date.
-			get => Hands.OrderBy(x => x.HandHistory().HandId).Last().HandHistory().HandId;
+			get => Hands.Count == 0 ? base.LastHandNumber : Hands.OrderBy(x => x.HandHistory().HandId).Last().HandHistory().HandId;
 			protected set => base.LastHandNumber = value;
 		}
 
