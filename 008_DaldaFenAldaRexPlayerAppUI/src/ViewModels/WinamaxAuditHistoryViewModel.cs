@@ -44,8 +44,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
         public static WinamaxAuditHistoryViewModel Create() { return ViewModelSource.Create(() => new WinamaxAuditHistoryViewModel()); }
 
         /// <summary>
-        /// Async void, so nothing awaits it; only AggregateException is caught and recorded in
-        /// Errors, while any other exception escapes to the dispatcher.
+        /// Async void, so nothing awaits it; every exception is caught and recorded in Errors,
+        /// wrapped in an AggregateException when it is not one already.
         /// </summary>
         public async void GetAuditHistoryAsync()
         {
@@ -64,13 +64,13 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels
 
                 AuditHistory = await client.GetAuditHisotryAsync(PeriodBeginDate, PeriodEndDate, GameType.Cash, _token);
 
-                // Reached only on success; when an AggregateException is caught, IsBusy stays
-                // true.
+                // Reached only on success; the catch below resets IsBusy on failure.
                 IsBusy = false;
             }
-            catch (AggregateException e)
+            catch (Exception e)
             {
-                Errors.Add(e);
+                Errors.Add(e as AggregateException ?? new AggregateException(e));
+                IsBusy = false;
             }
         }
     }

@@ -79,6 +79,7 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
                 viewModel.Password = "wrong";
                 viewModel.GetAuditHistoryAsync();
                 Assert.True(SpinWait.SpinUntil(() => viewModel.Errors.Count > 0, 10000));
+                Assert.True(SpinWait.SpinUntil(() => !viewModel.IsBusy, 10000));
                 Assert.Contains("401", viewModel.Errors.Single().InnerException.Message);
             }
         }
