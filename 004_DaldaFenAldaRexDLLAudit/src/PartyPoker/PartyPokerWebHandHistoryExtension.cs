@@ -126,7 +126,7 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
 
         private static List<HandAction> ConvertHandActions(PartyPokerWebHandHistory hand)
         {
-            int divByThousand = 100;
+            int divByHundred = 100;
             try
             {
                 var result = new List<HandAction>();
@@ -208,7 +208,7 @@ namespace DaldaFen.AldaRex.DLL.Audit.PartyPoker
                 // them twice.
                 foreach (var winEvent in winEvents)
                 {
-                    winEvent.Amount = winEvent.Amount / divByThousand;
+                    winEvent.Amount = winEvent.Amount / divByHundred;
                 }
 
                 // With a single winner the amount is taken as it stands and no side-pot handling
