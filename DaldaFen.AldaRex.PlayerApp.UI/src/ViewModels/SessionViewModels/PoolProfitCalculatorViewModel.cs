@@ -160,7 +160,7 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                 // Converts the stake's EV into the display currency, and only when the stake
                 // currency differs from it. A euro stake shown in dollars is multiplied by
                 // EurRate, and a dollar stake shown in euro is divided by it.
-                HyperEV = (hyper ?? 0.0M) * TourneysCount * (SelectedStake.BuyinCurrency == CurrencyEnum.EUR && !UseEuroCurrency ? EurRate : SelectedStake.BuyinCurrency == CurrencyEnum.USD && UseEuroCurrency ? (1 / EurRate) : 1M);
+                HyperEV = (hyper ?? 0.0M) * TourneysCount * DisplayCurrencyRate(SelectedStake.BuyinCurrency);
 
                 BuyinsUSD = (SelectedStake.BuyinPrizePool(SelectedStake.MultipliersSetups.Last().FirstTournNumber) + SelectedStake.BuyinRake(SelectedStake.MultipliersSetups.Last().FirstTournNumber)) * TourneysCount * (SelectedStake.BuyinCurrency == CurrencyEnum.EUR ? EurRate : 1.0M);
                 // In stake mode, NetWon is entered in the stake's currency, not in the display
@@ -281,8 +281,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
                     tourns.Sum(x => x.PoolContractDetails.ChipEvWon);
                 ChipEV = TourneysCount != 0 ? chipEvWon / TourneysCount : 0.0M;
                 HyperEV = IsSelectedPoolClosed ?
-                    tourns.Sum(x => x.ClosedPoolContractDetails.EvDealHyperEvWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.EUR && !UseEuroCurrency ? EurRate : x.Description.BuyinCurrency == CurrencyEnum.USD && UseEuroCurrency ? (1 / EurRate) : 1M)) :
-                    tourns.Sum(x => x.PoolContractDetails.EvDealHyperEvWonCustom * (x.Description.BuyinCurrency == CurrencyEnum.EUR && !UseEuroCurrency ? EurRate : x.Description.BuyinCurrency == CurrencyEnum.USD && UseEuroCurrency ? (1 / EurRate) : 1M));
+                    tourns.Sum(x => x.ClosedPoolContractDetails.EvDealHyperEvWonCustom * DisplayCurrencyRate(x.Description.BuyinCurrency)) :
+                    tourns.Sum(x => x.PoolContractDetails.EvDealHyperEvWonCustom * DisplayCurrencyRate(x.Description.BuyinCurrency));
                 NetWon = IsSelectedPoolClosed ? 
                     tourns.Sum(x => x.ClosedPoolContractDetails.EvDealMoneyNetWonCustom) :
                     tourns.Sum(x => x.PoolContractDetails.EvDealMoneyNetWonCustom);
@@ -401,6 +401,16 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.SessionViewModels
             SelectedStake = null;
             SelectedRoom = null;
             UpdateRoom();
+        }
+
+        /// <summary>
+        /// The factor that brings an amount in a stake's currency into the display currency: a euro
+        /// amount shown in dollars is multiplied by EurRate, a dollar amount shown in euro is
+        /// divided by it, and any other pairing is left as it is.
+        /// </summary>
+        private decimal DisplayCurrencyRate(CurrencyEnum stakeCurrency)
+        {
+            return stakeCurrency == CurrencyEnum.EUR && !UseEuroCurrency ? EurRate : stakeCurrency == CurrencyEnum.USD && UseEuroCurrency ? (1 / EurRate) : 1M;
         }
 
         private List<PoolPeriodDTO> GetPoolPeriods()
