@@ -320,6 +320,11 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
         public override decimal? CalculateJackpotEvWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
         {
+            // Mapped as CanCalculateCore maps it, since callers pass the reservation unmapped.
+            if (!_reservations.Contains(reservation))
+            {
+                reservation = PokerRoomReservationEnum.COM;
+            }
             var rake = tourn.Buyin.RakeValue;
             var date = tourn.DateTimeRegister.Value;
             var hash = GetTournamentTypeHash(tourn, pokerRoom, reservation);
@@ -347,6 +352,10 @@ namespace DaldaFen.AldaRex.CRM.Domain.Ex
 
         public override decimal? CalculateJackpotNetWon(Tournament tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation)
         {
+            if (!_reservations.Contains(reservation))
+            {
+                reservation = PokerRoomReservationEnum.COM;
+            }
             var rake = tourn.Buyin.RakeValue;
             var moneyNetWon = tourn.Summary.MoneyNetWon;
             var date = tourn.DateTimeRegister.Value;

@@ -142,6 +142,8 @@ namespace DaldaFen.AldaRex.CRM.Domain
         {
             return new PoolPeriodResultDetails
             {
+                Coefficient = this.Coefficient,
+                AntiCfcEvWinnings = this.AntiCfcEvWinnings,
                 EvWinnings = this.EvWinnings,
                 Winnings = this.Winnings,
                 EV = this.EV,

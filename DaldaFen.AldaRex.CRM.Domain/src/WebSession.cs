@@ -20,7 +20,7 @@ namespace DaldaFen.AldaRex.CRM.Domain
         public string Username { get; set; }
         public string IP { get; set; }
         public string UserAgent { get; set; }
-        public DateTime CreateDate { get; set; }
-        public DateTime UpdatedAt { get; set; }
+        public DateTime? CreateDate { get; set; }
+        public DateTime? UpdatedAt { get; set; }
     }
 }

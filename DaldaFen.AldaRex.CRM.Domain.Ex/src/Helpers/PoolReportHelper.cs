@@ -139,7 +139,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                     previousPoolPaymentProperties = usersPreviousPoolPaymentProperties != null && usersPreviousPoolPaymentProperties.Keys.Contains(contract.UserId) ? usersPreviousPoolPaymentProperties[contract.UserId] : null;
                 }
 
-                CalculateMainContractData(contract, pool, nextPool, paymentProperties, currentPoolPaymentProperties, previousPoolPaymentProperties, currentRates, closedCurrentRates, GetContractsInPool(contract), token);
+                CalculateMainContractData(contract, pool, nextPool, paymentProperties, currentPoolPaymentProperties, previousPoolPaymentProperties, currentRates, correctionRates, GetContractsInPool(contract), token);
                 ProgressCurrent++;
             }
 
@@ -205,7 +205,7 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 rakeback,
                 token);
 
-            CalculateMainContractData(contract, pool, nextPool, paymentProperties, currentPoolPaymentProperties, previousPoolPaymentProperties, currentRates, closedCurrentRates, GetContractsInPool(contract), token);
+            CalculateMainContractData(contract, pool, nextPool, paymentProperties, currentPoolPaymentProperties, previousPoolPaymentProperties, currentRates, correctionRates, GetContractsInPool(contract), token);
             ProgressCurrent++;
 
             CalculateSummaryAndUpdateContractData(pool.Id, currentRates, token);

@@ -56,6 +56,11 @@ namespace DaldaFen.AldaRex.DLL.Audit.Winamax
                 return AuditLanguage.EN_EN;
             }
 
+            if (line.Contains("Identifiant du tournoi"))
+            {
+                return AuditLanguage.FR;
+            }
+
             throw new Exception("Not supported language.");
         }
 

@@ -58,6 +58,11 @@ namespace DaldaFen.AldaRex.DLL.Audit.Winamax
             {
                 return AuditLanguage.EN_EN;
             }
+
+            if (line.Contains("Identifiant du tournoi"))
+            {
+                return AuditLanguage.FR;
+            }
             
             throw new Exception("Not supported language.");
         }
@@ -126,6 +131,7 @@ namespace DaldaFen.AldaRex.DLL.Audit.Winamax
             using (TextReader reader = new StringReader(string.Join(Environment.NewLine, lines)))
             {
                 var csv = new CsvReader(reader);
+                csv.Configuration.Delimiter = ",";
                 csv.Configuration.HasHeaderRecord = true;
                 csv.Configuration.CultureInfo = GetProvider(lang);                
                 SetRegisterClassMap(ref csv, lang);

@@ -86,7 +86,7 @@ namespace DaldaFen.AldaRex.DLL.Audit.Winamax
         public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
         {
             text = text.Replace("\u0088", string.Empty);
-            return Decimal.Parse(text);
+            return Decimal.Parse(text, memberMapData.TypeConverterOptions.CultureInfo);
         }
 
         public string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)

@@ -24,17 +24,18 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Helpers
             // The endpoint is the data service at AppSettings.DataServiceUrl.
             string address = AppSettings.Instance.DataServiceUrl;
             var channelFactory = new ChannelFactory<T>(CreateBinding(address), new EndpointAddress(address));
-            T proxy = channelFactory.CreateChannel();
 
             // assign credentials if available
             if (credentialProvider != null)
             {
-                // Credentials must be set before the channel is opened, which only happens on its
-                // first call inside action.
+                // Credentials must be set before CreateChannel, which opens the factory and makes
+                // them read-only.
                 ClientCredentials clientCreds = channelFactory.Credentials;
                 clientCreds.UserName.UserName = credentialProvider.Username;
                 clientCreds.UserName.Password = credentialProvider.Password;
             }
+
+            T proxy = channelFactory.CreateChannel();
 
             try
             {

@@ -81,8 +81,8 @@ namespace Microsoft.Office.Interop.Excel
                         ? date.ToString("M/d/yyyy", CultureInfo.InvariantCulture)
                         : date.ToString("M/d/yyyy H:mm", CultureInfo.InvariantCulture);
                 case bool flag: return flag ? "TRUE" : "FALSE";
-                case double number: return number.ToString("G15", CultureInfo.CurrentCulture);
-                default: return Convert.ToString(value, CultureInfo.CurrentCulture);
+                case double number: return number.ToString("G15", CultureInfo.InvariantCulture);
+                default: return Convert.ToString(value, CultureInfo.InvariantCulture);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DaldaFen.AldaRex.DLL.Audit;
@@ -38,6 +39,29 @@ namespace DaldaFen.AldaRex.Tests.Audit
         }
 
         [Fact]
+        public void WinamaxXlsx_FrenchHeadersAndDotDecimalsOnACommaDecimalMachine()
+        {
+            var path = Path.Combine(_folder, "Audit_hero.xlsx");
+            AuditFiles.WriteXlsx(path, new object[] { "Identifiant du tournoi", "Nom du tournoi", "Montant des frais d'inscription", "Date de d\u00e9but", "Date de fin", "Montant gagn\u00e9" },
+                new object[] { 123, "Expresso", 5, "09/25/2017 14:05", "09/25/2017 14:12", 10.5 });
+
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            AuditHistoryResult result;
+            try
+            {
+                result = AuditHistoryHelper.ParseFile(path);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(AuditLanguage.FR, result.Language);
+            Assert.Equal("(Winamax) Tournament Won 123 15.5 09/25/2017 10:12", Describe(result.Records.Last()));
+        }
+
+        [Fact]
         public void WinamaxCsv_ReadsSemicolonsAndDayFirstDates()
         {
             var path = Path.Combine(_folder, "Audit_hero.csv");
@@ -51,6 +75,11 @@ namespace DaldaFen.AldaRex.Tests.Audit
                 "(Winamax) Tournament Complete 123 0 09/25/2017 10:12",
                 "(Winamax) Tournament Won 123 15 09/25/2017 10:12"
             }, result.Records.Select(Describe));
+
+            File.WriteAllLines(path, new[] { "Identifiant du tournoi;Nom du tournoi;Montant des frais d'inscription;Date de d\u00e9but;Date de fin;Montant gagn\u00e9",
+                "123;Expresso;5;25/09/2017 14:05;25/09/2017 14:12;10" }, System.Text.Encoding.Latin1);
+            var french = new WinamaxAuditHistoryParserCsvImp().ParseFile(path);
+            Assert.Equal((AuditLanguage.FR, 3), (french.Language, french.Records.Count));
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using DaldaFen.AldaRex.CRM.Domain.Ex.DTOs;
 using DaldaFen.AldaRex.CRM.Domain.Extensions;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
 using DaldaFen.AldaRex.PlayerApp.UI;
+using DaldaFen.AldaRex.PlayerApp.UI.Helpers;
 using DaldaFen.AldaRex.Tests.Audit;
 using DaldaFen.AldaRex.Tests.Domain;
 using DaldaFen.AldaRex.Tests.DomainEx;
@@ -233,6 +234,10 @@ namespace DaldaFen.AldaRex.Tests.Client
             string file = Assert.Single(Directory.GetFiles(folder));
             Assert.StartsWith("hero_", Path.GetFileName(file));
             Assert.Equal(archive, File.ReadAllBytes(file));
+
+            // The proxy helper signs its channel with the stored credentials, then calls.
+            WCFProxyHelper.Using<IHyperTrackerServiceData>(p => p.UploadFile(new RemoteFileInfo("hero_proxy.zip", 3, new MemoryStream(new byte[] { 1, 2, 3 }))), SimpleCredentialProvider.GetInstance());
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(folder, "hero_proxy.zip")));
         }
 
         [Fact]

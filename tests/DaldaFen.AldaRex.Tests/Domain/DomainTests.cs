@@ -134,6 +134,13 @@ namespace DaldaFen.AldaRex.Tests.Domain
                 Assert.Equal(10.25m, uow.PoolCorrections.GetPoolCorrectionTotalAmount(pools[1].Id));
                 Assert.Equal(12.5m, uow.PoolCorrections.GetPoolCorrectionTotalAmount(pools[1].Id, pools[0].Id));
             }
+
+            // A result's copy carries the calculated coefficient and anti-CFC winnings too.
+            var result = new PoolPeriodResult();
+            result.ReliableResults.Coefficient = 1.25;
+            result.ReliableResults.AntiCfcEvWinnings = 40m;
+            var copy = ((PoolPeriodResult)result.Clone()).ReliableResults;
+            Assert.Equal((1.25, 40m), (copy.Coefficient, copy.AntiCfcEvWinnings));
         }
 
         [Fact]
@@ -289,6 +296,14 @@ namespace DaldaFen.AldaRex.Tests.Domain
             }
             using (var uow = new UnitOfWork(new SchoolDBContext()))
                 Assert.Equal(new byte[] { 1, 2, 3 }, uow.AdvBanners.Find(b => b.Campaign.Name == "run").Single().Image);
+
+            // A session row written without its dates reads back with them empty.
+            using (var db = new SchoolDBContext())
+            {
+                db.Database.ExecuteSqlCommand("INSERT INTO web_sessions (sess_id, sess_time, sess_lifetime) VALUES (@p0, @p1, @p2)", "s1", 0, 1440);
+                WebSession session = db.Set<WebSession>().Single();
+                Assert.Equal(("s1", (DateTime?)null, (DateTime?)null), (session.SessionId, session.CreateDate, session.UpdatedAt));
+            }
         }
 
         [Fact]

@@ -133,6 +133,9 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
 
                 TournamentHelper.UpdateTournData(won, standard, contract, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM, true);
                 Assert.Equal((22.45m, 0m), (decimal.Round(won.Summary.WinamaxJackpotEvWon.Value, 10), won.Summary.WinamaxJackpotNetWon.Value));
+                // A reservation without setups of its own is valued under the generic ones.
+                TournamentHelper.UpdateTournData(won, standard, contract, PokerRoomEnum.Winamax, PokerRoomReservationEnum.FR, true);
+                Assert.Equal((22.45m, 0m), (decimal.Round(won.Summary.WinamaxJackpotEvWon.Value, 10), won.Summary.WinamaxJackpotNetWon.Value));
                 Assert.False(standard.CanCalculateJackpotEvWon(won, PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM));
             }
         }

@@ -47,6 +47,9 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 var pool = Crm.Pool(uow);
                 var alice = Crm.Hero(uow, "alice");
                 var bob = Crm.Hero(uow, "bob");
+                // Alice's February EUR stake gained 10 after February closed at 1.2 USD a euro.
+                previous.Settings.ExchangeRateEURUSDClosed = 1.2;
+                Crm.Stake(uow, previous, alice, Crm.SpinDescription(currency: CurrencyEnum.EUR)).PoolContractDetails.ReliableResults.EvDealHyperEvWonCustom = 10m;
                 var a = Crm.Stake(uow, pool, alice, description);
                 var b = Crm.Stake(uow, pool, bob, description);
                 uow.Tournaments.AddRange(new[] { Played(alice, 100, 250m, 4m), Played(alice, 101, -100m, -2m), Played(bob, 102, 50m, 1m) });
@@ -68,6 +71,7 @@ namespace DaldaFen.AldaRex.Tests.DomainEx
                 var alice = uow.ContractTournDescriptions.Get(aliceStake).PoolContractDetails;
                 Assert.Equal((2, 150m, 2m, 20m, 22m), (alice.AllResults.GamesCount, alice.AllResults.ChipEvWon, alice.AllResults.HyperEvWonCustom, alice.AllResults.Buyins, alice.AllResults.EvWinnings));
                 Assert.Equal(2, alice.AlgoGamesCount.Algo03);
+                Assert.Equal(12m, alice.CorrectionUsd);
                 var pool = uow.PoolPeriods.Get(poolId);
                 Assert.NotNull(pool.Result.LastCalculatedDate);
                 Assert.Equal(30m, pool.Result.AllResults.Buyin);

@@ -14,6 +14,8 @@ using Xunit;
 
 namespace DaldaFen.AldaRex.Tests.PlayerApp
 {
+    /// <summary>The notices read the app's settings, which the sign-in tests share.</summary>
+    [Collection("Db")]
     public class AppStorageTests
     {
         private static string NewDirectory()
@@ -88,6 +90,7 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
             messages.AddMessage(Message.Create("third", MessageTypeEnum.NoData));
             Assert.Equal(2, messages.Messages.Count);
             AppSettings.Instance.VisibleNotificationTypes.Add((int)MessageTypeEnum.NoData);
+            AppSettings.Save();
         }
 
         [Fact]
@@ -104,7 +107,7 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
 
             using (ManualResetEventSlim changed = new ManualResetEventSlim())
             {
-                watcher.SaveMyHandsChanged += () => changed.Set();
+                watcher.SaveMyHandsPathChanged += () => changed.Set();
                 File.WriteAllText(ini, "[Options]\nSaveMyHands=0\nSaveMyHandsPath=C:\\other\n");
                 Assert.True(changed.Wait(TimeSpan.FromSeconds(10)));
             }

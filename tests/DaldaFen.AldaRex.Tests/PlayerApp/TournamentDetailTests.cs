@@ -9,6 +9,7 @@ using DaldaFen.AldaRex.CRM.Domain.Ex.HHImport;
 using DaldaFen.AldaRex.CRM.Domain.Persistence;
 using DaldaFen.AldaRex.DLL.CalroVel;
 using DaldaFen.AldaRex.PlayerApp.UI;
+using DaldaFen.AldaRex.PlayerApp.UI.Business;
 using DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath;
 using DaldaFen.AldaRex.PlayerApp.UI.ViewModels;
 using DaldaFen.AldaRex.Tests.Domain;
@@ -56,6 +57,9 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
             Assert.Null(tourn.Summary.HyperEvWon);
             Assert.True(tourn.IsCalcError);
             Assert.Null(tourn.BuildHackMessage());
+            // Hands and audit both from the room: mode 6, verified High.
+            TournamentDetailViewModel verified = TournamentDetailViewModel.Create(PokerStarsHands().Take(2).ToList(), ImportDataSource.PokerRoom, ImportDataSource.PokerRoom, true);
+            Assert.Equal((6, VerificationEnum.High), (verified.Summary.AlgorithmMode, verified.HHCalcVerification));
 
             // A value written past the view model, as memory editing would.
             typeof(HandDetailViewModel).GetField("<ChipNetWon>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hands[1], 9999m);
@@ -97,6 +101,49 @@ namespace DaldaFen.AldaRex.Tests.PlayerApp
                     api.StopAsync().Wait();
                 }
             }
+        }
+
+        /// <summary>A won x2 Winamax Expresso of Hero: +250 chips of 500.</summary>
+        private class Expresso : TournamentBase
+        {
+            public Expresso()
+            {
+                (Number, ScreenName, StartingStackSize, TournamentFlag, FirstHandDateTime) = (100, "Hero", 500, TournamentFlagEnum.SpinAndGo, new DateTime(2024, 3, 2));
+                Buyin = HandHistories.Objects.GameDescription.Buyin.FromBuyinRake(9.3m, 0.7m, HandHistories.Objects.GameDescription.Currency.EURO);
+                (Summary.ChipEvWon, Summary.ChipNetWon, MoneyNetWon, Multiplier) = (250m, 1000m, 10m, 2);
+            }
+        }
+
+        [Fact]
+        public void ContractJackpotOfAReservationWithoutSetupsUsesTheGenericOnes()
+        {
+            TournamentDescriptionDTO expresso = new TournamentDescriptionDTO
+            {
+                TableSize = 3, StartingStackSize = 500, PokerRoom = PokerRoomEnum.Winamax, Flags = TournamentFlagEnum.SpinAndGo, BuyinTotalValue = 10, BuyinCurrency = CurrencyEnum.EUR,
+                MultipliersSetups = new List<TournamentMultipliersSetupDTO>
+                {
+                    new TournamentMultipliersSetupDTO
+                    {
+                        BuyinRake = 0.7m, FirstTournNumber = 1,
+                        Items = new List<TournamentMultipliersItemDTO> { new TournamentMultipliersItemDTO { FirstPlaceBuyinsCount = 800, SecondPlaceBuyinsCount = 100, ThirdPlaceBuyinsCount = 100, Frequency = 1 },
+                            new TournamentMultipliersItemDTO { FirstPlaceBuyinsCount = 2, Frequency = 99 } },
+                        DefaultParticipationList = new MultipliersParticipationListDTO { Items = new List<decimal> { 0.5m, 1 } }
+                    }
+                }
+            };
+            ScreenNameDTO hero = new ScreenNameDTO { Name = "Hero", PokerRoom = PokerRoomEnum.Winamax, IsActive = true };
+            PoolContractDTO contract = new PoolContractDTO
+            {
+                Pool = new PoolPeriodDTO { Settings = new PoolPeriodSettingsDTO { ProfitRule = ProfitRuleEnum.Jackpot } },
+                Tournaments = new List<ContractTournDescriptionDTO> { new ContractTournDescriptionDTO { Description = expresso, ScreenName = hero, Involvement = 1,
+                    BeginDate = new DateTime(2024, 3, 1), EndDate = new DateTime(2024, 4, 1), ParticipationSetups = new List<TournamentParticipationSetupDTO>() } }
+            };
+            HyperEvCalculator calculator = HyperEvCalculator.CreateCalculator(HyperEvCalculatorType.Contract, new List<ScreenNameDTO> { hero }, new List<PoolContractDTO> { contract }, new List<TournamentDescriptionDTO> { expresso });
+
+            decimal? generic = calculator.CalculateJackpotEvWon(new Expresso(), PokerRoomEnum.Winamax, PokerRoomReservationEnum.COM);
+            Assert.NotNull(generic);
+            Assert.True(calculator.CanCalculateJackpotEvWon(new Expresso(), PokerRoomEnum.Winamax, PokerRoomReservationEnum.FR));
+            Assert.Equal((generic, 0m), (calculator.CalculateJackpotEvWon(new Expresso(), PokerRoomEnum.Winamax, PokerRoomReservationEnum.FR), calculator.CalculateJackpotNetWon(new Expresso(), PokerRoomEnum.Winamax, PokerRoomReservationEnum.FR)));
         }
 
         [Fact]

@@ -441,9 +441,12 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.Helpers
                         tourn.Summary.ReliableCalcSummary.NetWon = 0;
                     }
 
-                    // This runs after modes 6 to 9 and replaces the verification value assigned in
-                    // the mode 6 branch.
-                    tourn.HHCalcVerification = VerificationEnum.Normal;
+                    // Modes 8 and 9 report Normal; mode 6 keeps its own value and mode 7 the High
+                    // set above.
+                    if (tourn.Summary.AlgorithmMode >= 8)
+                    {
+                        tourn.HHCalcVerification = VerificationEnum.Normal;
+                    }
                 }
             }
 

@@ -44,8 +44,8 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
             tourn.Buyin.TotalBuyin();
             var date = tourn.FirstHandDateTime;
             // Reservations not listed in _reservations are treated as Regular so they share the
-            // Regular setups. Only this check and CheckJackPot remap; the Calculate methods hash
-            // the reservation as passed.
+            // Regular setups. Only this check, CheckJackPot and the jackpot figures remap; the
+            // other Calculate methods hash the reservation as passed.
             if (!_reservations.Contains(reservation)) {
                 reservation = PokerRoomReservationEnum.COM;
             }
@@ -258,6 +258,10 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
         }
 
         public override decimal? CalculateJackpotEvWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation) {
+            // Mapped as CanCalculateCore maps it, since callers pass the reservation unmapped.
+            if (!_reservations.Contains(reservation)) {
+                reservation = PokerRoomReservationEnum.COM;
+            }
             var rake = tourn.Buyin.Rake;
             var date = tourn.FirstHandDateTime;
 
@@ -296,6 +300,9 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.Business.PokerMath {
         }
 
         public override decimal? CalculateJackpotNetWon(TournamentBase tourn, PokerRoomEnum pokerRoom, PokerRoomReservationEnum reservation) {
+            if (!_reservations.Contains(reservation)) {
+                reservation = PokerRoomReservationEnum.COM;
+            }
             var rake = tourn.Buyin.Rake;
             var buyin = tourn.Buyin.TotalBuyin();
             var netWon = (tourn.MoneyNetWon ?? -buyin) + buyin;

@@ -391,12 +391,11 @@ namespace DaldaFen.AldaRex.PlayerApp.UI.ViewModels.Controls
 
             _fromCode = true;
 
-            // Captured once, so the rebound preset keeps ending on today even after midnight
-            // passes.
-            var endDate = DateTime.Today.Date.IncludeThisDate();
-
             CustomPeriods.First(x => x.Name == "Current session").GetDatesRange = delegate
             {
+                // Read on each call, so the rebound preset keeps ending on today even after
+                // midnight passes.
+                var endDate = DateTime.Today.Date.IncludeThisDate();
                 return new DatesRange(beginDate, endDate);
             };
 
