@@ -76,7 +76,6 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
             Dictionary<int, List<PaymentProperties>> usersPreviousPoolPaymentProperties = null;
             Dictionary<CurrencyEnum, decimal> currentRates = null;
             Dictionary<CurrencyEnum, decimal> correctionRates = null;
-            Dictionary<CurrencyEnum, decimal> closedCurrentRates = null;
 
             using (UnitOfWork unitOfWork = new UnitOfWork(new SchoolDBContext()))
             {
@@ -88,8 +87,6 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 // pool's closed rate, or this pool's when there is no previous pool.
                 currentRates = GetRates(pool);
                 correctionRates = GetRates(previousPool ?? pool, true);
-                // Closed rates are used once the closed result has been calculated at least once.
-                closedCurrentRates = GetRates(pool, (pool.ClosedResult.LastCalculatedDate.HasValue));
 
                 contracts = GetPoolPeriodContracts(pool.Id, unitOfWork);
                 stakes = contracts.SelectMany(x => x.Tournaments).ToList();
@@ -158,7 +155,6 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
             List<ContractTournDescription> stakes = null;
             Dictionary<CurrencyEnum, decimal> currentRates = null;
             Dictionary<CurrencyEnum, decimal> correctionRates = null;
-            Dictionary<CurrencyEnum, decimal> closedCurrentRates = null;
 
 
 
@@ -172,7 +168,6 @@ TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
                 previousPool = unitOfWork.PoolPeriods.GetPreviousPool(pool.Id);
                 currentRates = GetRates(pool);
                 correctionRates = GetRates(previousPool ?? pool, true);
-                closedCurrentRates = GetRates(pool, (pool.ClosedResult.LastCalculatedDate.HasValue));
 
                 if (contract.PoolFeeMode == PoolFeeMode.Prepaid)
                 {
